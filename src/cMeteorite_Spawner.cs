@@ -53,7 +53,7 @@ public class cMeteorite_Spawner : cSpawner {
         // normal meteorite
         if (m_iKind_Index == 0)
         {
-            spawn = SpawnEnemy(spawn_pos, Meteorite_Prefab.PickOne());
+            spawn = SpawnEnemy(spawn_pos, DalnetraTool.PickOne(Meteorite_Prefab));
         }
         else if (m_iKind_Index == 1)
         {

@@ -712,7 +712,7 @@ public class cSlinger : cHitable
 
 				var exp = cWB_GM.WB_GM_Instance.Effect_Pool.Spawn(m_Slinger_Script.Exp_Prefab_S, (Vector3)expPos, Quaternion.identity);
 
-				exp.gameObject.Set_All_Sort("enemy_L", 10);
+				DalnetraTool.Set_All_Sort(exp.gameObject, "enemy_L", 10);
 
 				cWB_GM.WB_GM_Instance.ShakeCamera_S();
 			}
@@ -748,7 +748,7 @@ public class cSlinger : cHitable
 			
 			var exp = cWB_GM.WB_GM_Instance.Effect_Pool.Spawn(m_Slinger_Script.Exp_Prefab_B, m_Slinger_Script.m_Sprite_Trans.position, Quaternion.identity);
 			
-			exp.gameObject.Set_All_Sort("enemy_L", 10);
+			DalnetraTool.Set_All_Sort(exp.gameObject, "enemy_L", 10);
 			
 			cWB_GM.WB_GM_Instance.Add_Score(m_Slinger_Script.Score, m_Slinger_Script.m_Sprite_Trans.position);
 			

@@ -50,7 +50,7 @@ public class cSub_Spawner : cSpawner {
         spawn_pos.x += 850f;
         spawn_pos.y = Random.Range(cWB_GM.WB_GM_Instance.GetBorderRect().yMin + 60f, cWB_GM.WB_GM_Instance.GetBorderRect().yMax - 60f);
 
-        Transform spawn = SpawnEnemy(spawn_pos, Sub_Prefab.PickOne());
+        Transform spawn = SpawnEnemy(spawn_pos, DalnetraTool.PickOne(Sub_Prefab));
 
         spawn.rigidbody2D.velocity = new Vector2(-Random.Range(Speed_Min, Speed_Max), 0) + cWB_GM.WB_GM_Instance.GetBorderSpeed();
         spawn.rigidbody2D.angularVelocity = Random.Range(-270, 270);
@@ -67,7 +67,7 @@ public class cSub_Spawner : cSpawner {
         int amt = Random.Range(2, 6);
         for (int i = 0; i < amt; i++)
         {
-            Transform spawn = SpawnEnemy(pos, Sub_Prefab.PickOne());
+            Transform spawn = SpawnEnemy(pos, DalnetraTool.PickOne(Sub_Prefab));
 
             Vector2 dir = DalnetraTool.RandomDir();
 
