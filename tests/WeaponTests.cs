@@ -146,9 +146,9 @@ public class WeaponTests : GameTest
 		return pool.GetComponentsInChildren<T>();
 	}
 
-	T Equip<T>(T gun) where T : Component
+	T Equip<T>(T gun, int weapon = 0, int level = 0) where T : Component
 	{
-		Player(gun.gameObject);
+		Player(gun.gameObject, weapon, level);
 		return gm.Player.GetComponentInChildren<T>();
 	}
 
@@ -223,7 +223,7 @@ public class WeaponTests : GameTest
 		cam.AddComponent<Camera>();
 		cam.AddComponent<cShakeCamera>();
 		cam.SetActive(true);
-		var gun = Equip(sg);
+		var gun = Equip(sg, 1, 2);
 		var stone = Target(200);
 		gm.Crosshair_Pos = new Vector3(200, 0, 0);
 		Fire(true);
@@ -280,6 +280,10 @@ public class WeaponTests : GameTest
 		EngineHost.Step(60);
 		Assert.Empty(Live<cAA_Bullet>(gm.Bullet_Pool));
 		Assert.Equal(2, Live<ParticleSystem>(gm.Effect_Pool).Length);
+		EngineHost.Send(gun.gameObject, "Barrel_Ready0");
+		Fire(true);
+		EngineHost.Step(1);
+		Assert.Equal(new[] { "AA_fire0", "AA_fire1", "AA_fire0" }, gun.animation.Played);
 	}
 
 	[Fact]
