@@ -64,7 +64,12 @@ public class cBasicGameSetting : MonoBehaviour {
 	public event LanguageHandler Set_Language_Event;
 	public int LanguageIndex{
 		get{return m_BasicGameData.LanguageIndex;}
-		set{m_BasicGameData.LanguageIndex = value;}
+		set{
+			m_BasicGameData.LanguageIndex = value;
+			// The options screen steps one past either end before it clamps, so only a real index is announced.
+			if(Set_Language_Event != null && value >= 0 && value < Localization.knownLanguages.Length)
+				Set_Language_Event((SystemLanguage)System.Enum.Parse(typeof(SystemLanguage), Localization.knownLanguages[value]));
+		}
 	}
 	public int InitLanguageIndex;
 	#endregion
