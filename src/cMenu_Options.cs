@@ -20,6 +20,7 @@ public class cMenu_Options : MonoBehaviour
         m_Touch_Silder = DalnetraTool.GetChildComponent<UISlider>( gameObject, "Touch_Silder" );
         m_Time_Silder = DalnetraTool.GetChildComponent<UISlider>( gameObject, "time_Silder" );
         m_Time_Text = DalnetraTool.GetChildComponent<UILabel>( gameObject, "time_text" );
+        m_8_Dir_Checkmark = DalnetraTool.GetChildTransform( gameObject, "8_Dir_Checkmark" ).gameObject;
 
 		m_AD_Button = DalnetraTool.GetChildComponent<UIButton>( gameObject, "AD Button" );
 		m_AD_Button.GetComponent<UIEventListener>().onClick = Click_AD_Button;

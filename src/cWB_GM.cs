@@ -1679,6 +1679,7 @@ public class cWB_GM : cBasicGameSetting
         AD_Init();
         LoadInterstitialAd();
         Init_Facebook();
+        Init_Twitter();
     }
 
     protected override void OnDestroy()
