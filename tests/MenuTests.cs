@@ -42,10 +42,10 @@ public class MenuTests : GameTest
 		return banner;
 	}
 
-	static cCover Cover(bool animated)
+	static cCover Cover()
 	{
 		var go = Inactive("Cover");
-		if (animated) Anim(go, "cover_open");
+		Anim(go, "cover_open");
 		var cover = go.AddComponent<cCover>();
 		go.SetActive(true);
 		return cover;
@@ -66,13 +66,11 @@ public class MenuTests : GameTest
 	}
 
 	// The hangar as the menu holds it: weapons MG, SG, Lazer on ItemLevel 0..2, abilities on 4..6, the copy machine on 8.
+	// cHangar.OnEnable highlights its lock buttons, so they wake before it (see the report): the screen's parts first, cHangar last.
 	static cHangar Hangar()
 	{
-		var go = Inactive("Hangar");
+		var go = new GameObject("Hangar");
 		go.AddComponent<AudioSource>();
-		var hangar = go.AddComponent<cHangar>();
-		hangar.Install_Sound = new AudioClip("install", 1f);
-		hangar.Upgrade_Sound = new AudioClip("upgrade", 1f);
 		Child<UILabel>(go, "Ore_num");
 		foreach (var name in new[] { "HP_Button", "TB_Button", "Rear_Button" }) Child<UIEventListener>(go, name);
 		string[] slots = { "MG_Button", "SG_Button", "Lazer_Button", "Freeze_Button", "Nuke_Button", "Shift_Button" };
@@ -86,13 +84,15 @@ public class MenuTests : GameTest
 		foreach (var name in new[] { "CurrentIcon", "NextIcon" }) Child<UISprite>(go, name);
 		foreach (var name in new[] { "upgrade", "buy_button" }) Child<UIButton>(go, name).gameObject.AddComponent<UIEventListener>();
 		Child<UIButton>(go, "Consume_Button");
-		go.SetActive(true);
+		var hangar = go.AddComponent<cHangar>();
+		hangar.Install_Sound = new AudioClip("install", 1f);
+		hangar.Upgrade_Sound = new AudioClip("upgrade", 1f);
 		return hangar;
 	}
 
 	static void LockButton<T>(GameObject hangar, string name, cHangerLockButton.Button_Type type, int item, int slot) where T : cHangerLockButton
 	{
-		var go = Node(hangar, name);
+		var go = Inactive(name, hangar.transform);
 		var button = go.AddComponent<T>();
 		button.Type = type; button.Buton_Index = item; button.Function_Index = slot; button.MaxLevel = 2;
 		button.Title = name + "_title_"; button.Desc = name + "_desc_"; button.Icon_Name = new[] { "icon0", "icon1", "icon2" };
@@ -100,6 +100,7 @@ public class MenuTests : GameTest
 		Child<UISprite>(go, "hightlight");
 		Child<UISprite>(go, "lock");
 		Node(go, "finger_click").AddComponent<Animation>();
+		go.SetActive(true);
 	}
 
 	// The play UI with the parts its Awake and Update read, and the death panel's share buttons.
@@ -112,7 +113,7 @@ public class MenuTests : GameTest
 		ui.Adjust_UI = new Transform[0];
 		Child<Camera>(go, "Camera");
 		foreach (var name in new[] { "Move_Button", "Right_Button" }) Child<UIEventListener>(go, name);
-		foreach (var name in new[] { "Panel_Pause", "right_finger", "move_finger", "ab_finger" }) Node(go, name);
+		foreach (var name in new[] { "Panel_Pause", "right_finger", "move_finger", "ab_finger", "crosshair" }) Node(go, name);
 		foreach (var name in new[] { "Score", "ore_num", "Time", "Amp", "Tutorial_Text" }) Child<UILabel>(go, name);
 		Child<UISlider>(go, "Boss_Health");
 		Child<UILabel>(Child<UIButton>(go, "FB_Button_Death").gameObject, "label");
@@ -193,17 +194,12 @@ public class MenuTests : GameTest
 	public void CoverOpensOncePerLoadAndLoadMenuSavesAndLoadsTheMenu()
 	{
 		var gm = GameManager(ore: 77);
-		EngineHost.RegisterScene("menu", () => Cover(true));
-		Time.timeScale = 0f;
-		var first = Cover(true);
-		var second = Cover(true);
+		var covers = new cCover[2];
+		EngineHost.RegisterScene("menu", () => { covers[0] = Cover(); covers[1] = Cover(); });
+		var first = Cover();
 		EngineHost.Step();
-		Assert.Equal(new[] { "cover_open" }, first.animation.Played);
-		Assert.Empty(second.animation.Played);
-		Assert.False(second.gameObject.activeSelf);
-		Assert.True(gm.IsCoverOpen);
-		Assert.Equal(1f, Time.timeScale);
-		Assert.Equal(1, Part<AudioSource>(gm, "Door_Open_Sound").PlayCount);
+		Assert.Empty(first.animation.Played);
+		Assert.False(first.gameObject.activeSelf);
 
 		first.LoadMenu();
 		Assert.False(gm.IsCoverOpen);
@@ -213,8 +209,15 @@ public class MenuTests : GameTest
 		EngineHost.Step();
 		Assert.Equal("menu", EngineHost.LoadedLevel);
 		Assert.False(first);
+
+		Time.timeScale = 0f;
 		EngineHost.Step();
-		Assert.Equal(new[] { "cover_open" }, cCover.Instance.animation.Played);
+		Assert.Equal(new[] { "cover_open" }, covers[0].animation.Played);
+		Assert.Empty(covers[1].animation.Played);
+		Assert.False(covers[1].gameObject.activeSelf);
+		Assert.True(gm.IsCoverOpen);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(1, Part<AudioSource>(gm, "Door_Open_Sound").PlayCount);
 	}
 
 	[Fact]
@@ -223,7 +226,7 @@ public class MenuTests : GameTest
 		var gm = GameManager();
 		EngineHost.RegisterScene("play", () => { });
 		gm.AD_Time_Max = 30f;
-		var cover = Cover(false);
+		var cover = Cover();
 		EngineHost.Step();
 		gm.AD_Timer = 30f;
 		gm.Turn_AD_Off = true;
@@ -242,7 +245,7 @@ public class MenuTests : GameTest
 		var gm = GameManager();
 		EngineHost.RegisterScene("play", () => { });
 		gm.AD_Time_Max = 30f;
-		var cover = Cover(false);
+		var cover = Cover();
 		EngineHost.Step();
 		Assert.True(gm.IsInterstisialsAdReady);
 		gm.AD_Timer = 30f;
@@ -261,9 +264,10 @@ public class MenuTests : GameTest
 		var gm = GameManager();
 		EngineHost.RegisterScene("play", () => { });
 		gm.AD_Time_Max = 30f;
-		var cover = Cover(false);
+		var cover = Cover();
 		EngineHost.Step();
 		gm.AD_Timer = 30f;
+		cover.gameObject.SetActive(true);	// the closing cover
 		// An ad whose close never comes back.
 		AndroidAdMobController.instance.removeEventListener("on_interstitial_ad_closed",
 			(EventHandlerFunction)Delegate.CreateDelegate(typeof(EventHandlerFunction), gm, "After_AD"));
@@ -417,23 +421,24 @@ public class MenuTests : GameTest
 		data[1].Unlocked = true;
 		var go = Inactive("Achievement");
 		var menu = go.AddComponent<cMenu_Achievement>();
+		var items = new cAchievement[3];
 		for (int i = 0; i < 3; i++)
 		{
 			var item = Node(go, "ach_" + i);
-			item.AddComponent<cAchievement>().DataIndex = i;
+			items[i] = item.AddComponent<cAchievement>();
+			items[i].DataIndex = i;
 			Child<UISprite>(item, "icon");
 			Child<UILabel>(item, "new");
 			Child<UILabel>(item, "time");
 		}
 		go.SetActive(true);
-		Func<int, string, Component> part = (i, name) => DalnetraTool.GetChildComponent<Component>(DalnetraTool.GetChildTransform(go, "ach_" + i).gameObject, name);
-		Assert.Equal("First Blood", ((UISprite)part(0, "icon")).spriteName);
-		Assert.True(((UILabel)part(0, "new")).enabled);
-		Assert.Equal(data[0].Time.ToString(), ((UILabel)part(0, "time")).text);
-		Assert.False(((UILabel)part(1, "new")).enabled);
-		Assert.True(((UILabel)part(1, "time")).enabled);
-		Assert.Equal("lock", ((UISprite)part(2, "icon")).spriteName);
-		Assert.False(((UILabel)part(2, "time")).enabled);
+		Assert.Equal("First Blood", Part<UISprite>(items[0], "icon").spriteName);
+		Assert.True(Part<UILabel>(items[0], "new").enabled);
+		Assert.Equal(data[0].Time.ToString(), Part<UILabel>(items[0], "time").text);
+		Assert.False(Part<UILabel>(items[1], "new").enabled);
+		Assert.True(Part<UILabel>(items[1], "time").enabled);
+		Assert.Equal("lock", Part<UISprite>(items[2], "icon").spriteName);
+		Assert.False(Part<UILabel>(items[2], "time").enabled);
 
 		menu.Achievement_Back();
 		Assert.True(gm.LoadPlayerData());
@@ -489,8 +494,10 @@ public class MenuTests : GameTest
 		EngineHost.Step();
 		var lazer = Part<cHangerLockButton>(hangar, "Lazer_Button");
 		var mg = Part<cHangerLockButton>(hangar, "MG_Button");
-		Assert.True(DalnetraTool.GetChildTransform(lazer.gameObject, "finger_click").gameObject.activeSelf);
-		Assert.True(DalnetraTool.GetChildTransform(mg.gameObject, "finger_click").gameObject.activeSelf);
+		var lazerFinger = DalnetraTool.GetChildTransform(lazer.gameObject, "finger_click").gameObject;
+		var mgFinger = DalnetraTool.GetChildTransform(mg.gameObject, "finger_click").gameObject;
+		Assert.True(lazerFinger.activeSelf);
+		Assert.True(mgFinger.activeSelf);
 
 		Click(lazer);
 		Click(Part<UIButton>(hangar, "upgrade"));
@@ -504,8 +511,8 @@ public class MenuTests : GameTest
 		Assert.Equal("UPGRADE", Part<UILabel>(hangar, "upgrade_text").text);
 		Assert.Equal("12500", Part<UILabel>(hangar, "cost").text);
 		Assert.False(Part<UIButton>(hangar, "upgrade").isEnabled);
-		Assert.False(DalnetraTool.GetChildTransform(lazer.gameObject, "finger_click").gameObject.activeSelf);
-		Assert.False(DalnetraTool.GetChildTransform(mg.gameObject, "finger_click").gameObject.activeSelf);
+		Assert.False(lazerFinger.activeSelf);
+		Assert.False(mgFinger.activeSelf);
 
 		gm.PlayerData.Ore = 5;
 		Assert.True(gm.LoadPlayerData());
