@@ -35,6 +35,72 @@ public class BossTests : GameTest
 		return border;
 	}
 
+	// The play UI with the named parts its Awake looks up (no ability button, no tutorial).
+	cPlayUI PlayUI()
+	{
+		m_GM.PlayerData.AbilityIndex = -1;
+		m_GM.PlayerData.FirstTimePlay = false;
+		var go = Inactive("UI");
+		Child<Camera>(go, "UICamera");
+		var move = At("Move_Button", go.transform, 0); move.AddComponent<UIEventListener>(); At("stick", move.transform, 0);
+		At("Right_Button", go.transform, 0).AddComponent<UIEventListener>();
+		foreach (var n in new[] { "Panel_Pause", "Ability_Button_Pos", "PC_Ability_Pos", "control", "right_finger", "move_finger", "ab_finger", "crosshair" })
+			At(n, go.transform, 0);
+		var death = At("Panel_Death", go.transform, 0); death.AddComponent<Animation>();
+		At("Button_Menu", death.transform, 0); At("Button_Retry", death.transform, 0); Child<UILabel>(death, "Title");
+		foreach (var n in new[] { "Score", "ore_num", "Time", "Amp", "DeathScore_Num", "DeathScore_NR", "DeathOre_Num", "DeathOre_NR", "DeathTime_Num", "DeathTime_NR",
+			"DeathAmp_Num", "DeathAmp_NR", "DeathKill_Num", "DeathKill_NR", "spend", "boss_name", "Tutorial_Text" })
+			Child<UILabel>(go, n);
+		Child<UILabel>(go, "Ending_Text").gameObject.AddComponent<Animation>();
+		Child<UISlider>(go, "Boss_Health");
+		Child<UIButton>(go, "FB_Button_Death"); Child<UIButton>(go, "TT_Button_Death");
+		var ui = go.AddComponent<cPlayUI>();
+		ui.Adjust_UI = new Transform[0];
+		ui.OK_Buton = At("OK", go.transform, 0);
+		ui.OK_Buton.SetActive(false);
+		go.SetActive(true);
+		return ui;
+	}
+
+	// The helicopter with the named parts its Awake looks up and one-level weapon prefabs; the health bar it reports to.
+	cPlayer Player()
+	{
+		var hp = Inactive("Health");
+		hp.AddComponent<cHealth>().Unit_Preab = EngineHost.CreatePrefab("unit");
+		hp.GetComponent<cHealth>().Unit_Preab.AddComponent<UISprite>();
+		Child<UISprite>(hp, "sprite");
+		hp.SetActive(true);
+		var go = Inactive("Player");
+		go.AddComponent<Rigidbody2D>();
+		Child<ParticleSystem>(go, "down_flame"); Child<ParticleSystem>(go, "engine_effect"); Child<SpriteRenderer>(go, "dir_sprite");
+		foreach (var n in new[] { "body", "tail_rotor", "tail_rotor_base", "weapon_point", "dir", "TB_point" }) At(n, go.transform, 0);
+		var rotor = At("rotor", go.transform, 0);
+		rotor.AddComponent<AudioSource>();
+		foreach (var n in new[] { "sprite", "left", "right" }) At(n, rotor.transform, 0);
+		var r = rotor.AddComponent<cMainRotor>();
+		r.Min_Rotor_Speed = 0f; r.Normal_Rotor_Speed = 10f; r.Max_Rotor_Speed = 20f; r.Max_Rotate_Accelerate = 50f;
+		var player = go.AddComponent<cPlayer>();
+		player.WeaponPrefab = new[] { EngineHost.CreatePrefab("gun") };
+		player.Rear_Gun_Prefab = new[] { EngineHost.CreatePrefab("rear") };
+		player.Tractor_Device_Prefab = new[] { EngineHost.CreatePrefab("tractor") };
+		player.Move_Ending_Speed = 200f;
+		go.SetActive(true);
+		return player;
+	}
+
+	static cBGM Music(int tracks)
+	{
+		var go = Inactive("BGM");
+		go.AddComponent<AudioSource>();
+		var bgm = go.AddComponent<cBGM>();
+		bgm.Audio_Type = cBasic.AudioType.Music;
+		bgm.Deault_Clip_Data = new cBGM.Clip_Data();
+		bgm.Data_Array = new cBGM.Clip_Data[tracks];
+		for (int i = 0; i < tracks; i++) bgm.Data_Array[i] = new cBGM.Clip_Data { Clip = Clip("bgm" + i) };
+		go.SetActive(true);
+		return bgm;
+	}
+
 	// A sector whose boss marker (cCentor) reaches the border a few steps after the sector comes in, as SpawnSector places it.
 	void BossSector()
 	{
@@ -120,5 +186,49 @@ public class BossTests : GameTest
 		bgm.Play_BGM("a", false);
 		Assert.Equal("a", src.clip.name);
 		Assert.Equal(0.25f * 0.8f * 0.5f, src.volume, 4);
+	}
+
+	[Fact]
+	public void TheEndingWaitsPopsTheWinPanelThenWalksThePlayerToTheCredits()
+	{
+		var border = Round();
+		border.gameObject.AddComponent<Animation>().AddClip(new AnimationClip("ending"), "ending");
+		var ui = PlayUI();
+		var player = Player();
+		var bgm = Music(4);
+		var cover = Inactive("Cover"); cover.AddComponent<Animation>().AddClip(new AnimationClip("cover_close_for_ending"), "cover_close_for_ending"); cover.AddComponent<cCover>(); cover.SetActive(true);
+		var ore = EngineHost.CreatePrefab("ore");
+		var end = Inactive("End");
+		At("sectorLeft", end.transform, -100); At("secotrRight", end.transform, 100);
+		var ending = end.AddComponent<cEnding>();
+		ending.Sector_T = cSector.Sector_Type.end;
+		ending.Wait_Time = 5f;
+		ending.Border_Speed = 150f;
+		end.SetActive(true);
+		EngineHost.Step(110);
+		m_GM.Ore_Pool.Spawn(ore.transform, Vector3.zero, Quaternion.identity);
+		m_GM.Start_Ending();
+		Assert.Same(ending, m_GM.Ending_Sector);
+		Assert.Equal(new Vector3(1100, 0, 0) + border.transform.position, end.transform.position);
+		EngineHost.Step(45);
+		Assert.True(border.Stop);
+		Assert.False(ui.OK_Buton.activeSelf);
+		EngineHost.Step(10);
+		Assert.True(ui.OK_Buton.activeSelf);
+		Assert.Equal(Localization.Get("You_Win"), DalnetraTool.GetChildComponent<UILabel>(ui.gameObject, "Title").text);
+		Assert.False(m_GM.Ore_Pool.transform.GetChild(0).gameObject.activeSelf);
+
+		ui.Push_OK();
+		EngineHost.Step(300);
+		Assert.Equal("ending", border.animation.Playing);
+		Assert.Equal("bgm3", bgm.audio.clip.name);
+		Assert.True(Vector2.Distance(player.transform.position, m_GM.GetReadyPos()) <= 10f);
+
+		EngineHost.Send(border.gameObject, "Play_Ending_Text");
+		EngineHost.Send(border.gameObject, "Play_Ending_Text");
+		Assert.Equal(Localization.Get("Ending_1"), ui.Ending_Text.text);
+		EngineHost.Send(border.gameObject, "Load_Menu");
+		Assert.True(cover.activeSelf);
+		Assert.Equal("cover_close_for_ending", cover.GetComponent<Animation>().Playing);
 	}
 }
