@@ -231,4 +231,63 @@ public class BossTests : GameTest
 		Assert.True(cover.activeSelf);
 		Assert.Equal("cover_close_for_ending", cover.GetComponent<Animation>().Playing);
 	}
+
+	// A Bezier rail as the scene holds it: a cBezier_Curve_Maker over cBezier_Point children, each with its C1 / C2 handles.
+	static cBezier_Curve_Maker Rail(string name, Transform parent, params Vector2[] points)
+	{
+		var go = At(name, parent, 0);
+		var pts = new GameObject[points.Length];
+		for (int i = 0; i < points.Length; i++)
+		{
+			pts[i] = At("p" + i, go.transform, points[i].x, points[i].y);
+			At("C1", pts[i].transform, -20); At("C2", pts[i].transform, 20);
+			pts[i].AddComponent<cBezier_Point>();
+		}
+		go.SetActive(false);
+		var maker = go.AddComponent<cBezier_Curve_Maker>();
+		maker.Point = pts;
+		go.SetActive(true);
+		return maker;
+	}
+
+	[Fact]
+	public void TheWormCrawlsInWithItsSegmentsAndIsHurtOnlyWithItsEyeOpen()
+	{
+		Round();
+		var ui = PlayUI();
+		var path = new GameObject("worm_path");
+		At("spawn_pos", path.transform, 500, 0);
+		Rail("trace", path.transform, new Vector2(300, 0), new Vector2(0, 100), new Vector2(-300, 0));
+		var prefab = EngineHost.CreatePrefab("worm");
+		foreach (var t in new[] { typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource) }) prefab.AddComponent(t);
+		prefab.GetComponent<Rigidbody2D>().gravityScale = 0f;
+		At("sprite", prefab.transform, 0);
+		var worm = prefab.AddComponent<cWorm>();
+		worm.Hit_Renderer = new SpriteRenderer[0];
+		worm.Body_Prefab = new Transform[6];
+		for (int i = 0; i < 6; i++)
+		{
+			var body = EngineHost.CreatePrefab("body" + i);
+			body.AddComponent<Rigidbody2D>().gravityScale = 0f; body.AddComponent<SpriteRenderer>();
+			worm.Body_Prefab[i] = body.transform;
+		}
+		worm.Body_Gap = new[] { 3, 3, 3, 3, 3, 3 }; worm.Post_List_Length = 20; worm.Move_Speed = 500f; worm.Max_HP = 10; worm.Anger_Point = 5;
+		Spawner<cWorm_Spawner>(s => s.Worm_Prefab = prefab.transform).SpawnEnemyRandom();
+		var head = Enemy_Pool.GetComponentInChildren<cWorm>();
+		Assert.Equal("THE PARASITE", ui.Boss_Name.text);
+		Assert.True(ui.Boss_Health.gameObject.activeSelf);
+
+		Assert.False(head.Hit(3));
+		Assert.Equal(10, head.HP);
+		EngineHost.Step(30);
+		Assert.True(Vector3.Distance(new Vector3(300, 0, 0), head.transform.position) < 7f);
+		var tail = Enemy_Pool.transform.GetChild(6);
+		Assert.Equal("body5(Clone)", tail.name);
+		Assert.True(tail.position.x < 500f && tail.position.x > 300f);
+		EngineHost.Step(151);
+		Assert.Equal(1f, ui.Boss_Health.value, 2);
+		Assert.False(head.Hit(3));
+		Assert.Equal(7, head.HP);
+		Assert.Equal(0.7f, ui.Boss_Health.value, 4);
+	}
 }
