@@ -1,0 +1,293 @@
+using UnityEngine;
+using Xunit;
+
+public class BossTests : GameTest
+{
+	static AudioClip Clip(string name) { return new AudioClip(name, 1f); }
+
+	static GameObject At(string name, Transform parent, float x, float y = 0f)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = new Vector3(x, y, 0f);
+		return go;
+	}
+
+	// The play scene's part the bosses lean on: the manager, its pools, the border and a sector holding the boss marker.
+	cWB_GM m_GM;
+	PathologicalGames.SpawnPool Enemy_Pool { get { return m_GM.Enemy_Pool; } }
+
+	cBorder Round()
+	{
+		m_GM = GameManager();
+		var pools = Inactive("Pool");
+		foreach (var name in new[] { "Bullet_Pool", "Enemy_Pool", "Man_Pool", "Ore_Pool", "Effect_Pool", "Mis_Pool", "Sound_Pool" })
+			Child<PathologicalGames.SpawnPool>(pools, name);
+		pools.AddComponent<cPool>();
+		pools.SetActive(true);
+		var bgo = Inactive("Border");
+		var t = bgo.transform;
+		At("Spwan_Trans", t, 1000); At("readyPos", t, -300); At("startPos", t, -700);
+		At("trash_left", t, -1000); At("trash_right", t, 1000); At("trash_up", t, 0, 700); At("trash_down", t, 0, -700);
+		At("border_left", t, -600); At("border_right", t, 600); At("border_top", t, 0, 400); At("border_down", t, 0, -400);
+		var border = bgo.AddComponent<cBorder>();
+		bgo.SetActive(true);
+		return border;
+	}
+
+	// The play UI with the named parts its Awake looks up (no ability button, no tutorial).
+	cPlayUI PlayUI()
+	{
+		m_GM.PlayerData.AbilityIndex = -1;
+		m_GM.PlayerData.FirstTimePlay = false;
+		var go = Inactive("UI");
+		Child<Camera>(go, "UICamera");
+		var move = At("Move_Button", go.transform, 0); move.AddComponent<UIEventListener>(); At("stick", move.transform, 0);
+		At("Right_Button", go.transform, 0).AddComponent<UIEventListener>();
+		foreach (var n in new[] { "Panel_Pause", "Ability_Button_Pos", "PC_Ability_Pos", "control", "right_finger", "move_finger", "ab_finger", "crosshair" })
+			At(n, go.transform, 0);
+		var death = At("Panel_Death", go.transform, 0); death.AddComponent<Animation>();
+		At("Button_Menu", death.transform, 0); At("Button_Retry", death.transform, 0); Child<UILabel>(death, "Title");
+		foreach (var n in new[] { "Score", "ore_num", "Time", "Amp", "DeathScore_Num", "DeathScore_NR", "DeathOre_Num", "DeathOre_NR", "DeathTime_Num", "DeathTime_NR",
+			"DeathAmp_Num", "DeathAmp_NR", "DeathKill_Num", "DeathKill_NR", "spend", "boss_name", "Tutorial_Text" })
+			Child<UILabel>(go, n);
+		Child<UILabel>(go, "Ending_Text").gameObject.AddComponent<Animation>();
+		Child<UISlider>(go, "Boss_Health");
+		Child<UIButton>(go, "FB_Button_Death"); Child<UIButton>(go, "TT_Button_Death");
+		var ui = go.AddComponent<cPlayUI>();
+		ui.Adjust_UI = new Transform[0];
+		ui.OK_Buton = At("OK", go.transform, 0);
+		ui.OK_Buton.SetActive(false);
+		go.SetActive(true);
+		return ui;
+	}
+
+	// The helicopter with the named parts its Awake looks up and one-level weapon prefabs; the health bar it reports to.
+	cPlayer Player()
+	{
+		var hp = Inactive("Health");
+		hp.AddComponent<cHealth>().Unit_Preab = EngineHost.CreatePrefab("unit");
+		hp.GetComponent<cHealth>().Unit_Preab.AddComponent<UISprite>();
+		Child<UISprite>(hp, "sprite");
+		hp.SetActive(true);
+		var go = Inactive("Player");
+		go.AddComponent<Rigidbody2D>();
+		Child<ParticleSystem>(go, "down_flame"); Child<ParticleSystem>(go, "engine_effect"); Child<SpriteRenderer>(go, "dir_sprite");
+		foreach (var n in new[] { "body", "tail_rotor", "tail_rotor_base", "weapon_point", "dir", "TB_point" }) At(n, go.transform, 0);
+		var rotor = At("rotor", go.transform, 0);
+		rotor.AddComponent<AudioSource>();
+		foreach (var n in new[] { "sprite", "left", "right" }) At(n, rotor.transform, 0);
+		var r = rotor.AddComponent<cMainRotor>();
+		r.Min_Rotor_Speed = 0f; r.Normal_Rotor_Speed = 10f; r.Max_Rotor_Speed = 20f; r.Max_Rotate_Accelerate = 50f;
+		var player = go.AddComponent<cPlayer>();
+		player.WeaponPrefab = new[] { EngineHost.CreatePrefab("gun") };
+		player.Rear_Gun_Prefab = new[] { EngineHost.CreatePrefab("rear") };
+		player.Tractor_Device_Prefab = new[] { EngineHost.CreatePrefab("tractor") };
+		player.Move_Ending_Speed = 200f;
+		go.SetActive(true);
+		return player;
+	}
+
+	static cBGM Music(int tracks)
+	{
+		var go = Inactive("BGM");
+		go.AddComponent<AudioSource>();
+		var bgm = go.AddComponent<cBGM>();
+		bgm.Audio_Type = cBasic.AudioType.Music;
+		bgm.Deault_Clip_Data = new cBGM.Clip_Data();
+		bgm.Data_Array = new cBGM.Clip_Data[tracks];
+		for (int i = 0; i < tracks; i++) bgm.Data_Array[i] = new cBGM.Clip_Data { Clip = Clip("bgm" + i) };
+		go.SetActive(true);
+		return bgm;
+	}
+
+	// A sector whose boss marker (cCentor) reaches the border a few steps after the sector comes in, as SpawnSector places it.
+	void BossSector()
+	{
+		var go = Inactive("Sector");
+		At("sectorLeft", go.transform, -100); At("secotrRight", go.transform, 3000);
+		At("centor", go.transform, -1090).AddComponent<cCentor>();
+		var sector = go.AddComponent<cSector>();
+		sector.Difficulty_Weight = new[] { 1, 1, 1, 1, 1, 1 };
+		go.SetActive(true);
+		m_GM.SpawnSector();
+	}
+
+	// A spawner in the scene with its boss prefab.
+	static T Spawner<T>(System.Action<T> setPrefab) where T : cSpawner
+	{
+		var go = Inactive(typeof(T).Name);
+		setPrefab(go.AddComponent<T>());
+		go.SetActive(true);
+		return go.GetComponent<T>();
+	}
+
+	[Fact]
+	public void TheBossMarkerStartsTheBossesOneAfterAnother()
+	{
+		var border = Round();
+		At("spawn_pos", new GameObject("worm_path").transform, 50, 60);
+		At("liberty_spawn_pos", null, -70, 80);
+		Spawner<cSlingerSpawner>(s => s.Slinger_Prefab = EngineHost.CreatePrefab("slinger").transform);
+		Spawner<cWorm_Spawner>(s => s.Worm_Prefab = EngineHost.CreatePrefab("worm").transform);
+		Spawner<cLiberty_Spawner>(s => s.Liberty_Prefab = EngineHost.CreatePrefab("liberty").transform);
+		BossSector();
+		EngineHost.Step(4);
+		Assert.Equal(0, Enemy_Pool.transform.childCount);
+		EngineHost.Step(4);
+		Assert.True(border.Stop);
+		Assert.Equal(Vector3.zero, border.transform.position);
+		Assert.Equal(new[] { "slinger(Clone)" }, System.Array.ConvertAll(Enemy_Pool.GetComponentsInChildren<Transform>(), x => x.name)[1..]);
+		m_GM.Start_Boss();
+		m_GM.Start_Boss();
+		var spawned = new System.Collections.Generic.List<Transform>();
+		foreach (Transform x in Enemy_Pool.transform) spawned.Add(x);
+		Assert.Equal(new Vector3(800, 0, 0), spawned[0].position);
+		Assert.Equal(new Vector3(50, 60, 0), spawned[1].position);
+		Assert.Equal(new Vector3(-70, 80, 0), spawned[2].position);
+		Assert.Equal("worm", spawned[1].name.Substring(0, 4));
+		Assert.Equal("liberty", spawned[2].name.Substring(0, 7));
+	}
+
+	[Fact]
+	public void MusicPlaysRandomTracksFollowsTheVolumeAndFadesToTheBossTrack()
+	{
+		var gm = GameManager();
+		gm.MusicVolume = 0.5f;
+		var go = Inactive("BGM", gm.transform);
+		var src = go.AddComponent<AudioSource>();
+		src.volume = 0.8f;
+		var bgm = go.AddComponent<cBGM>();
+		bgm.Audio_Type = cBasic.AudioType.Music;
+		bgm.Dwell_Time = 0.1f;
+		bgm.Deault_Clip_Data = new cBGM.Clip_Data();
+		bgm.Data_Array = new[] { new cBGM.Clip_Data { Clip = Clip("a") }, new cBGM.Clip_Data { Clip = Clip("b"), Volume = 1f } };
+		go.SetActive(true);
+		EngineHost.LoadLevel("Play");
+		Assert.Same(bgm, cBGM.Instance);
+		EngineHost.Step(6);
+		Assert.True(cBGM.IsPlaying);
+		Assert.False(src.loop);
+		float clipVolume = src.clip.name == "b" ? 1f : 0.5f;
+		Assert.Equal(0.5f * 0.8f * clipVolume, src.volume, 4);
+		gm.MusicVolume = 0.25f;
+		Assert.Equal(0.25f * 0.8f * clipVolume, src.volume, 4);
+
+		bgm.Fade_Out_To(1, 1f);
+		EngineHost.Step(25);
+		Assert.Equal(0.25f * 0.8f * clipVolume * 0.5f, src.volume, 2);
+		EngineHost.Step(30);
+		Assert.Equal("b", src.clip.name);
+		Assert.True(src.loop && cBGM.IsPlaying);
+
+		bgm.Stop_BGM();
+		EngineHost.Step(10);
+		Assert.False(cBGM.IsPlaying);
+		bgm.Play_BGM("a", false);
+		Assert.Equal("a", src.clip.name);
+		Assert.Equal(0.25f * 0.8f * 0.5f, src.volume, 4);
+	}
+
+	[Fact]
+	public void TheEndingWaitsPopsTheWinPanelThenWalksThePlayerToTheCredits()
+	{
+		var border = Round();
+		border.gameObject.AddComponent<Animation>().AddClip(new AnimationClip("ending"), "ending");
+		var ui = PlayUI();
+		var player = Player();
+		var bgm = Music(4);
+		var cover = Inactive("Cover"); cover.AddComponent<Animation>().AddClip(new AnimationClip("cover_close_for_ending"), "cover_close_for_ending"); cover.AddComponent<cCover>(); cover.SetActive(true);
+		var ore = EngineHost.CreatePrefab("ore");
+		var end = Inactive("End");
+		At("sectorLeft", end.transform, -100); At("secotrRight", end.transform, 100);
+		var ending = end.AddComponent<cEnding>();
+		ending.Sector_T = cSector.Sector_Type.end;
+		ending.Wait_Time = 5f;
+		ending.Border_Speed = 150f;
+		end.SetActive(true);
+		EngineHost.Step(110);
+		m_GM.Ore_Pool.Spawn(ore.transform, Vector3.zero, Quaternion.identity);
+		m_GM.Start_Ending();
+		Assert.Same(ending, m_GM.Ending_Sector);
+		Assert.Equal(new Vector3(1100, 0, 0) + border.transform.position, end.transform.position);
+		EngineHost.Step(45);
+		Assert.True(border.Stop);
+		Assert.False(ui.OK_Buton.activeSelf);
+		EngineHost.Step(10);
+		Assert.True(ui.OK_Buton.activeSelf);
+		Assert.Equal(Localization.Get("You_Win"), DalnetraTool.GetChildComponent<UILabel>(ui.gameObject, "Title").text);
+		Assert.False(m_GM.Ore_Pool.transform.GetChild(0).gameObject.activeSelf);
+
+		ui.Push_OK();
+		EngineHost.Step(300);
+		Assert.Equal("ending", border.animation.Playing);
+		Assert.Equal("bgm3", bgm.audio.clip.name);
+		Assert.True(Vector2.Distance(player.transform.position, m_GM.GetReadyPos()) <= 10f);
+
+		EngineHost.Send(border.gameObject, "Play_Ending_Text");
+		EngineHost.Send(border.gameObject, "Play_Ending_Text");
+		Assert.Equal(Localization.Get("Ending_1"), ui.Ending_Text.text);
+		EngineHost.Send(border.gameObject, "Load_Menu");
+		Assert.True(cover.activeSelf);
+		Assert.Equal("cover_close_for_ending", cover.GetComponent<Animation>().Playing);
+	}
+
+	// A Bezier rail as the scene holds it: a cBezier_Curve_Maker over cBezier_Point children, each with its C1 / C2 handles.
+	static cBezier_Curve_Maker Rail(string name, Transform parent, params Vector2[] points)
+	{
+		var go = At(name, parent, 0);
+		var pts = new GameObject[points.Length];
+		for (int i = 0; i < points.Length; i++)
+		{
+			pts[i] = At("p" + i, go.transform, points[i].x, points[i].y);
+			At("C1", pts[i].transform, -20); At("C2", pts[i].transform, 20);
+			pts[i].AddComponent<cBezier_Point>();
+		}
+		go.SetActive(false);
+		var maker = go.AddComponent<cBezier_Curve_Maker>();
+		maker.Point = pts;
+		go.SetActive(true);
+		return maker;
+	}
+
+	[Fact]
+	public void TheWormCrawlsInWithItsSegmentsAndIsHurtOnlyWithItsEyeOpen()
+	{
+		Round();
+		var ui = PlayUI();
+		var path = new GameObject("worm_path");
+		At("spawn_pos", path.transform, 500, 0);
+		Rail("trace", path.transform, new Vector2(300, 0), new Vector2(0, 100), new Vector2(-300, 0));
+		var prefab = EngineHost.CreatePrefab("worm");
+		foreach (var t in new[] { typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource) }) prefab.AddComponent(t);
+		prefab.GetComponent<Rigidbody2D>().gravityScale = 0f;
+		At("sprite", prefab.transform, 0);
+		var worm = prefab.AddComponent<cWorm>();
+		worm.Hit_Renderer = new SpriteRenderer[0];
+		worm.Body_Prefab = new Transform[6];
+		for (int i = 0; i < 6; i++)
+		{
+			var body = EngineHost.CreatePrefab("body" + i);
+			body.AddComponent<Rigidbody2D>().gravityScale = 0f; body.AddComponent<SpriteRenderer>();
+			worm.Body_Prefab[i] = body.transform;
+		}
+		worm.Body_Gap = new[] { 3, 3, 3, 3, 3, 3 }; worm.Post_List_Length = 20; worm.Move_Speed = 500f; worm.Max_HP = 10; worm.Anger_Point = 5;
+		Spawner<cWorm_Spawner>(s => s.Worm_Prefab = prefab.transform).SpawnEnemyRandom();
+		var head = Enemy_Pool.GetComponentInChildren<cWorm>();
+		Assert.Equal("THE PARASITE", ui.Boss_Name.text);
+		Assert.True(ui.Boss_Health.gameObject.activeSelf);
+
+		Assert.False(head.Hit(3));
+		Assert.Equal(10, head.HP);
+		EngineHost.Step(30);
+		Assert.True(Vector3.Distance(new Vector3(300, 0, 0), head.transform.position) < 7f);
+		var tail = Enemy_Pool.transform.GetChild(6);
+		Assert.Equal("body5(Clone)", tail.name);
+		Assert.True(tail.position.x < 500f && tail.position.x > 300f);
+		EngineHost.Step(151);
+		Assert.Equal(1f, ui.Boss_Health.value, 2);
+		Assert.False(head.Hit(3));
+		Assert.Equal(7, head.HP);
+		Assert.Equal(0.7f, ui.Boss_Health.value, 4);
+	}
+}
