@@ -219,27 +219,28 @@ public class PoolTests : GameTest
 	[Fact]
 	public void DespawnAndTurningTheFlagOffReleaseTheFreeze()
 	{
+		int sys = cBasicGameSetting.System_Freeze_Flag;
 		var pool = Pool("Bullet_Pool");
 		var prefab = BulletPrefab(0f);
-		prefab.Freeze_Flag = cWB_GM.Ability_Freeze;
+		prefab.Freeze_Flag = sys | cWB_GM.Ability_Freeze;
 		prefab.EffectPhysics = true;
 		prefab.gameObject.AddComponent<Rigidbody2D>().gravityScale = 0f;
 		var a = pool.Spawn(prefab.transform, Vector3.zero, Quaternion.identity).GetComponent<cBullet>();
 		var b = pool.Spawn(prefab.transform, Vector3.zero, Quaternion.identity).GetComponent<cBullet>();
 		a.rigidbody2D.velocity = new Vector2(0, 8);
 
-		cBasic.FreezeSomething(cWB_GM.Ability_Freeze, true);
+		cBasic.FreezeSomething(sys, true);
 		Assert.True(a.IsFrozen && b.IsFrozen);
 		a.Base_Despawn();
 		Assert.False(a.IsFrozen);
 		Assert.False(a.rigidbody2D.isKinematic);
 		Assert.Equal(new Vector2(0, 8), a.rigidbody2D.velocity);
 
-		b.OnOff_Freeze_Flag(cWB_GM.Ability_Freeze, false);
+		b.OnOff_Freeze_Flag(sys, false);
 		Assert.False(b.IsFrozen);
 		Assert.False(b.rigidbody2D.isKinematic);
-		cBasic.FreezeSomething(cWB_GM.Ability_Freeze, false);
-		cBasic.FreezeSomething(cWB_GM.Ability_Freeze, true);
+		cBasic.FreezeSomething(sys, false);
+		cBasic.FreezeSomething(sys, true);
 		Assert.False(b.IsFrozen);
 	}
 
@@ -319,7 +320,10 @@ public class PoolTests : GameTest
 		Assert.Same(original, r.sharedMaterial);
 
 		basic.Material_Flash();
+		cBasic.All_Pause(true);             // a paused object's flash waits
+		EngineHost.Step(5);
 		Assert.Same(basic.Flash_Material, r.sharedMaterial);
+		cBasic.All_Pause(false);
 		EngineHost.Step(5);
 		Assert.Same(original, r.sharedMaterial);
 	}
