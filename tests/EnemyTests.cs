@@ -1,0 +1,106 @@
+using System.Linq;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+public class EnemyTests : GameTest
+{
+	cWB_GM gm;
+	SpawnPool Enemy_Pool { get { return gm.Enemy_Pool; } }
+
+	// The play scene's part that enemies read: the manager, its pools, the border (rect -640..640 by -360..360,
+	// spawn marker at x 900), the HUD labels and achievement popup, and the drifting number and ore prefabs.
+	void Play()
+	{
+		gm = GameManager();
+		gm.PlayerData.FirstTimePlay = false;
+		gm.PlayerData.AbilityIndex = -1;
+		gm.Drifting_Num_Prefab = EngineHost.CreatePrefab("num").AddComponent<cBMP_Text>().transform;
+		gm.Ore_Prefab = new[] { "ore_s", "ore_m", "ore_l", "heart" }.Select(n => EngineHost.CreatePrefab(n).AddComponent<Rigidbody2D>().transform).ToArray();
+		var pool = Inactive("Pool");
+		foreach (var n in new[] { "Bullet_Pool", "Enemy_Pool", "Man_Pool", "Ore_Pool", "Effect_Pool", "Mis_Pool", "Sound_Pool" }) Child<SpawnPool>(pool, n);
+		pool.AddComponent<cPool>();
+		pool.SetActive(true);
+
+		var border = Inactive("Border");
+		foreach (var m in new[] { ("Spwan_Trans", 900, 0), ("trash_up", 0, 800), ("trash_down", 0, -800), ("trash_left", -1000, 0), ("trash_right", 1500, 0),
+			("border_left", -640, 0), ("border_right", 640, 0), ("border_top", 0, 360), ("border_down", 0, -360), ("readyPos", -300, 0), ("startPos", -900, 0) })
+			Child<Transform>(border, m.Item1).position = new Vector3(m.Item2, m.Item3, 0);
+		border.AddComponent<cBorder>();
+		border.SetActive(true);
+
+		var ui = Inactive("PlayUI");
+		Child<Camera>(ui, "UICamera");
+		Child<Transform>(Child<UIEventListener>(ui, "Move_Button").gameObject, "stick");
+		foreach (var n in new[] { "Panel_Pause", "Ability_Button_Pos", "PC_Ability_Pos", "control", "right_finger", "move_finger", "ab_finger", "crosshair", "Panel_Death" }) Child<Transform>(ui, n);
+		foreach (var n in new[] { "Score", "ore_num", "Time", "Amp", "Tutorial_Text" }) Child<UILabel>(ui, n);
+		Child<UIEventListener>(ui, "Right_Button");
+		Child<UISlider>(ui, "Boss_Health");
+		ui.AddComponent<cPlayUI>().Adjust_UI = new Transform[0];
+		ui.SetActive(true);
+		var hud = Inactive("HUD");
+		Child<UISprite>(hud, "ach_icon");
+		Child<UILabel>(hud, "ach_title");
+		hud.AddComponent<Animation>();
+		hud.AddComponent<cAchievement_HUD>();
+		hud.SetActive(true);
+	}
+
+	static ParticleSystem Effect(string name) { return EngineHost.CreatePrefab(name).AddComponent<ParticleSystem>(); }
+
+	static T Prefab<T>(string name) where T : Component
+	{
+		var go = EngineHost.CreatePrefab(name);
+		go.AddComponent<Rigidbody2D>();
+		go.AddComponent<CircleCollider2D>().radius = 20;
+		var c = go.AddComponent<T>();
+		if (c is cHitable h) h.Hit_Renderer = new[] { go.AddComponent<SpriteRenderer>() };
+		return c;
+	}
+
+	static T Scene<T>(string name, System.Action<GameObject> parts = null) where T : Component
+	{
+		var go = Inactive(name);
+		parts?.Invoke(go);
+		var c = go.AddComponent<T>();
+		go.SetActive(true);
+		return c;
+	}
+
+
+	[Fact]
+	public void FliesComeInALineOfDifficultyPlusTwoWeavingLeftAndDieWithScoreAmpOreAndKill()
+	{
+		Play();
+		var fly = Prefab<cFly>("fly");
+		Child<ParticleSystem>(fly.gameObject, "engine");
+		fly.Max_HP = 2; fly.Score = 100; fly.Amp = 0.5f; fly.Ore = 50;
+		fly.H_Speed = 200; fly.V_Speed = 3; fly.V_Radius = 50; fly.FlyMeat = Effect("meat");
+		var spawner = Scene<cFlySpawner>("FlySpawner", go => { });
+		spawner.Fly_Prefab = new[] { fly.transform };
+		Assert.Same(spawner, gm.Spawner_Dic[cSpawner.SpawnerEnum.fly]);
+
+		EngineHost.Seed(3);
+		spawner.TriggerSpawn(new[] { 0 });
+		EngineHost.Step(40);
+		var flies = Enemy_Pool.GetComponentsInChildren<cFly>();
+		Assert.Equal(2, flies.Length);
+		// A line: the second fly, 13 fixed steps behind, passes the same height the first had,
+		// and the first keeps leading to the left on its sine.
+		var first = flies[0].transform.position;
+		EngineHost.Step(13);
+		Assert.Equal(first.y, flies[1].transform.position.y, 2);
+		Assert.True(flies[0].transform.position.x < first.x - 20 && flies[0].transform.position.x < flies[1].transform.position.x);
+		Assert.NotEqual(first.y, flies[0].transform.position.y);
+
+		Assert.False(flies[0].Hit(1));
+		Assert.True(flies[0].Hit(1));
+		Assert.False(flies[0].gameObject.activeSelf);
+		Assert.Equal(100u, gm.RoundRecord.Score);
+		Assert.Equal("X1.5", gm.PlayerUI.Amp_Label.text);
+		Assert.Equal(1u, gm.RoundRecord.Kill);
+		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.green]);
+		Assert.NotEmpty(gm.Ore_Pool.GetComponentsInChildren<Rigidbody2D>());
+		Assert.Single(gm.Effect_Pool.GetComponentsInChildren<ParticleSystem>());
+	}
+}
