@@ -46,12 +46,23 @@ public class EnemyTests : GameTest
 		hud.SetActive(true);
 	}
 
+	// The player as the enemies read it: its position, registered with the manager (its own wake needs the whole HUD).
+	cPlayer Player(float x, float y)
+	{
+		var go = Inactive("Player");
+		go.transform.position = new Vector3(x, y, 0);
+		go.AddComponent<Rigidbody2D>();
+		var p = go.AddComponent<cPlayer>();
+		gm.SetPlayer(p);
+		return p;
+	}
+
 	static ParticleSystem Effect(string name) { return EngineHost.CreatePrefab(name).AddComponent<ParticleSystem>(); }
 
 	static T Prefab<T>(string name) where T : Component
 	{
 		var go = EngineHost.CreatePrefab(name);
-		go.AddComponent<Rigidbody2D>();
+		go.AddComponent<Rigidbody2D>().isKinematic = true;
 		go.AddComponent<CircleCollider2D>().radius = 20;
 		var c = go.AddComponent<T>();
 		if (c is cHitable h) h.Hit_Renderer = new[] { go.AddComponent<SpriteRenderer>() };
@@ -102,5 +113,34 @@ public class EnemyTests : GameTest
 		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.green]);
 		Assert.NotEmpty(gm.Ore_Pool.GetComponentsInChildren<Rigidbody2D>());
 		Assert.Single(gm.Effect_Pool.GetComponentsInChildren<ParticleSystem>());
+	}
+
+	[Fact]
+	public void GuidedFlyEntersWaitsChargesAtThePlayerAndLeaves()
+	{
+		Play();
+		gm.Border.Stop = true;
+		var player = Player(-200, -150);
+		var fly = Prefab<cGuided_Fly>("guided");
+		Child<cBasic>(fly.gameObject, "base");
+		fly.Max_HP = 1; fly.Charge_Speed = 600; fly.Wait_Time = 0.3f; fly.Act_Time = 2; fly.Turn_Speed = 5;
+		var spawner = Scene<cGuided_Spawner>("GuidedSpawner");
+		spawner.Guided_Prefab = fly.transform;
+		gm.Spawner_Dic[cSpawner.SpawnerEnum.guided].TriggerSpawn();
+		EngineHost.Step(2);
+		var t = Enemy_Pool.GetComponentInChildren<cGuided_Fly>().transform;
+		Assert.InRange(Mathf.Abs(t.position.x), 780, 800);
+
+		EngineHost.Step(22);
+		var entered = t.position;
+		Assert.InRange(Mathf.Abs(entered.x), 540, 570);
+		EngineHost.Step(5);
+		Assert.Equal(entered, t.position);
+
+		float nearest = float.MaxValue;
+		for (int i = 0; i < 100; i++) { EngineHost.Step(); nearest = Mathf.Min(nearest, Vector2.Distance(t.position, player.transform.position)); }
+		Assert.True(nearest <= 15);
+		EngineHost.Step(100);
+		Assert.True(((Vector2)t.position).magnitude > 900);
 	}
 }
