@@ -143,4 +143,42 @@ public class EnemyTests : GameTest
 		EngineHost.Step(100);
 		Assert.True(((Vector2)t.position).magnitude > 900);
 	}
+
+	[Fact]
+	public void LavaVentFiresFansAtThePlayerAndIsHurtOnlyWhileOpen()
+	{
+		Play();
+		Player(0, 300);
+		var lava = Prefab<cLava>("lava");
+		lava.gameObject.AddComponent<Animator>();
+		lava.gameObject.AddComponent<AudioSource>();
+		lava.Max_HP = 2; lava.Head_Num = 3; lava.Spread_Angle = 60; lava.Bullet_Speed = 500; lava.RPS = 10;
+		lava.Min_Attack_Time = lava.Max_Attack_Time = 1; lava.Attack_Times = 2; lava.Exp_Prefab = Effect("exp");
+		lava.Bullet_Prefab = EngineHost.CreatePrefab("fire_ball").AddComponent<Rigidbody2D>().transform;
+		var vent = Enemy_Pool.Spawn(lava.transform, Vector3.zero, Quaternion.identity).GetComponent<cLava>();
+
+		EngineHost.Step(20);
+		Assert.Empty(gm.Bullet_Pool.GetComponentsInChildren<Rigidbody2D>());
+		Assert.False(vent.Hit(5));
+		Assert.Equal(2, vent.HP);
+
+		vent.Open = true;
+		EngineHost.Step(60);
+		var balls = gm.Bullet_Pool.GetComponentsInChildren<Rigidbody2D>();
+		Assert.Equal(6, balls.Length);
+		Assert.Equal(new Vector2(0, 500), balls[1].velocity, new V2(5));
+		Assert.Equal(new Vector2(250, 433), balls[0].velocity, new V2(5));
+		Assert.False(vent.Hit(1));
+		Assert.True(vent.Hit(1));
+		Assert.False(vent.gameObject.activeSelf);
+		Assert.Single(gm.Effect_Pool.GetComponentsInChildren<ParticleSystem>());
+	}
+}
+
+class V2 : System.Collections.Generic.IEqualityComparer<Vector2>
+{
+	readonly float tol;
+	public V2(float tolerance) { tol = tolerance; }
+	public bool Equals(Vector2 a, Vector2 b) { return (a - b).magnitude <= tol; }
+	public int GetHashCode(Vector2 v) { return 0; }
 }
