@@ -173,6 +173,33 @@ public class EnemyTests : GameTest
 		Assert.False(vent.gameObject.activeSelf);
 		Assert.Single(gm.Effect_Pool.GetComponentsInChildren<ParticleSystem>());
 	}
+
+	[Fact]
+	public void PushBeamWavePushesTheBodiesItTouchesAndDropsAHeartOnDeath()
+	{
+		Play();
+		EngineHost.SetLayer(8, "enemy"); EngineHost.SetLayer(9, "player");
+		EngineHost.SetLayerCollision(8, 9, true);
+		var beam = Prefab<cPush_Beam>("push_beam");
+		beam.Max_HP = 1; beam.HeartChance = 1; beam.Score = 10; beam.Exp_Prefab = Effect("exp");
+		var wave = Child<BoxCollider2D>(beam.gameObject, "wave");
+		wave.isTrigger = true; wave.size = new Vector2(100, 400); wave.offset = new Vector2(0, 200);
+		wave.gameObject.layer = 8;
+		wave.gameObject.AddComponent<AudioSource>();
+		Child<SpriteRenderer>(wave.gameObject, "sprite");
+		wave.gameObject.AddComponent<cPush_Beam_Wave>().Push_Force = 1000;
+
+		var body = Scene<Rigidbody2D>("Body", go => { go.layer = 9; go.transform.position = new Vector3(0, 300, 0); go.AddComponent<CircleCollider2D>().radius = 10; });
+		body.gravityScale = 0;
+		var spawned = Enemy_Pool.Spawn(beam.transform, Vector3.zero, Quaternion.identity).GetComponent<cPush_Beam>();
+		EngineHost.Step(5);
+		Assert.True(body.velocity.y > 0 && body.velocity.x == 0);
+
+		Assert.True(spawned.Hit(1));
+		Assert.Single(gm.Ore_Pool.GetComponentsInChildren<Rigidbody2D>(), r => r.name.StartsWith("heart"));
+		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.push_beam]);
+		Assert.Equal(10u, gm.RoundRecord.Score);
+	}
 }
 
 class V2 : System.Collections.Generic.IEqualityComparer<Vector2>
