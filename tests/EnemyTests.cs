@@ -200,6 +200,25 @@ public class EnemyTests : GameTest
 		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.push_beam]);
 		Assert.Equal(10u, gm.RoundRecord.Score);
 	}
+
+	[Fact]
+	public void BlockSpinsByDifficultyAndItsSectorResetsIt()
+	{
+		Play();
+		var block = Scene<cBlock>("Block", go => { go.AddComponent<Rigidbody2D>().isKinematic = true; go.transform.rotation = Quaternion.Euler(0, 0, 10); });
+		block.Max_Spin_Speed = 90;
+		EngineHost.Seed(2);
+		block.FixObjInit();
+		EngineHost.Step(10);
+		Assert.Equal(10, block.rigidbody2D.rotation, 3);
+
+		gm.Add_Time(50);
+		Assert.Equal(1, gm.Difficulty);
+		EngineHost.Step(10);
+		Assert.Equal(18, Mathf.Abs(Mathf.DeltaAngle(10, block.rigidbody2D.rotation)), 3);
+		block.FixObjInit();
+		Assert.Equal(10, block.transform.eulerAngles.z, 3);
+	}
 }
 
 class V2 : System.Collections.Generic.IEqualityComparer<Vector2>
