@@ -1,0 +1,230 @@
+using System.Linq;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+public class EnemyTests : GameTest
+{
+	cWB_GM gm;
+	SpawnPool Enemy_Pool { get { return gm.Enemy_Pool; } }
+
+	// The play scene's part that enemies read: the manager, its pools, the border (rect -640..640 by -360..360,
+	// spawn marker at x 900), the HUD labels and achievement popup, and the drifting number and ore prefabs.
+	void Play()
+	{
+		gm = GameManager();
+		gm.PlayerData.FirstTimePlay = false;
+		gm.PlayerData.AbilityIndex = -1;
+		gm.Drifting_Num_Prefab = EngineHost.CreatePrefab("num").AddComponent<cBMP_Text>().transform;
+		gm.Ore_Prefab = new[] { "ore_s", "ore_m", "ore_l", "heart" }.Select(n => EngineHost.CreatePrefab(n).AddComponent<Rigidbody2D>().transform).ToArray();
+		var pool = Inactive("Pool");
+		foreach (var n in new[] { "Bullet_Pool", "Enemy_Pool", "Man_Pool", "Ore_Pool", "Effect_Pool", "Mis_Pool", "Sound_Pool" }) Child<SpawnPool>(pool, n);
+		pool.AddComponent<cPool>();
+		pool.SetActive(true);
+
+		var border = Inactive("Border");
+		foreach (var m in new[] { ("Spwan_Trans", 900, 0), ("trash_up", 0, 800), ("trash_down", 0, -800), ("trash_left", -1000, 0), ("trash_right", 1500, 0),
+			("border_left", -640, 0), ("border_right", 640, 0), ("border_top", 0, 360), ("border_down", 0, -360), ("readyPos", -300, 0), ("startPos", -900, 0) })
+			Child<Transform>(border, m.Item1).position = new Vector3(m.Item2, m.Item3, 0);
+		border.AddComponent<cBorder>();
+		border.SetActive(true);
+
+		var ui = Inactive("PlayUI");
+		Child<Camera>(ui, "UICamera");
+		Child<Transform>(Child<UIEventListener>(ui, "Move_Button").gameObject, "stick");
+		foreach (var n in new[] { "Panel_Pause", "Ability_Button_Pos", "PC_Ability_Pos", "control", "right_finger", "move_finger", "ab_finger", "crosshair", "Panel_Death" }) Child<Transform>(ui, n);
+		foreach (var n in new[] { "Score", "ore_num", "Time", "Amp", "Tutorial_Text" }) Child<UILabel>(ui, n);
+		Child<UIEventListener>(ui, "Right_Button");
+		Child<UISlider>(ui, "Boss_Health");
+		ui.AddComponent<cPlayUI>().Adjust_UI = new Transform[0];
+		ui.SetActive(true);
+		var hud = Inactive("HUD");
+		Child<UISprite>(hud, "ach_icon");
+		Child<UILabel>(hud, "ach_title");
+		hud.AddComponent<Animation>();
+		hud.AddComponent<cAchievement_HUD>();
+		hud.SetActive(true);
+	}
+
+	// The player as the enemies read it: its position, registered with the manager (its own wake needs the whole HUD).
+	cPlayer Player(float x, float y)
+	{
+		var go = Inactive("Player");
+		go.transform.position = new Vector3(x, y, 0);
+		go.AddComponent<Rigidbody2D>();
+		var p = go.AddComponent<cPlayer>();
+		gm.SetPlayer(p);
+		return p;
+	}
+
+	static ParticleSystem Effect(string name) { return EngineHost.CreatePrefab(name).AddComponent<ParticleSystem>(); }
+
+	static T Prefab<T>(string name) where T : Component
+	{
+		var go = EngineHost.CreatePrefab(name);
+		go.AddComponent<Rigidbody2D>().isKinematic = true;
+		go.AddComponent<CircleCollider2D>().radius = 20;
+		var c = go.AddComponent<T>();
+		if (c is cHitable h) h.Hit_Renderer = new[] { go.AddComponent<SpriteRenderer>() };
+		return c;
+	}
+
+	static T Scene<T>(string name, System.Action<GameObject> parts = null) where T : Component
+	{
+		var go = Inactive(name);
+		parts?.Invoke(go);
+		var c = go.AddComponent<T>();
+		go.SetActive(true);
+		return c;
+	}
+
+
+	[Fact]
+	public void FliesComeInALineOfDifficultyPlusTwoWeavingLeftAndDieWithScoreAmpOreAndKill()
+	{
+		Play();
+		var fly = Prefab<cFly>("fly");
+		Child<ParticleSystem>(fly.gameObject, "engine");
+		fly.Max_HP = 2; fly.Score = 100; fly.Amp = 0.5f; fly.Ore = 50;
+		fly.H_Speed = 200; fly.V_Speed = 3; fly.V_Radius = 50; fly.FlyMeat = Effect("meat");
+		var spawner = Scene<cFlySpawner>("FlySpawner", go => { });
+		spawner.Fly_Prefab = new[] { fly.transform };
+		Assert.Same(spawner, gm.Spawner_Dic[cSpawner.SpawnerEnum.fly]);
+
+		EngineHost.Seed(3);
+		spawner.TriggerSpawn(new[] { 0 });
+		EngineHost.Step(40);
+		var flies = Enemy_Pool.GetComponentsInChildren<cFly>();
+		Assert.Equal(2, flies.Length);
+		// A line: the second fly, 13 fixed steps behind, passes the same height the first had,
+		// and the first keeps leading to the left on its sine.
+		var first = flies[0].transform.position;
+		EngineHost.Step(13);
+		Assert.Equal(first.y, flies[1].transform.position.y, 2);
+		Assert.True(flies[0].transform.position.x < first.x - 20 && flies[0].transform.position.x < flies[1].transform.position.x);
+		Assert.NotEqual(first.y, flies[0].transform.position.y);
+
+		Assert.False(flies[0].Hit(1));
+		Assert.True(flies[0].Hit(1));
+		Assert.False(flies[0].gameObject.activeSelf);
+		Assert.Equal(100u, gm.RoundRecord.Score);
+		Assert.Equal("X1.5", gm.PlayerUI.Amp_Label.text);
+		Assert.Equal(1u, gm.RoundRecord.Kill);
+		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.green]);
+		Assert.NotEmpty(gm.Ore_Pool.GetComponentsInChildren<Rigidbody2D>());
+		Assert.Single(gm.Effect_Pool.GetComponentsInChildren<ParticleSystem>());
+	}
+
+	[Fact]
+	public void GuidedFlyEntersWaitsChargesAtThePlayerAndLeaves()
+	{
+		Play();
+		gm.Border.Stop = true;
+		var player = Player(-200, -150);
+		var fly = Prefab<cGuided_Fly>("guided");
+		Child<cBasic>(fly.gameObject, "base");
+		fly.Max_HP = 1; fly.Charge_Speed = 600; fly.Wait_Time = 0.3f; fly.Act_Time = 2; fly.Turn_Speed = 5;
+		var spawner = Scene<cGuided_Spawner>("GuidedSpawner");
+		spawner.Guided_Prefab = fly.transform;
+		gm.Spawner_Dic[cSpawner.SpawnerEnum.guided].TriggerSpawn();
+		EngineHost.Step(2);
+		var t = Enemy_Pool.GetComponentInChildren<cGuided_Fly>().transform;
+		Assert.InRange(Mathf.Abs(t.position.x), 780, 800);
+
+		EngineHost.Step(22);
+		var entered = t.position;
+		Assert.InRange(Mathf.Abs(entered.x), 540, 570);
+		EngineHost.Step(5);
+		Assert.Equal(entered, t.position);
+
+		float nearest = float.MaxValue;
+		for (int i = 0; i < 100; i++) { EngineHost.Step(); nearest = Mathf.Min(nearest, Vector2.Distance(t.position, player.transform.position)); }
+		Assert.True(nearest <= 15);
+		EngineHost.Step(100);
+		Assert.True(((Vector2)t.position).magnitude > 900);
+	}
+
+	[Fact]
+	public void LavaVentFiresFansAtThePlayerAndIsHurtOnlyWhileOpen()
+	{
+		Play();
+		Player(0, 300);
+		var lava = Prefab<cLava>("lava");
+		lava.gameObject.AddComponent<Animator>();
+		lava.gameObject.AddComponent<AudioSource>();
+		lava.Max_HP = 2; lava.Head_Num = 3; lava.Spread_Angle = 60; lava.Bullet_Speed = 500; lava.RPS = 10;
+		lava.Min_Attack_Time = lava.Max_Attack_Time = 1; lava.Attack_Times = 2; lava.Exp_Prefab = Effect("exp");
+		lava.Bullet_Prefab = EngineHost.CreatePrefab("fire_ball").AddComponent<Rigidbody2D>().transform;
+		var vent = Enemy_Pool.Spawn(lava.transform, Vector3.zero, Quaternion.identity).GetComponent<cLava>();
+
+		EngineHost.Step(20);
+		Assert.Empty(gm.Bullet_Pool.GetComponentsInChildren<Rigidbody2D>());
+		Assert.False(vent.Hit(5));
+		Assert.Equal(2, vent.HP);
+
+		vent.Open = true;
+		EngineHost.Step(60);
+		var balls = gm.Bullet_Pool.GetComponentsInChildren<Rigidbody2D>();
+		Assert.Equal(6, balls.Length);
+		Assert.Equal(new Vector2(0, 500), balls[1].velocity, new V2(5));
+		Assert.Equal(new Vector2(250, 433), balls[0].velocity, new V2(5));
+		Assert.False(vent.Hit(1));
+		Assert.True(vent.Hit(1));
+		Assert.False(vent.gameObject.activeSelf);
+		Assert.Single(gm.Effect_Pool.GetComponentsInChildren<ParticleSystem>());
+	}
+
+	[Fact]
+	public void PushBeamWavePushesTheBodiesItTouchesAndDropsAHeartOnDeath()
+	{
+		Play();
+		EngineHost.SetLayer(8, "enemy"); EngineHost.SetLayer(9, "player");
+		EngineHost.SetLayerCollision(8, 9, true);
+		var beam = Prefab<cPush_Beam>("push_beam");
+		beam.Max_HP = 1; beam.HeartChance = 1; beam.Score = 10; beam.Exp_Prefab = Effect("exp");
+		var wave = Child<BoxCollider2D>(beam.gameObject, "wave");
+		wave.isTrigger = true; wave.size = new Vector2(100, 400); wave.offset = new Vector2(0, 200);
+		wave.gameObject.layer = 8;
+		wave.gameObject.AddComponent<AudioSource>();
+		Child<SpriteRenderer>(wave.gameObject, "sprite");
+		wave.gameObject.AddComponent<cPush_Beam_Wave>().Push_Force = 1000;
+
+		var body = Scene<Rigidbody2D>("Body", go => { go.layer = 9; go.transform.position = new Vector3(0, 300, 0); go.AddComponent<CircleCollider2D>().radius = 10; });
+		body.gravityScale = 0;
+		var spawned = Enemy_Pool.Spawn(beam.transform, Vector3.zero, Quaternion.identity).GetComponent<cPush_Beam>();
+		EngineHost.Step(5);
+		Assert.True(body.velocity.y > 0 && body.velocity.x == 0);
+
+		Assert.True(spawned.Hit(1));
+		Assert.Single(gm.Ore_Pool.GetComponentsInChildren<Rigidbody2D>(), r => r.name.StartsWith("heart"));
+		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.push_beam]);
+		Assert.Equal(10u, gm.RoundRecord.Score);
+	}
+
+	[Fact]
+	public void BlockSpinsByDifficultyAndItsSectorResetsIt()
+	{
+		Play();
+		var block = Scene<cBlock>("Block", go => { go.AddComponent<Rigidbody2D>().isKinematic = true; go.transform.rotation = Quaternion.Euler(0, 0, 10); });
+		block.Max_Spin_Speed = 90;
+		EngineHost.Seed(2);
+		block.FixObjInit();
+		EngineHost.Step(10);
+		Assert.Equal(10, block.rigidbody2D.rotation, 3);
+
+		gm.Add_Time(50);
+		Assert.Equal(1, gm.Difficulty);
+		EngineHost.Step(10);
+		Assert.Equal(18, Mathf.Abs(Mathf.DeltaAngle(10, block.rigidbody2D.rotation)), 3);
+		block.FixObjInit();
+		Assert.Equal(10, block.transform.eulerAngles.z, 3);
+	}
+}
+
+class V2 : System.Collections.Generic.IEqualityComparer<Vector2>
+{
+	readonly float tol;
+	public V2(float tolerance) { tol = tolerance; }
+	public bool Equals(Vector2 a, Vector2 b) { return (a - b).magnitude <= tol; }
+	public int GetHashCode(Vector2 v) { return 0; }
+}
