@@ -99,6 +99,17 @@ public static class PlayScene
 		return sector;
 	}
 
+	// The music player, which boss time fades to the boss track.
+	public static cBGM BGM()
+	{
+		var go = Inactive("BGM");
+		go.AddComponent<AudioSource>();
+		var bgm = go.AddComponent<cBGM>();
+		bgm.Data_Array = new[] { new cBGM.Clip_Data { Clip = new AudioClip("boss", 60f) } };
+		go.SetActive(true);
+		return bgm;
+	}
+
 	public static cAchievement_HUD HUD()
 	{
 		var go = Inactive("Achievement_HUD");

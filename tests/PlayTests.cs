@@ -27,4 +27,97 @@ public class PlayTests : GameTest
 		border.Stop = false;
 		Assert.Equal(new Vector2(105f, 0f), gm.GetBorderSpeed());
 	}
+
+	[Fact]
+	public void SectorsWaitThenTheFirstAsksForTheNextAndStartsAndEndsItsProps()
+	{
+		var gm = GameManager();
+		var border = PlayScene.Border();
+		var a = PlayScene.Sector(cSector.Sector_Type.normal);
+		var boss = PlayScene.Sector(cSector.Sector_Type.boss);
+		var end = PlayScene.Sector(cSector.Sector_Type.end);
+		Assert.False(a.gameObject.activeSelf || boss.gameObject.activeSelf || end.gameObject.activeSelf);
+		Assert.Same(boss, gm.Boss_Sector);
+		Assert.Same(end, gm.End_Sector);
+		var first = PlayScene.Sector(cSector.Sector_Type.first, props: 7, x: 510f);
+		var props = first.GetComponentsInChildren<cFixObj>();
+
+		EngineHost.Step();
+		Assert.Equal(5, System.Array.FindAll(props, p => p.Init_Ok).Length);
+		EngineHost.Step(3);
+		Assert.All(props, p => Assert.True(p.Init_Ok));
+		Assert.False(a.gameObject.activeSelf);
+		EngineHost.Step();
+		Assert.True(a.gameObject.activeSelf);
+		Assert.Equal(gm.GetSpawnPos().x + 200f, a.transform.position.x, 3);
+
+		border.transform.position = new Vector3(1600f, 0f, 0f);
+		EngineHost.Step();
+		Assert.All(props, p => Assert.False(p.Init_Ok));
+		Assert.False(first.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void SpawnSectorNeverRepeatsAndTakesTheBossSectorAtBossTime()
+	{
+		var gm = GameManager();
+		PlayScene.Border(stopped: false);
+		PlayScene.PlayUI();
+		PlayScene.HUD();
+		PlayScene.BGM();
+		var a = PlayScene.Sector(cSector.Sector_Type.normal, new[] { 1, 1, 1, 1, 1, 1 });
+		var b = PlayScene.Sector(cSector.Sector_Type.normal, new[] { 9, 9, 9, 9, 9, 9 });
+		var boss = PlayScene.Sector(cSector.Sector_Type.boss);
+		var picks = new System.Collections.Generic.List<cSector>();
+		for (int i = 0; i < 6; i++)
+		{
+			gm.SpawnSector();
+			picks.Add(a.gameObject.activeSelf ? a : b);
+			a.gameObject.SetActive(false); b.gameObject.SetActive(false);
+		}
+		for (int i = 1; i < picks.Count; i++) Assert.NotSame(picks[i - 1], picks[i]);
+
+		gm.Add_Time(250d);
+		Assert.True(gm.Boss_Flag);
+		gm.SpawnSector();
+		Assert.True(boss.gameObject.activeSelf);
+		Assert.False(a.gameObject.activeSelf || b.gameObject.activeSelf);
+		Assert.Equal(gm.GetSpawnPos().x + 200f, boss.transform.position.x, 3);
+	}
+
+	[Fact]
+	public void RecycleDespawnsWhatLeavesTheTrashRectAndTriggersSpawnPastTheSpawnPoint()
+	{
+		var gm = GameManager();
+		PlayScene.Pools();
+		PlayScene.Border();
+		var junk = EngineHost.CreatePrefab("junk");
+		junk.AddComponent<cBasic>();
+		junk.AddComponent<cRecycle>();
+		var item = gm.Mis_Pool.Spawn(junk.transform, new Vector3(-790f, 0f, 0f), Quaternion.identity);
+		EngineHost.Step(6);
+		Assert.True(item.gameObject.activeSelf);
+		EngineHost.Step();
+		Assert.False(item.gameObject.activeSelf);
+
+		var fly = EngineHost.CreatePrefab("fly");
+		fly.AddComponent<cFly>().Hit_Renderer = new SpriteRenderer[0];
+		PlayScene.Child<ParticleSystem>(fly.transform, "engine");
+		var spawnerGo = PlayScene.Inactive("Fly_Spawner");
+		spawnerGo.AddComponent<cFlySpawner>().Fly_Prefab = new[] { fly.transform };
+		spawnerGo.SetActive(true);
+		var triggerGo = PlayScene.Inactive("trigger");
+		triggerGo.transform.position = new Vector3(722f, 0f, 0f);
+		PlayScene.Child<Transform>(triggerGo.transform, "T");
+		var trigger = triggerGo.AddComponent<cSpawnTrigger>();
+		trigger.Spawn_Chance = new[] { 1f, 1f, 1f, 1f, 1f, 1f };
+		trigger.Data = new[] { new cSpawnTrigger.cSpawn_Data { Spawner = cSpawner.SpawnerEnum.fly, Para = new[] { 0 } } };
+		trigger.Data[0].Weight = new[] { 1, 1, 1, 1, 1, 1 };
+		triggerGo.SetActive(true);
+		trigger.FixObjInit();
+		EngineHost.Step(4);
+		Assert.Empty(gm.Enemy_Pool.GetComponentsInChildren<cFly>());
+		EngineHost.Step();
+		Assert.Single(gm.Enemy_Pool.GetComponentsInChildren<cFly>());
+	}
 }
