@@ -120,4 +120,89 @@ public class PlayTests : GameTest
 		EngineHost.Step();
 		Assert.Single(gm.Enemy_Pool.GetComponentsInChildren<cFly>());
 	}
+
+	static GameObject Enemy(Vector3 pos)
+	{
+		var go = new GameObject("enemy") { layer = PlayScene.Enemy };
+		go.transform.position = pos;
+		go.AddComponent<CircleCollider2D>().isTrigger = true;
+		return go;
+	}
+
+	[Fact]
+	public void PlayerEntersThenFliesByTheStickInsideTheBorder()
+	{
+		var gm = GameManager();
+		var player = PlayScene.Round(stopped: true);
+		EngineHost.Step();
+		Assert.Equal(new Vector3(-696f, 0f, 0f), player.transform.position);
+		EngineHost.Step(99);
+		Assert.Equal(-300f, player.transform.position.x, 3);
+
+		gm.Press_WSAD(new Vector2(1f, 1f));
+		EngineHost.Step(20);
+		Assert.True(player.transform.position.x > -300f && player.transform.position.y > 0f);
+		EngineHost.Step(300);
+		Assert.InRange(player.transform.position.x, 600f, 620f);
+		Assert.InRange(player.transform.position.y, 340f, 360f);
+	}
+
+	[Fact]
+	public void HitsCostHpClearTheAmpShakeAndGiveUntouchTimeThenTheWreckFallsAndCrashes()
+	{
+		var gm = GameManager();
+		var player = PlayScene.Round();
+		EngineHost.Step(100);
+		gm.Add_Amp(2f);
+		Enemy(player.transform.position);
+		EngineHost.Step();
+		Assert.Equal(2, player.HP);
+		Assert.Equal("X1.0", gm.PlayerUI.Amp_Label.text);
+		EngineHost.Step();
+		Assert.NotEqual(new Vector3(0f, 0f, -1000f), Camera.main.transform.localPosition);
+		var pips = System.Array.ConvertAll(GameObject.Find("Health").GetComponentsInChildren<UISprite>(), p => p.enabled ? p.spriteName : "-");
+		Assert.Equal(new[] { "armor", "armor", "armor_frame", "-", "-", "-", "-", "-" }, pips);
+
+		Assert.True(player.Untouch);
+		Enemy(player.transform.position);
+		EngineHost.Step(98);
+		Assert.Equal(2, player.HP);
+		EngineHost.Step(3);
+		Assert.False(player.Untouch);
+		var bullet = PlayScene.Inactive("bullet").AddComponent<cBullet>();
+		bullet.Damage = 1;
+		player.BulletHit(bullet, default(RaycastHit2D));
+		Assert.Equal(1, player.HP);
+
+		EngineHost.PressKey(KeyCode.C);
+		EngineHost.Step();
+		Assert.Equal(0, player.HP);
+		Assert.False(gm.Border.Stop);
+		EngineHost.Step(70);
+		Assert.True(player);
+		EngineHost.Step(10);
+		Assert.False(player);
+		Assert.True(gm.Border.Stop);
+		Assert.Equal(1u, gm.PlayerData.TotalCrash);
+	}
+
+	[Fact]
+	public void OnlyHpLevelFiveRegainsOneHpEachRecoverTime()
+	{
+		var gm = GameManager();
+		gm.PlayerData.ItemLevel[0] = 5;
+		var player = PlayScene.Round(stopped: true);
+		EngineHost.Step(100);
+		player.Get_Hit(1);
+		Assert.Equal(7, player.HP);
+		EngineHost.Step(345);
+		Assert.Equal(7, player.HP);
+		EngineHost.Step(10);
+		Assert.Equal(8, player.HP);
+
+		gm.PlayerData.ItemLevel[0] = 4;
+		player.Get_Hit(1);
+		EngineHost.Step(400);
+		Assert.Equal(7, player.HP);
+	}
 }
