@@ -79,6 +79,8 @@ public class PlayTests : GameTest
 
 		gm.Add_Time(250d);
 		Assert.True(gm.Boss_Flag);
+		gm.Add_Time(5d);
+		Assert.Equal(249d, gm.RoundRecord.Time);
 		gm.SpawnSector();
 		Assert.True(boss.gameObject.activeSelf);
 		Assert.False(a.gameObject.activeSelf || b.gameObject.activeSelf);
@@ -204,5 +206,143 @@ public class PlayTests : GameTest
 		player.Get_Hit(1);
 		EngineHost.Step(400);
 		Assert.Equal(7, player.HP);
+	}
+
+	static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual); }
+
+	static void Touch(GameObject button, Vector2 screenPos, bool? press = null, Vector2 drag = default(Vector2))
+	{
+		UICamera.currentCamera = cWB_GM.WB_GM_Instance.PlayerUI.GetComponentInChildren<Camera>();
+		UICamera.currentTouch.pos = screenPos;
+		var listener = button.GetComponent<UIEventListener>();
+		if (press.HasValue) listener.OnPress(press.Value); else listener.OnDrag(drag);
+	}
+
+	[Fact]
+	public void StickFireCrosshairAndPause()
+	{
+		var gm = GameManager();
+		gm.Eight_Dir_Move = true;
+		gm.TouchSensitivity = 0.2f;
+		PlayScene.Round(stopped: true);
+		EngineHost.Step();
+		var move = GameObject.Find("Move_Button");
+		var stick = move.transform.Find("stick");
+		Touch(move, new Vector2(170f, 150f), true);
+		Assert.Equal(35.36f, gm.Move_Dir.x, 1);
+		Assert.Equal(35.36f, gm.Move_Dir.y, 1);
+		Near(new Vector3(30f, 40f, 0f), stick.localPosition);
+		Touch(move, new Vector2(440f, 110f));
+		Near(new Vector2(300f, 0f), gm.Move_Dir);
+		Near(new Vector3(60f, 0f, 0f), stick.localPosition);
+		Touch(move, new Vector2(440f, 110f), false);
+		Near(Vector2.zero, gm.Move_Dir);
+		Near(Vector3.zero, stick.localPosition);
+
+		var fire = GameObject.Find("Right_Button");
+		Touch(fire, new Vector2(1140f, 110f), true);
+		Assert.True(gm.Fire);
+		var crosshair = gm.PlayerUI.Crosshair_Trans;
+		Touch(fire, default(Vector2), drag: new Vector2(100f, 50f));
+		Near(new Vector3(200f, 100f, 0f), crosshair.localPosition);
+		Touch(fire, default(Vector2), drag: new Vector2(1000f, 1000f));
+		Near(new Vector3(640f, 360f, 0f), crosshair.localPosition);
+		EngineHost.Step();
+		Near(new Vector2(640f, 360f), (Vector2)gm.Crosshair_Pos);
+
+		var pause = GameObject.Find("Panel_Pause").transform;
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Step();
+		Assert.Equal(0f, Time.timeScale);
+		Near(Vector3.zero, pause.localPosition);
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Step();
+		Assert.Equal(1f, Time.timeScale);
+		Near(new Vector3(0f, 5000f, 0f), pause.localPosition);
+	}
+
+	static cWB_GM Hud(out cAchievement_HUD hud)
+	{
+		var gm = GameManager();
+		PlayScene.Pools();
+		PlayScene.Border();
+		hud = PlayScene.HUD();
+		PlayScene.PlayUI();
+		gm.Drifting_Num_Prefab = PlayScene.Prefab<cBMP_Text>("drifting_num").transform;
+		return gm;
+	}
+
+	[Fact]
+	public void ScoreAmpTimeOreKillsAndTheNewRecordNotice()
+	{
+		var gm = Hud(out var hud);
+		var ui = gm.PlayerUI;
+		var icon = hud.transform.Find("ach_icon").GetComponent<UISprite>();
+		gm.Add_Score(50, Vector3.zero);
+		Assert.Equal("50", ui.Score_Label.text);
+		Assert.Null(icon.spriteName);
+		gm.Add_Amp(1.5f);
+		Assert.Equal("X2.5", ui.Amp_Label.text);
+		gm.Add_Score(100000, new Vector3(10f, 20f, 0f));
+		Assert.Equal("250050", ui.Score_Label.text);
+		var texts = gm.Mis_Pool.GetComponentsInChildren<cBMP_Text>();
+		Assert.Equal(new[] { "50", "250K" }, System.Array.ConvertAll(texts, t => t.Text));
+		Assert.Equal(new Vector3(10f, 20f, 0f), texts[1].transform.position);
+		gm.Clear_Amp();
+		Assert.Equal("X1.0", ui.Amp_Label.text);
+
+		gm.Boss = false;
+		gm.Add_Time(10.25d);
+		Assert.Equal("989", ui.Time_Label.text);
+		gm.Add_Time(900d);
+		Assert.Equal("88.75", ui.Time_Label.text);
+
+		gm.AddOre(7);
+		Assert.Equal("7", ui.Ore_Label.text);
+		Assert.Equal(107, gm.PlayerData.Ore);
+
+		gm.PlayerData.HighKill = 1;
+		gm.Kill_Some_One(cWB_GM.EnemyType.green);
+		icon.spriteName = "";
+		gm.Kill_Some_One(cWB_GM.EnemyType.green);
+		Assert.Equal("GJ", icon.spriteName);
+		Assert.Equal(Localization.Get("Ach_HighKill"), hud.transform.Find("ach_title").GetComponent<UILabel>().text);
+		icon.spriteName = "";
+		gm.Kill_Some_One(cWB_GM.EnemyType.red);
+		Assert.Equal("", icon.spriteName);
+		Assert.Equal(3u, gm.RoundRecord.Kill);
+		Assert.Equal(2u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.green]);
+	}
+
+	[Fact]
+	public void ThresholdsUnlockEachAchievementOnce()
+	{
+		var gm = Hud(out var hud);
+		gm.Boss = false;
+		var title = hud.transform.Find("ach_title").GetComponent<UILabel>();
+		var data = gm.PlayerData;
+		var checks = new (System.Action act, int index)[] {
+			(() => gm.Kill_Some_One(cWB_GM.EnemyType.man), 0),
+			(() => { data.TotalKill = 99; gm.Kill_Some_One(cWB_GM.EnemyType.man); }, 1),
+			(() => gm.Kill_Some_One(cWB_GM.EnemyType.slinger), 25),
+			(() => gm.Die(), 5),
+			(() => gm.Add_Score(5000, Vector3.zero), 7),
+			(() => gm.Add_Amp(99f), 16),
+			(() => gm.Add_Time(250d), 22),
+			(() => gm.Nuke_Check(30), 29),
+			(() => gm.Cowboy_Check(), 30),
+		};
+		foreach (var (act, index) in checks)
+		{
+			Assert.False(data.Achievements[index].Unlocked);
+			act();
+			Assert.True(data.Achievements[index].Unlocked && data.Achievements[index].New);
+			Assert.True((System.DateTime.Now - data.Achievements[index].Time).TotalMinutes < 1);
+			Assert.Equal(Localization.Get("Ach_Title_" + index), title.text);
+		}
+		data.Achievements[0].Time = new System.DateTime(2000, 1, 1);
+		gm.Kill_Some_One(cWB_GM.EnemyType.man);
+		Assert.Equal(new System.DateTime(2000, 1, 1), data.Achievements[0].Time);
+		Assert.Equal(9, hud.animation.Played.Count);
 	}
 }
