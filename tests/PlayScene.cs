@@ -20,6 +20,7 @@ public static class PlayScene
 	public static cPlayer Round(bool stopped = false, bool firstTime = false, float deadWait = 0f)
 	{
 		cWB_GM.WB_GM_Instance.PlayerData.FirstTimePlay = firstTime;
+		cWB_GM.WB_GM_Instance.Drifting_Num_Prefab = DriftingNumber();
 		Layers();
 		Pools();
 		Border(stopped);
@@ -50,6 +51,19 @@ public static class PlayScene
 		var go = EngineHost.CreatePrefab(name);
 		go.AddComponent<T>();
 		return go;
+	}
+
+	// The game manager's drifting score number: a bitmap text with the smallest font that draws it
+	// (digits, K, space and the ? that stands in for a missing glyph, each 8 by 8).
+	public static Transform DriftingNumber()
+	{
+		var chars = new System.Text.StringBuilder();
+		foreach (char c in " 0123456789K?")
+			chars.Append("<char id=\"" + (int)c + "\" x=\"0\" y=\"0\" width=\"8\" height=\"8\" xoffset=\"0\" yoffset=\"0\" xadvance=\"8\"/>");
+		var prefab = Prefab<cBMP_Text>("drifting_num");
+		prefab.GetComponent<cBMP_Text>().Text_Atlas_Doc = new TextAsset(
+			"<font><common lineHeight=\"8\" base=\"8\" scaleW=\"64\" scaleH=\"64\" pages=\"1\"/><chars>" + chars + "</chars></font>");
+		return prefab.transform;
 	}
 
 	public static cPool Pools()

@@ -268,7 +268,7 @@ public class PlayTests : GameTest
 		PlayScene.Border();
 		hud = PlayScene.HUD();
 		PlayScene.PlayUI();
-		gm.Drifting_Num_Prefab = PlayScene.Prefab<cBMP_Text>("drifting_num").transform;
+		gm.Drifting_Num_Prefab = PlayScene.DriftingNumber();
 		return gm;
 	}
 
@@ -344,5 +344,57 @@ public class PlayTests : GameTest
 		gm.Kill_Some_One(cWB_GM.EnemyType.man);
 		Assert.Equal(new System.DateTime(2000, 1, 1), data.Achievements[0].Time);
 		Assert.Equal(9, hud.animation.Played.Count);
+	}
+
+	[Fact]
+	public void DeathPanelShowsTheRoundThenTheWinPanel()
+	{
+		var gm = GameManager();
+		var player = PlayScene.Round(stopped: true, deadWait: 1f);
+		gm.PlayerData.ItemLevel[7] = gm.PlayerData.ItemLevel[8] = 2;
+		EngineHost.Step(102);
+		gm.Add_Score(30, Vector3.zero);
+		gm.PlayerData.HighKill = 5;
+		gm.Kill_Some_One(cWB_GM.EnemyType.man);
+		player.Get_Hit(10);
+		EngineHost.Step(80);
+		Assert.False(player);
+		var panel = GameObject.Find("Panel_Death");
+		UILabel Label(string name) => panel.transform.Find(name).GetComponent<UILabel>();
+		EngineHost.Step(45);
+		Assert.Empty(panel.GetComponent<Animation>().Played);
+		EngineHost.Step(10);
+		Assert.Equal(new[] { "death_in" }, panel.GetComponent<Animation>().Played);
+		var titles = new System.Collections.Generic.List<string>();
+		for (int i = 0; i < 8; i++) titles.Add(Localization.Get("You_dead" + i));
+		Assert.Contains(Label("Title").text, titles);
+		Assert.Equal(("1", false), (Label("DeathKill_Num").text, Label("DeathKill_NR").enabled));
+		Assert.Equal(("30", true), (Label("DeathScore_Num").text, Label("DeathScore_NR").enabled));
+		Assert.False(Label("spend").enabled);
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(SaveFolder, "PlayerData.xml")));
+		Assert.Equal(Vector3.zero, GameObject.Find("control").transform.localScale);
+
+		gm.PlayerData.Ore = 250;
+		gm.PlayerUI.Pop_Panel_Win();
+		Assert.True(Label("spend").enabled);
+		Assert.False(panel.transform.Find("Button_Menu").gameObject.activeSelf || panel.transform.Find("Button_Retry").gameObject.activeSelf);
+		Assert.True(gm.PlayerUI.OK_Buton.activeSelf);
+		Assert.Equal(Localization.Get("You_Win"), Label("Title").text);
+	}
+
+	[Fact]
+	public void CameraShakesForTheAskedTimeWithinTheAskedAmount()
+	{
+		var gm = GameManager();
+		var cam = PlayScene.Border(stopped: true).GetComponentInChildren<Camera>().transform;
+		gm.ShakeCamera_M();
+		for (int i = 0; i < 25; i++)
+		{
+			EngineHost.Step();
+			Assert.Equal(-1000f, cam.localPosition.z);
+			Assert.InRange(((Vector2)cam.localPosition).magnitude, 0.0001f, 50f * (1f - i / 25f) + 0.01f);
+		}
+		EngineHost.Step();
+		Assert.Equal(new Vector3(0f, 0f, -1000f), cam.localPosition);
 	}
 }
