@@ -397,4 +397,24 @@ public class PlayTests : GameTest
 		EngineHost.Step();
 		Assert.Equal(new Vector3(0f, 0f, -1000f), cam.localPosition);
 	}
+
+	[Fact]
+	public void FirstPlayTutorialStopsTheBorderAndRunsMoveThenFire()
+	{
+		var gm = GameManager();
+		PlayScene.Round(firstTime: true);
+		var text = GameObject.Find("Tutorial_Text").GetComponent<UILabel>();
+		EngineHost.Step(103);
+		Assert.True(text.enabled && gm.Border.Stop);
+		Assert.Equal(Localization.Get("Tutorial_0"), text.text);
+		Assert.True(GameObject.Find("move_finger"));
+		Touch(GameObject.Find("Move_Button"), new Vector2(200f, 110f), true);
+		EngineHost.Step(101);
+		Assert.Equal(Localization.Get("Tutorial_1"), text.text);
+		Assert.False(GameObject.Find("move_finger"));
+		EngineHost.Step(155);
+		Assert.Equal(Localization.Get("Tutorial_2"), text.text);
+		Assert.True(GameObject.Find("right_finger"));
+		Assert.True(gm.PlayerData.FirstTimePlay);
+	}
 }
