@@ -20,11 +20,7 @@ public class WeaponTests : GameTest
 		EngineHost.SetLayerCollision(Shots, Shots, false);
 		EngineHost.SetLayerCollision(Shots, PlayerLayer, false);
 		gm = GameManager(needSave: false);
-		var pool = Inactive("Pool");
-		foreach (var name in new[] { "Bullet_Pool", "Enemy_Pool", "Man_Pool", "Ore_Pool", "Effect_Pool", "Mis_Pool", "Sound_Pool" })
-			Child<SpawnPool>(pool, name);
-		pool.AddComponent<cPool>();
-		pool.SetActive(true);
+		PlayScene.Pools();
 		stoneExp.AddComponent<ParticleSystem>();
 	}
 
@@ -129,17 +125,6 @@ public class WeaponTests : GameTest
 		return s;
 	}
 
-	cBorder Border(bool stop = false)
-	{
-		var go = Inactive("border");
-		foreach (var n in new[] { "Spwan_Trans", "trash_up", "trash_down", "trash_left", "trash_right", "border_left", "border_right", "border_top", "border_down", "readyPos", "startPos" })
-			Part(go, n);
-		var b = go.AddComponent<cBorder>();
-		b.Stop_When_Start = stop;
-		go.SetActive(true);
-		return b;
-	}
-
 	void Fire(bool held) { gm.Press_Right_Button(null, held); }
 	T[] Live<T>(SpawnPool pool) where T : Component
 	{
@@ -161,12 +146,33 @@ public class WeaponTests : GameTest
 		return mg;
 	}
 
-	[Fact]
-	public void MachineGunTurnsToTheCrosshairAndFiresFireRateShotsASecond()
+	// A meteorite as its spawner hands it out: from the enemy pool, with its "sprite" and blast.
+	cMeteorite Meteorite(float x, float y)
 	{
+		var go = EngineHost.CreatePrefab("meteorite");
+		go.layer = Enemy;
+		go.AddComponent<Rigidbody2D>().isKinematic = true;
+		go.AddComponent<CircleCollider2D>().radius = 20;
+		Child<SpriteRenderer>(go, "sprite");
+		var m = go.AddComponent<cMeteorite>();
+		m.Max_HP = 20; m.Score = 100; m.Ore = 50; m.Mete_Type = cMeteorite.M_Type.mete;
+		m.Hit_Renderer = new SpriteRenderer[0];
+		m.Exp_Prefab = stoneExp.GetComponent<ParticleSystem>();
+		return gm.Enemy_Pool.Spawn(go.transform, new Vector3(x, y, 0), Quaternion.identity).GetComponent<cMeteorite>();
+	}
+
+	[Fact]
+	public void MachineGunTurnsToTheCrosshairAndFiresFireRateShotsASecondUntilTheKill()
+	{
+		gm.PlayerData.FirstTimePlay = false;
+		PlayScene.Border(stopped: true);
+		PlayScene.HUD();
+		PlayScene.PlayUI();
+		gm.Drifting_Num_Prefab = PlayScene.DriftingNumber();
+		gm.Ore_Prefab = new[] { "ore_s", "ore_m", "ore_l", "heart" }.Select(n => EngineHost.CreatePrefab(n).AddComponent<Rigidbody2D>().transform).ToArray();
 		var gun = Equip(MG());
-		var stone = Target(0, 200);
-		gm.Crosshair_Pos = new Vector3(0, 200, 0);
+		var mete = Meteorite(0, 200);
+		gm.PlayerUI.Crosshair_Trans.localPosition = new Vector3(0, 200, 0);
 		EngineHost.Step(10);
 		Assert.Equal(0f, Vector3.Distance(gun.transform.right, Vector3.up), 3);
 
@@ -176,7 +182,11 @@ public class WeaponTests : GameTest
 		EngineHost.Step(30);
 		Assert.Equal(10, gun.audio.PlayCount);
 		Assert.Equal(10, gun.transform.Find("gunfire").GetComponent<ParticleSystem>().Emitted);
-		Assert.Equal(100 - 10 * 2, stone.HP);
+		Assert.False(mete.gameObject.activeSelf);
+		Assert.Equal("100", gm.PlayerUI.Score_Label.text);
+		Assert.Equal(1u, gm.RoundRecord.Kill);
+		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.mete]);
+		Assert.NotEmpty(gm.Ore_Pool.GetComponentsInChildren<Rigidbody2D>());
 		Assert.Equal(50, gm.Spakle_S.Emitted);
 		Assert.Equal(10, gm.transform.Find("MG_Hit_Sound").GetComponent<AudioSource>().OneShots.Count);
 		Assert.Empty(Live<cMG_Bullet>(gm.Bullet_Pool));
@@ -338,7 +348,7 @@ public class WeaponTests : GameTest
 	[Fact]
 	public void SpreadThrowerShotsDriftWithTheBorderFadeAndHurtWhileTouching()
 	{
-		Border();
+		PlayScene.Border();
 		var pt = Gun<cPT>("fire_point", "gunfire");
 		var s = Shot<cPT_Bullet>(10, 100, 10);
 		s.rigidbody2D.isKinematic = true;
@@ -385,7 +395,7 @@ public class WeaponTests : GameTest
 	[Fact]
 	public void ChargedLaserStopsAtTheFirstColliderAndMustRecharge()
 	{
-		Border(stop: true);
+		PlayScene.Border(stopped: true);
 		var lc = Gun<cLC>("fire_point", "gunfire", "row", "laser_w", "laser_g", "hit_effect");
 		lc.Damage = 1;
 		lc.Shot_Time = 0.1f;
@@ -409,7 +419,7 @@ public class WeaponTests : GameTest
 	[Fact]
 	public void RearGunWithItemSevenAimsAtTheCrosshairAndFiresFpsShotsASecond()
 	{
-		Border();
+		PlayScene.Border();
 		var rear = EngineHost.CreatePrefab("rear_gun");
 		rear.AddComponent<AudioSource>();
 		Part(rear, "tower");
