@@ -1,0 +1,145 @@
+using System;
+using UnityEngine;
+using PathologicalGames;
+using Xunit;
+
+public class AbilityTests : GameTest
+{
+	const int PlayerL = 8, EnemyL = 9, FleshL = 10, DeathL = 11;
+	cWB_GM gm;
+	cPlayer player;
+	GameObject button;
+
+	static T Add<T>(string name, Transform parent, Vector3 pos = default) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = pos;
+		return go.AddComponent<T>();
+	}
+
+	// The play scene's part these jobs read: layers, pools, border, HUD, health, play UI, player, ability button.
+	void Play(int ability = -1, GameObject abilityPrefab = null, GameObject tractor = null, bool copyMachine = false)
+	{
+		EngineHost.SetLayer(PlayerL, "player"); EngineHost.SetLayer(EnemyL, "enemy");
+		EngineHost.SetLayer(FleshL, "flesh"); EngineHost.SetLayer(DeathL, "death");
+		if (copyMachine) AndroidInAppPurchaseManager.instance.inventory.MarkPurchased(cWB_GM.COPY_MACHINE);
+		gm = GameManager(needLoad: false, needSave: false);
+		var data = gm.PlayerData;
+		data.FirstTimePlay = false; data.AbilityIndex = ability; data.ItemLevel[7] = -1; data.ItemLevel[8] = tractor ? 0 : -1;
+		var drift = EngineHost.CreatePrefab("drift"); drift.AddComponent<cBMP_Text>();
+		gm.Drifting_Num_Prefab = drift.transform;
+		EngineHost.Step();
+
+		var pool = Inactive("Pool");
+		foreach (var n in new[] { "Bullet_Pool", "Enemy_Pool", "Man_Pool", "Ore_Pool", "Effect_Pool", "Mis_Pool", "Sound_Pool" }) Add<SpawnPool>(n, pool.transform);
+		pool.AddComponent<cPool>();
+		pool.SetActive(true);
+
+		var cam = Inactive("Main Camera"); Camera.main = cam.AddComponent<Camera>(); cam.SetActive(true);
+		var border = Inactive("Border");
+		var b = border.AddComponent<cBorder>();
+		b.Stop_When_Start = true;
+		b.Shift_camera = new GameObject("shift_camera"); b.Shift_camera.SetActive(false);
+		foreach (var (n, x, y) in new[] { ("Spwan_Trans", 900, 0), ("trash_up", 0, 2000), ("trash_down", 0, -2000), ("trash_left", -2000, 0), ("trash_right", 2000, 0),
+			("border_left", -1000, 0), ("border_right", 1000, 0), ("border_top", 0, 1000), ("border_down", 0, -1000), ("readyPos", 0, 0), ("startPos", 0, 0) })
+			Add<Transform>(n, border.transform, new Vector3(x, y, 0));
+		border.SetActive(true);
+
+		var hud = Inactive("HUD");
+		Add<UISprite>("ach_icon", hud.transform); Add<UILabel>("ach_title", hud.transform);
+		hud.AddComponent<Animation>(); hud.AddComponent<cAchievement_HUD>();
+		hud.SetActive(true);
+		var health = Inactive("Health");
+		Add<UISprite>("sprite", health.transform);
+		var unit = EngineHost.CreatePrefab("unit"); unit.AddComponent<UISprite>();
+		health.AddComponent<cHealth>().Unit_Preab = unit;
+		health.SetActive(true);
+
+		var uiGo = Inactive("PlayUI");
+		Add<Camera>("ui_camera", uiGo.transform);
+		foreach (var n in new[] { "Move_Button", "Right_Button" }) Add<UIEventListener>(n, uiGo.transform);
+		Add<Transform>("stick", uiGo.transform.Find("Move_Button"));
+		foreach (var n in new[] { "Panel_Pause", "Panel_Death", "Ability_Button_Pos", "PC_Ability_Pos", "control", "right_finger", "move_finger", "ab_finger", "crosshair" })
+			Add<Transform>(n, uiGo.transform);
+		foreach (var n in new[] { "Score", "ore_num", "Time", "Amp", "DeathScore_Num", "DeathScore_NR", "DeathOre_Num", "DeathOre_NR", "DeathTime_Num", "DeathTime_NR",
+			"DeathAmp_Num", "DeathAmp_NR", "DeathKill_Num", "DeathKill_NR", "spend", "boss_name", "Ending_Text", "Tutorial_Text" })
+			Add<UILabel>(n, uiGo.transform);
+		Add<UISlider>("Boss_Health", uiGo.transform);
+		Add<UIButton>("FB_Button_Death", uiGo.transform); Add<UIButton>("TT_Button_Death", uiGo.transform);
+		var ui = uiGo.AddComponent<cPlayUI>();
+		ui.Adjust_UI = new Transform[0];
+		ui.Ability_Button = new GameObject[9];
+		if (ability >= 0) ui.Ability_Button[ability * 3] = abilityPrefab;
+		uiGo.SetActive(true);
+		if (ability >= 0)
+		{
+			button = uiGo.transform.Find("Ability_Button_Pos").GetChild(0).gameObject;
+			button.GetComponent<UIEventListener>().onClick = go => go.GetComponent<cCD_Button>().Push();	// the button's notify
+		}
+
+		var p = Inactive("Player");
+		p.layer = PlayerL;
+		p.AddComponent<Rigidbody2D>(); p.AddComponent<CircleCollider2D>().radius = 20;
+		player = p.AddComponent<cPlayer>();
+		foreach (var n in new[] { "tail_rotor", "tail_rotor_base", "weapon_point", "dir", "TB_point" }) Add<Transform>(n, p.transform);
+		Add<AudioSource>("body", p.transform);
+		Add<ParticleSystem>("down_flame", p.transform); Add<ParticleSystem>("engine_effect", p.transform); Add<SpriteRenderer>("dir_sprite", p.transform);
+		var rotor = Add<cMainRotor>("rotor", p.transform);
+		rotor.gameObject.AddComponent<AudioSource>();
+		rotor.Max_Rotor_Speed = 200; rotor.Normal_Rotor_Speed = 100; rotor.Flesh_Layer = 1 << FleshL;
+		Add<Transform>("sprite", rotor.transform); Add<Transform>("left", rotor.transform, new Vector3(-50, 30, 0)); Add<Transform>("right", rotor.transform, new Vector3(50, 30, 0));
+		var man = Add<SpriteRenderer>("man", p.transform).gameObject;
+		man.AddComponent<BoxCollider2D>(); var attach = man.AddComponent<cAttach>(); attach.Max_HP = 1; attach.Score = 10;
+		attach.Meat = EngineHost.CreatePrefab("meat").AddComponent<ParticleSystem>();
+		player.WeaponPrefab = new[] { EngineHost.CreatePrefab("weapon") };
+		player.Tractor_Device_Prefab = new[] { tractor };
+		player.HP_Num_Prefab = EngineHost.CreatePrefab("hp_num").transform;
+		p.SetActive(true);
+	}
+
+	static GameObject AbilityPrefab<T>(float cd) where T : cCD_Button
+	{
+		var pre = EngineHost.CreatePrefab("ability");
+		pre.AddComponent<UIButton>(); pre.AddComponent<UIEventListener>(); pre.AddComponent<AudioSource>();
+		Add<UISprite>("cd", pre.transform); Add<UILabel>("count", pre.transform);
+		var b = pre.AddComponent<T>();
+		b.CD_Time = cd; b.CD_End_Sound = new AudioClip("cd_end", 1f);
+		return pre;
+	}
+
+	void Press() { button.GetComponent<UIEventListener>().OnClick(); }
+	bool Enabled => button.GetComponent<UIButton>().isEnabled;
+
+	[Fact]
+	public void CooldownDisablesTheButtonWhileItsSpriteFillsThenEnablesItWithTheSound()
+	{
+		var pre = AbilityPrefab<cNuke_Button>(1f);
+		pre.GetComponent<cNuke_Button>().Nuke_Exp_Prefab = NukePrefab().transform;
+		Play(1, pre);
+		EngineHost.Step();
+		Press();
+		Assert.False(Enabled);
+		EngineHost.Step(25);
+		var cd = button.transform.Find("cd").GetComponent<UISprite>();
+		Assert.InRange(cd.fillAmount, 0.45f, 0.55f);
+		Press();	// during the cooldown the disabled button takes no touch
+		Assert.Equal(1, gm.Mis_Pool.transform.childCount);
+		EngineHost.Step(26);
+		Assert.True(Enabled);
+		Assert.Equal(0f, cd.fillAmount);
+		Assert.Single(button.GetComponent<AudioSource>().OneShots);
+	}
+
+	static GameObject NukePrefab()
+	{
+		var pre = EngineHost.CreatePrefab("nuke");
+		pre.AddComponent<SpriteRenderer>();
+		pre.AddComponent<Rigidbody2D>().isKinematic = true;
+		pre.AddComponent<BoxCollider2D>().isTrigger = true;
+		var n = pre.AddComponent<cNuke_Exp>();
+		n.X_Range = 4; n.Y_Range = 2; n.X_Extend_Time = 0.2f; n.Y_Extend_Time = 0.2f; n.Continue_Time = 0.2f; n.Fade_Time = 0.2f;
+		n.First_Damage = 5; n.Continue_Damage = 1; n.FinalColor = Color.clear; n.StartColor = Color.white;
+		return pre;
+	}
+}
