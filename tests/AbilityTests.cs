@@ -39,7 +39,6 @@ public class AbilityTests : GameTest
 		var cam = Inactive("Main Camera"); Camera.main = cam.AddComponent<Camera>(); cam.SetActive(true);
 		var border = Inactive("Border");
 		var b = border.AddComponent<cBorder>();
-		b.Stop_When_Start = true;
 		b.Shift_camera = new GameObject("shift_camera"); b.Shift_camera.SetActive(false);
 		foreach (var (n, x, y) in new[] { ("Spwan_Trans", 900, 0), ("trash_up", 0, 2000), ("trash_down", 0, -2000), ("trash_left", -2000, 0), ("trash_right", 2000, 0),
 			("border_left", -1000, 0), ("border_right", 1000, 0), ("border_top", 0, 1000), ("border_down", 0, -1000), ("readyPos", 0, 0), ("startPos", 0, 0) })
@@ -129,6 +128,37 @@ public class AbilityTests : GameTest
 		Assert.True(Enabled);
 		Assert.Equal(0f, cd.fillAmount);
 		Assert.Single(button.GetComponent<AudioSource>().OneShots);
+	}
+
+	[Fact]
+	public void FreezeHoldsFlaggedObjectsAndTheClockForItsTimeThenStartsTheCooldown()
+	{
+		var pre = AbilityPrefab<cFreeze_Button>(1f);
+		var fb = pre.GetComponent<cFreeze_Button>();
+		fb.Freeze_Time = 1f; fb.Effect = EngineHost.CreatePrefab("ice").AddComponent<ParticleSystem>();
+		Play(0, pre);
+		var enemy = Inactive("enemy");
+		enemy.AddComponent<Rigidbody2D>().gravityScale = 0;
+		var hit = enemy.AddComponent<cHitable>(); hit.Freeze_Flag = 1 | cWB_GM.Ability_Freeze; hit.EffectPhysics = true;
+		var other = Inactive("other").AddComponent<cHitable>();
+		enemy.SetActive(true); other.gameObject.SetActive(true);
+		hit.rigidbody2D.velocity = new Vector2(100, 0);
+		EngineHost.Step();
+		Press();
+		var count = button.transform.Find("count").GetComponent<UILabel>();
+		Assert.True(cWB_GM.Freeze && hit.IsFrozen && count.enabled && !Enabled);
+		Assert.False(other.IsFrozen);
+		var time = gm.RoundRecord.Time; var x = enemy.transform.position.x;
+		EngineHost.Step(25);
+		Assert.Equal("0.5", count.text);
+		Assert.Equal(time, gm.RoundRecord.Time);
+		Assert.Equal(x, enemy.transform.position.x);
+		EngineHost.Step(26);
+		Assert.False(cWB_GM.Freeze || hit.IsFrozen || count.enabled);
+		Assert.True(enemy.transform.position.x > x && gm.RoundRecord.Time > time);
+		Assert.False(Enabled);
+		EngineHost.Step(50);
+		Assert.True(Enabled);
 	}
 
 	static GameObject NukePrefab()
