@@ -161,12 +161,59 @@ public class AbilityTests : GameTest
 		Assert.True(Enabled);
 	}
 
+	static cHitable Enemy(float x, float y, int hp)
+	{
+		var go = Inactive("enemy");
+		go.layer = EnemyL; go.transform.position = new Vector3(x, y, 0);
+		go.AddComponent<Rigidbody2D>().isKinematic = true; go.AddComponent<CircleCollider2D>().radius = 10;
+		var h = go.AddComponent<cHitable>(); h.Max_HP = hp;
+		go.SetActive(true);
+		return h;
+	}
+
+	[Fact]
+	public void NukeWidensGrowsHoldsAndFadesDamagingWhatItTouchesAndCountingItsKills()
+	{
+		const int NukeL = 12;
+		EngineHost.SetLayerCollision(NukeL, PlayerL, false);
+		var pre = AbilityPrefab<cNuke_Button>(5f);
+		var nukePre = NukePrefab(); nukePre.layer = NukeL;
+		pre.GetComponent<cNuke_Button>().Nuke_Exp_Prefab = nukePre.transform;
+		Play(1, pre);
+		var tough = Enemy(0, 40, 8);
+		var far = new cHitable[30];
+		for (int i = 0; i < far.Length; i++) far[i] = Enemy(150, 0, 1);
+		var shotPre = EngineHost.CreatePrefab("shot");
+		shotPre.AddComponent<CircleCollider2D>().isTrigger = true; shotPre.AddComponent<cBullet>().No_Disappear_When_Hit = true;
+		var shot = gm.Bullet_Pool.Spawn(shotPre.transform, new Vector3(0, -40, 0), Quaternion.identity);
+		EngineHost.Step();
+		Press();
+		var nuke = gm.Mis_Pool.transform.GetChild(0);
+		float x0 = nuke.position.x;
+		EngineHost.Step(2);
+		Assert.Equal(2, tough.HP);	// 8 - 5 on entry - 1 while staying
+		Assert.False(shot.gameObject.activeSelf);
+		Assert.Equal(1, far[0].HP);
+		EngineHost.Step(8);
+		Assert.Equal(4f, nuke.localScale.x, 3); Assert.Equal(1f, nuke.localScale.y);
+		Assert.All(far, e => Assert.Equal(1 - 5, e.HP));
+		Assert.True(gm.PlayerData.Achievements[29].Unlocked);	// 31 kills in one nuke
+		EngineHost.Step(12);	// each phase takes 10 or 11 steps of summed 0.02
+		Assert.Equal(2f, nuke.localScale.y, 3);
+		Assert.Equal(x0 + gm.GetBorderSpeed().x * 0.44f, nuke.position.x, 3);
+		EngineHost.Step(11);
+		Assert.False(nuke.collider2D.enabled);
+		EngineHost.Step(11);
+		Assert.Equal(Color.clear, nuke.GetComponent<SpriteRenderer>().color);
+		Assert.False(nuke.gameObject.activeSelf);
+	}
+
 	static GameObject NukePrefab()
 	{
 		var pre = EngineHost.CreatePrefab("nuke");
 		pre.AddComponent<SpriteRenderer>();
 		pre.AddComponent<Rigidbody2D>().isKinematic = true;
-		pre.AddComponent<BoxCollider2D>().isTrigger = true;
+		var box = pre.AddComponent<BoxCollider2D>(); box.isTrigger = true; box.size = new Vector2(100, 100);
 		var n = pre.AddComponent<cNuke_Exp>();
 		n.X_Range = 4; n.Y_Range = 2; n.X_Extend_Time = 0.2f; n.Y_Extend_Time = 0.2f; n.Continue_Time = 0.2f; n.Fade_Time = 0.2f;
 		n.First_Damage = 5; n.Continue_Damage = 1; n.FinalColor = Color.clear; n.StartColor = Color.white;
