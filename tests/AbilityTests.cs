@@ -208,6 +208,23 @@ public class AbilityTests : GameTest
 		Assert.False(nuke.gameObject.activeSelf);
 	}
 
+	[Fact]
+	public void ShiftTurnsOnTheShiftCameraAndOffTheColliderForItsTimeThenStartsTheCooldown()
+	{
+		var pre = AbilityPrefab<cShift_Button>(1f);
+		pre.GetComponent<cShift_Button>().Shift_Time = 1f;
+		Play(2, pre);
+		EngineHost.Step();
+		Press();
+		Assert.True(player.Shift && gm.Shift_Camera.activeSelf && !player.collider2D.enabled && !Enabled);
+		EngineHost.Step(51);
+		Assert.False(player.Shift || gm.Shift_Camera.activeSelf);
+		Assert.True(player.collider2D.enabled);
+		Assert.False(Enabled);
+		EngineHost.Step(50);
+		Assert.True(Enabled);
+	}
+
 	static GameObject NukePrefab()
 	{
 		var pre = EngineHost.CreatePrefab("nuke");
