@@ -94,6 +94,7 @@ public class AbilityTests : GameTest
 		player.WeaponPrefab = new[] { EngineHost.CreatePrefab("weapon") };
 		player.Tractor_Device_Prefab = new[] { tractor };
 		player.HP_Num_Prefab = EngineHost.CreatePrefab("hp_num").transform;
+		player.Hit_Sound = new[] { new AudioClip("hit", 1f) }; player.Hit_Renderer = new[] { Add<SpriteRenderer>("hull", p.transform) };
 		p.SetActive(true);
 	}
 
@@ -223,6 +224,45 @@ public class AbilityTests : GameTest
 		Assert.False(Enabled);
 		EngineHost.Step(50);
 		Assert.True(Enabled);
+	}
+
+	static Transform Item<T>(int amt = 0) where T : cDragable_Item
+	{
+		var pre = EngineHost.CreatePrefab("item");
+		pre.AddComponent<Rigidbody2D>().gravityScale = 0;
+		Add<LineRenderer>("line", pre.transform); Add<SpriteRenderer>("BG", pre.transform);
+		var item = pre.AddComponent<T>();
+		if (item is cOre ore) { ore.Amt = amt; ore.Num_Prefab = EngineHost.CreatePrefab("num").transform; ore.Num_Prefab_Big = EngineHost.CreatePrefab("num_big").transform; }
+		return pre.transform;
+	}
+
+	[Theory]
+	[InlineData(false, 1)]
+	[InlineData(true, 3)]
+	public void TheTractorPullsInDroppedOreAndHeartsAndAbsorbsThem(bool copyMachine, int times)
+	{
+		var tractor = EngineHost.CreatePrefab("tractor");
+		tractor.AddComponent<AudioSource>(); Add<SpriteRenderer>("sprite", tractor.transform);
+		var device = tractor.AddComponent<cTractor_Device>();
+		device.Max_Drag = 100; device.Range = 300 * 300; device.Force = 0.2f;
+		Play(tractor: tractor, copyMachine: copyMachine);
+		var ore = Item<cOre>(5);
+		gm.Ore_Prefab = new[] { ore, ore, ore, Item<cHeart>() };
+		EngineHost.Step();
+		player.Get_Hit(2);
+		int before = cDragable_Item.Total_Num;
+		gm.SpawnOre(player.transform.position + new Vector3(0, 200, 0), 100, 1.2f);
+		int ores = gm.Ore_Pool.GetComponentsInChildren<cOre>().Length, hearts = gm.Ore_Pool.GetComponentsInChildren<cHeart>().Length;
+		Assert.True(ores > 0 && hearts > 0);
+		Assert.Equal(ores + hearts, cDragable_Item.Total_Num - before);
+		EngineHost.Step(301);
+		Assert.True(gm.PlayerData.Achievements[30].Unlocked);	// the cowboy: 6 s of dragging
+		Assert.Equal(ores + hearts, gm.Tractor_Device.Current_Drag);
+		EngineHost.Step(150);
+		Assert.Equal(before, cDragable_Item.Total_Num);
+		Assert.Equal(0, gm.Tractor_Device.Current_Drag);
+		Assert.Equal((uint)(5 * times * ores), gm.RoundRecord.Ore);
+		Assert.Equal(Math.Min(1 + hearts, 3), player.HP);
 	}
 
 	static GameObject NukePrefab()
