@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using PathologicalGames;
 using Xunit;
@@ -27,7 +28,7 @@ public class AbilityTests : GameTest
 		gm = GameManager(needLoad: false, needSave: false);
 		var data = gm.PlayerData;
 		data.FirstTimePlay = false; data.AbilityIndex = ability; data.ItemLevel[7] = -1; data.ItemLevel[8] = tractor ? 0 : -1;
-		var drift = EngineHost.CreatePrefab("drift"); drift.AddComponent<cBMP_Text>();
+		var drift = EngineHost.CreatePrefab("drift"); drift.AddComponent<cBMP_Text>().Text_Atlas_Doc = new TextAsset("<font><common scaleW=\"64\" scaleH=\"64\"/><chars><char id=\"63\" width=\"8\" height=\"8\" xadvance=\"8\"/></chars></font>");
 		gm.Drifting_Num_Prefab = drift.transform;
 		EngineHost.Step();
 
@@ -263,6 +264,48 @@ public class AbilityTests : GameTest
 		Assert.Equal(0, gm.Tractor_Device.Current_Drag);
 		Assert.Equal((uint)(5 * times * ores), gm.RoundRecord.Ore);
 		Assert.Equal(Math.Min(1 + hearts, 3), player.HP);
+	}
+
+	[Fact]
+	public void AWindowDropsMenTheCraftRescuesOrItsRotorChops()
+	{
+		Play();
+		var man = EngineHost.CreatePrefab("man");
+		man.layer = FleshL;
+		man.AddComponent<Rigidbody2D>().gravityScale = 0; var mc = man.AddComponent<CircleCollider2D>(); mc.isTrigger = true; mc.radius = 10;
+		var cm = man.AddComponent<cMan>(); cm.Max_HP = 1; cm.Score = 100; cm.Meat = EngineHost.CreatePrefab("meat").AddComponent<ParticleSystem>();
+		cm.Hit_Renderer = new[] { Add<SpriteRenderer>("sprite", man.transform) };
+		gm.Man = man.transform; gm.Window_Broken_Array = new[] { new Sprite() };
+		var w = Inactive("window");
+		w.AddComponent<SpriteRenderer>(); var detect = w.AddComponent<cJump_Detect>(); var window = w.AddComponent<cWindow>();
+		w.SetActive(true);
+		EngineHost.Step(3);
+		window.Floating = true;
+		w.transform.position = player.transform.position + new Vector3(400, 0, 0);
+		for (int i = 0; i < 300 && !detect.enabled; i++) window.FixObjInit();	// a sector re-inits its props each time
+		Assert.True(detect.enabled);
+		EngineHost.Step();
+		Assert.True(detect.enabled);
+		float mass = player.rigidbody2D.mass;
+		w.transform.position = player.transform.position;
+		EngineHost.Step();
+		Assert.False(detect.enabled);
+		Assert.InRange(window.Trigger_Dis, 75f, 225f);
+		Assert.Equal(mass + 1, player.rigidbody2D.mass);	// rescued: a survivor hangs on
+		Assert.Empty(gm.Man_Pool.GetComponentsInChildren<cMan>());
+		var hanging = player.GetComponentsInChildren<cAttach>().Single(a => a.collider2D.enabled);
+		hanging.Hit(1);
+		Assert.Equal(mass, player.rigidbody2D.mass);
+		Assert.False(hanging.collider2D.enabled || hanging.renderer.enabled);
+		Assert.Equal(10u, gm.RoundRecord.Score);
+		Assert.Equal(1, gm.Effect_Pool.transform.childCount);
+
+		gm.SpawnMan(player.transform.position + new Vector3(0, 35, 0), 1, 0);
+		EngineHost.Step();
+		Assert.Empty(gm.Man_Pool.GetComponentsInChildren<cMan>());
+		Assert.Equal(mass, player.rigidbody2D.mass);
+		Assert.Equal(2u, gm.RoundRecord.Kill);
+		Assert.True(gm.RoundRecord.Score > 10u);
 	}
 
 	static GameObject NukePrefab()
