@@ -6,7 +6,7 @@ using UnityEngine;
 
 static class Scenes
 {
-	public const int Player = 8, Enemy = 9, Death = 10, Flesh = 11, Shot = 12;
+	const int Player = 8, Enemy = 9, Shot = 12;	// death 10, flesh 11
 	static readonly int[] Six = { 1, 1, 1, 1, 1, 1 };
 
 	// The project settings: the player meets enemies, death zones and survivors; its shots meet enemies.
@@ -161,17 +161,14 @@ static class Scenes
 				Part<Transform>(r, "right", 40f, 20f);
 			});
 			rotor.Normal_Rotor_Speed = 1000f; rotor.Min_Rotor_Speed = 500f; rotor.Max_Rotor_Speed = 1500f; rotor.Max_Rotate_Accelerate = 5f;
-			rotor.Flesh_Layer = 1 << Flesh;
 			var player = go.AddComponent<cPlayer>();
 			player.Power = 1f; player.Untouch_Time = 2f; player.Min_Move_Sence = 0.1f;
 			player.WeaponPrefab = new[] { MachineGun() };
 			player.Tractor_Device_Prefab = new[] { Tractor() };
 			player.Hit_Renderer = new SpriteRenderer[0];
-			player.Hit_Sound = new[] { new AudioClip("hit", 0.3f) };
 			player.Die_Sound = new AudioClip("die", 1f);
 			player.Burn_Prefab = Prefab<ParticleSystem>("burn");
 			player.Exp_Prefab = Prefab<cBasic>("exp");
-			player.HP_Num_Prefab = Prefab<Transform>("hp_num");
 		}, border);
 	}
 
@@ -226,7 +223,7 @@ static class Scenes
 	static Transform Ore(string name, int amount)
 	{
 		var go = EngineHost.CreatePrefab(name);
-		go.AddComponent<Rigidbody2D>();
+		go.AddComponent<Rigidbody2D>().drag = 2f;	// so a pulled ore spirals in rather than orbits
 		Part<LineRenderer>(go, "tractor_line");
 		Part<SpriteRenderer>(go, "BG");
 		var ore = go.AddComponent<cOre>();
