@@ -79,6 +79,36 @@ public class EnemyTests : GameTest
 	}
 
 
+	// A turret as its prefab holds it: a tower (with its eye) carrying one barrel that fires from its fire point.
+	cTurrent Turret()
+	{
+		var t = Prefab<cTurrent>("turret");
+		t.Max_HP = 1; t.Fire_Rate = 5; t.Turn_Range = 60; t.Search_Turn_Speed = 90; t.Track_Turn_Speed = 180;
+		t.Track_Dis_Squ = 400 * 400; t.Track_Angle = 30; t.Bullet_Speed = 300; t.Exp_Prefab = Effect("exp");
+		t.Bullet_Prefab = EngineHost.CreatePrefab("t_bullet").AddComponent<Rigidbody2D>().transform;
+		t.Bullet_Prefab.gameObject.AddComponent<SpriteRenderer>();
+		var tower = Child<SpriteRenderer>(t.gameObject, "tower").gameObject;
+		Child<SpriteRenderer>(tower, "eye");
+		var barrel = Child<cTurrent_Barrel>(tower, "barrel");
+		barrel.m_Parent = t;
+		barrel.gameObject.AddComponent<Animation>().AddClip(new AnimationClip("barrel_fire"), "barrel_fire");
+		barrel.gameObject.AddComponent<AudioSource>();
+		Child<Transform>(barrel.gameObject, "fire_point").localPosition = new Vector3(0, 30, 0);
+		Child<ParticleSystem>(barrel.gameObject, "fire_effect");
+		return t;
+	}
+
+	// A turret spawner as a prop or an airship holds it: a hidden marker sprite and an "up" child it faces.
+	static cTurrent_Spawner TurretSpawner(GameObject go, cTurrent turret, bool fix)
+	{
+		Child<SpriteRenderer>(go, "marker");
+		Child<Transform>(go, "up").localPosition = new Vector3(0, 10, 0);
+		var s = go.AddComponent<cTurrent_Spawner>();
+		s.Fix = fix;
+		s.Data = new[] { new cTurrent_Spawner.cSpawn_Data { Prefab = turret.transform, Weight = new[] { 1, 1, 1, 1, 1, 1 } } };
+		return s;
+	}
+
 	[Fact]
 	public void FliesComeInALineOfDifficultyPlusTwoWeavingLeftAndDieWithScoreAmpOreAndKill()
 	{
@@ -218,6 +248,43 @@ public class EnemyTests : GameTest
 		Assert.Equal(18, Mathf.Abs(Mathf.DeltaAngle(10, block.rigidbody2D.rotation)), 3);
 		block.FixObjInit();
 		Assert.Equal(10, block.transform.eulerAngles.z, 3);
+	}
+
+	[Fact]
+	public void AirshipComesFromAnEdgeClimbsToItsHeightAndCrossesWithItsTurretAboard()
+	{
+		Play();
+		gm.Border.Stop = true;
+		var ship = Prefab<cAirship>("airship");
+		ship.Max_HP = 1; ship.Score = 300; ship.Speed = 100; ship.UpDownSpeed = 150; ship.Exp_Prefab = Effect("exp_l");
+		Child<Transform>(ship.gameObject, "rotor");
+		var mount = new GameObject("mount");
+		mount.transform.parent = ship.transform;
+		TurretSpawner(mount, Turret(), true);
+		var spawner = Scene<cAirshipSpawner>("AirshipSpawner");
+		spawner.Airship_Prefab = ship.transform;
+
+		EngineHost.Seed(3);
+		gm.Spawner_Dic[cSpawner.SpawnerEnum.airship].TriggerSpawn();
+		var s = Enemy_Pool.GetComponentInChildren<cAirship>().transform;
+		var turret = s.GetComponentInChildren<cTurrent>();
+		Assert.NotNull(turret);
+		var start = s.position;
+		Assert.Equal(-430, start.y);
+		EngineHost.Step(10);
+		Assert.Equal(new Vector3(start.x, start.y + 30, 0), s.position);
+		EngineHost.Step(200);
+		var cruise = s.position;
+		Assert.InRange(cruise.y, -240, 240);
+		EngineHost.Step(10);
+		Assert.Equal(cruise.y, s.position.y);
+		Assert.Equal(start.x < 0 ? 20 : -20, s.position.x - cruise.x, 3);
+		Assert.Equal((Vector2)s.position, (Vector2)turret.transform.position);
+
+		Assert.True(s.GetComponent<cAirship>().Hit(1));
+		Assert.False(turret.gameObject.activeSelf);
+		Assert.Equal(300u, gm.RoundRecord.Score);
+		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.airship]);
 	}
 }
 
