@@ -83,18 +83,23 @@ public class EnemyTests : GameTest
 	cTurrent Turret()
 	{
 		var t = Prefab<cTurrent>("turret");
-		t.Max_HP = 1; t.Fire_Rate = 5; t.Turn_Range = 60; t.Search_Turn_Speed = 90; t.Track_Turn_Speed = 180;
+		t.Max_HP = 1; t.Fire_Rate = 5; t.Turn_Range = 45; t.Search_Turn_Speed = 90; t.Track_Turn_Speed = 180;
 		t.Track_Dis_Squ = 400 * 400; t.Track_Angle = 30; t.Bullet_Speed = 300; t.Exp_Prefab = Effect("exp");
-		t.Bullet_Prefab = EngineHost.CreatePrefab("t_bullet").AddComponent<Rigidbody2D>().transform;
+		var b = EngineHost.CreatePrefab("t_bullet").AddComponent<Rigidbody2D>();
+		b.gravityScale = 0;
+		t.Bullet_Prefab = b.transform;
 		t.Bullet_Prefab.gameObject.AddComponent<SpriteRenderer>();
 		var tower = Child<SpriteRenderer>(t.gameObject, "tower").gameObject;
 		Child<SpriteRenderer>(tower, "eye");
-		var barrel = Child<cTurrent_Barrel>(tower, "barrel");
-		barrel.m_Parent = t;
-		barrel.gameObject.AddComponent<Animation>().AddClip(new AnimationClip("barrel_fire"), "barrel_fire");
-		barrel.gameObject.AddComponent<AudioSource>();
-		Child<Transform>(barrel.gameObject, "fire_point").localPosition = new Vector3(0, 30, 0);
-		Child<ParticleSystem>(barrel.gameObject, "fire_effect");
+		for (int x = -10; x <= 10; x += 20)
+		{
+			var barrel = Child<cTurrent_Barrel>(tower, "barrel");
+			barrel.m_Parent = t;
+			barrel.gameObject.AddComponent<Animation>().AddClip(new AnimationClip("barrel_fire"), "barrel_fire");
+			barrel.gameObject.AddComponent<AudioSource>();
+			Child<Transform>(barrel.gameObject, "fire_point").localPosition = new Vector3(x, 30, 0);
+			Child<ParticleSystem>(barrel.gameObject, "fire_effect");
+		}
 		return t;
 	}
 
@@ -285,6 +290,39 @@ public class EnemyTests : GameTest
 		Assert.False(turret.gameObject.activeSelf);
 		Assert.Equal(300u, gm.RoundRecord.Score);
 		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.airship]);
+	}
+
+	[Fact]
+	public void TurretIsPlacedByDifficultyChanceWaitsSweepsTracksThePlayerAndFiresEveryBarrel()
+	{
+		Play();
+		var player = Player(300, 0);
+		var go = Inactive("TurretSpawner");
+		TurretSpawner(go, Turret(), false).Spawn_Chance = new[] { 0f, 1, 1, 1, 1, 1 };
+		go.SetActive(true);
+		go.GetComponent<cTurrent_Spawner>().FixObjInit();
+		Assert.Null(Enemy_Pool.GetComponentInChildren<cTurrent>());
+		gm.Add_Time(50);
+		gm.Border.Stop = true;
+		go.GetComponent<cTurrent_Spawner>().FixObjInit();
+		var t = Enemy_Pool.GetComponentInChildren<cTurrent>();
+		var tower = t.transform.Find("tower");
+
+		EngineHost.Seed(5);
+		EngineHost.Step(50);
+		Assert.Equal(Quaternion.identity, tower.rotation);
+		EngineHost.Step(150);
+		Assert.NotEqual(Quaternion.identity, tower.rotation);
+		Assert.Empty(gm.Bullet_Pool.GetComponentsInChildren<Rigidbody2D>());
+
+		player.transform.position = new Vector3(100, 300, 0);
+		EngineHost.Step(300);
+		var shots = gm.Bullet_Pool.GetComponentsInChildren<Rigidbody2D>();
+		Assert.True(shots.Length >= 2 && shots.Length % 2 == 0);
+		Assert.True(Vector3.Angle(tower.up, player.transform.position) < 5);
+		Assert.Equal((Vector2)tower.up * 300, shots[0].velocity, new V2(1));
+		Assert.True(t.Hit(1));
+		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.turrent]);
 	}
 }
 

@@ -36,7 +36,7 @@ public abstract class GameTest : IDisposable
 	{
 		var go = new GameObject(name);
 		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
+		return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
 	}
 
 	// The first scene's game manager: cWB_GM with cTempPlayerData and the children Init_Public_Item looks up.
