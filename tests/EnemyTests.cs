@@ -324,6 +324,52 @@ public class EnemyTests : GameTest
 		Assert.True(t.Hit(1));
 		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.turrent]);
 	}
+
+	[Fact]
+	public void MeteoritesAndSafesDriftInAndDieWithOreAndKillAndAMeteoriteBurstsIntoFragments()
+	{
+		Play();
+		gm.Border.Stop = true;
+		cMeteorite Rock(string name, cMeteorite.M_Type type)
+		{
+			var m = Prefab<cMeteorite>(name);
+			m.rigidbody2D.isKinematic = false; m.rigidbody2D.gravityScale = 0;
+			Child<SpriteRenderer>(m.gameObject, "sprite");
+			m.Max_HP = 1; m.Score = 20; m.Ore = 30; m.Mete_Type = type; m.Exp_Prefab = Effect("exp");
+			return m;
+		}
+		var rock = Rock("mete", cMeteorite.M_Type.mete);
+		rock.Have_Sub = true;
+		var ms = Scene<cMeteorite_Spawner>("MeteSpawner");
+		ms.Speed_Min = ms.Speed_Max = 100;
+		ms.Meteorite_Prefab = new[] { rock.transform };
+		ms.Safe_Prefab = Rock("safe", cMeteorite.M_Type.safe).transform;
+		Scene<cSub_Spawner>("SubSpawner").Sub_Prefab = new[] { Rock("sub", cMeteorite.M_Type.sub).transform };
+
+		gm.Spawner_Dic[cSpawner.SpawnerEnum.meteorite].TriggerSpawn(new[] { 2 });
+		EngineHost.Step(51);
+		var rocks = Enemy_Pool.GetComponentsInChildren<cMeteorite>();
+		Assert.Single(rocks);
+		Assert.Equal(new Vector3(748, rocks[0].transform.position.y, 0), rocks[0].transform.position);
+		Assert.InRange(rocks[0].transform.position.y, -260, 260);
+		EngineHost.Step(98);
+		Assert.Single(Enemy_Pool.GetComponentsInChildren<cMeteorite>());
+		EngineHost.Step(4);
+		Assert.Equal(2, Enemy_Pool.GetComponentsInChildren<cMeteorite>().Length);
+		ms.TriggerSpawn(new[] { 1, 1 });
+		EngineHost.Step(152);
+		var safe = Enemy_Pool.GetComponentsInChildren<cMeteorite>().Single(m => m.Mete_Type == cMeteorite.M_Type.safe);
+
+		Assert.True(rocks[0].Hit(1));
+		var subs = Enemy_Pool.GetComponentsInChildren<cMeteorite>().Where(m => m.Mete_Type == cMeteorite.M_Type.sub).ToArray();
+		Assert.InRange(subs.Length, 2, 5);
+		Assert.All(subs, f => Assert.Equal(rocks[0].transform.position, f.transform.position));
+		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.mete]);
+		Assert.NotEmpty(gm.Ore_Pool.GetComponentsInChildren<Rigidbody2D>());
+		Assert.True(safe.Hit(1));
+		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.safe]);
+		Assert.Equal(2u, gm.RoundRecord.Kill);
+	}
 }
 
 class V2 : System.Collections.Generic.IEqualityComparer<Vector2>
