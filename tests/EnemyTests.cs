@@ -370,6 +370,46 @@ public class EnemyTests : GameTest
 		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.safe]);
 		Assert.Equal(2u, gm.RoundRecord.Kill);
 	}
+
+	[Fact]
+	public void MoaiSweepsItsLightOpensOnSeeingThePlayerAndFiresBursts()
+	{
+		Play();
+		gm.Border.Stop = true;
+		var player = Player(-212, 212);
+		Scene<CircleCollider2D>("PlayerBody", go => { go.layer = 9; go.transform.position = player.transform.position; }).radius = 20;
+		var moai = Prefab<cMoai>("moai");
+		moai.Max_HP = 1; moai.TargetMask = 1 << 9; moai.MaxAngle = 60; moai.Seacrh_Speed = 2; moai.Search_Dis = moai.Attack_Dis = 500;
+		moai.Fire_Rate = 1; moai.Bullet_Speed = 200; moai.Exp_Prefab = Effect("exp");
+		var b = EngineHost.CreatePrefab("rock").AddComponent<Rigidbody2D>();
+		b.gravityScale = 0;
+		b.gameObject.AddComponent<SpriteRenderer>();
+		moai.Bullet_Prefab = b.transform;
+		var anim = moai.gameObject.AddComponent<Animation>();
+		foreach (var c in new[] { "open", "close" }) anim.AddClip(new AnimationClip(c), c);
+		moai.gameObject.AddComponent<AudioSource>();
+		foreach (var n in new[] { ("eye", 0), ("dir", 100), ("fire_point", 50) }) Child<Transform>(moai.gameObject, n.Item1).localPosition = new Vector3(0, n.Item2, 0);
+		var light = Child<Transform>(moai.gameObject, "light");
+		Child<Transform>(light.gameObject, "light_dir").localPosition = new Vector3(0, 100, 0);
+		var head = Enemy_Pool.Spawn(moai.transform, Vector3.zero, Quaternion.identity).GetComponent<cMoai>();
+		anim = head.animation;
+		light = head.transform.Find("light");
+
+		EngineHost.Step(5);
+		Assert.Equal(60 * Mathf.Sin(0.2f), Mathf.DeltaAngle(0, light.eulerAngles.z), 1);
+		Assert.DoesNotContain("open", anim.Played);
+		EngineHost.Step(30);
+		Assert.Equal("open", anim.Playing);
+		Assert.Empty(gm.Bullet_Pool.GetComponentsInChildren<Rigidbody2D>());
+
+		EngineHost.Send(head.gameObject, "Open");
+		EngineHost.Step(30);
+		var shots = gm.Bullet_Pool.GetComponentsInChildren<Rigidbody2D>();
+		Assert.Equal(3, shots.Length);
+		Assert.All(shots, r => Assert.True(r.velocity.magnitude > 199 && Vector2.Angle(r.velocity, player.transform.position - head.transform.Find("fire_point").position) <= 15.01f));
+		Assert.True(head.Hit(1));
+		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.moai]);
+	}
 }
 
 class V2 : System.Collections.Generic.IEqualityComparer<Vector2>
