@@ -410,6 +410,48 @@ public class EnemyTests : GameTest
 		Assert.True(head.Hit(1));
 		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.moai]);
 	}
+
+	[Fact]
+	public void SectorStartsABuildingWithAMirrorOneBeaconBlinkSwingingSpotlightAndChanceTopsAndTints()
+	{
+		Play();
+		gm.Border.Stop = true;
+		gm.BeaconColorDark_Array = new[] { Color.black, Color.blue };
+		gm.BeaconColorBright_Array = new[] { Color.white, Color.yellow };
+		gm.BeaconSpeed = 10;
+		gm.WindowColor0 = Color.red; gm.WindowColor1 = Color.blue;
+		var sector = Inactive("Sector");
+		Child<Transform>(sector, "sectorLeft").position = new Vector3(-500, 0, 0);
+		Child<Transform>(sector, "secotrRight").position = new Vector3(1000, 0, 0);
+		var building = Child<cBuilding>(sector, "building").gameObject;
+		var beacons = new[] { 0, 1 }.Select(i => { var b = Child<cBeacon>(building, "beacon"); Child<SpriteRenderer>(b.gameObject, "sprite"); return b; }).ToArray();
+		var spot = Child<cSpotLight>(building, "spotlight");
+		var beam = Child<SpriteRenderer>(spot.gameObject, "beam").transform;
+		var top = Child<cTop>(building, "top");
+		var tint = Child<SpriteRenderer>(building, "unwindow");
+		tint.gameObject.AddComponent<cUnwindow>();
+		sector.AddComponent<cSector>().Sector_T = cSector.Sector_Type.first;
+		EngineHost.Seed(6);
+		sector.SetActive(true);
+		EngineHost.Step(1);
+		Assert.False(tint.GetComponent<cUnwindow>().Init_Ok);
+		EngineHost.Step(1);
+
+		Assert.Equal(1, Mathf.Abs(building.transform.localScale.x));
+		Assert.True(beacons.All(b => b.Init_Ok && b.Dark == beacons[0].Dark && b.FlashSpeed == beacons[0].FlashSpeed && b.DarkPart == beacons[0].DarkPart));
+		Assert.Equal(System.Array.IndexOf(gm.BeaconColorDark_Array, beacons[0].Dark), System.Array.IndexOf(gm.BeaconColorBright_Array, beacons[0].Bright));
+		Assert.InRange(beacons[0].FlashSpeed, 5, 15);
+		Assert.Equal(0, tint.color.g);
+		Assert.Equal(1, tint.color.r + tint.color.b, 4);
+		Assert.True(spot.gameObject.activeSelf);
+		Assert.False(top.gameObject.activeSelf);
+
+		var seen = new System.Collections.Generic.HashSet<Color>();
+		var angles = new System.Collections.Generic.HashSet<float>();
+		for (int i = 0; i < 100; i++) { EngineHost.Step(); seen.Add(beacons[0].GetComponentInChildren<SpriteRenderer>().color); angles.Add(Mathf.DeltaAngle(0, beam.eulerAngles.z)); }
+		Assert.Equal(new[] { beacons[0].Dark, beacons[0].Bright }.ToHashSet(), seen);
+		Assert.True(angles.Count > 50 && angles.All(a => Mathf.Abs(a) <= 54));
+	}
 }
 
 class V2 : System.Collections.Generic.IEqualityComparer<Vector2>
