@@ -452,6 +452,39 @@ public class EnemyTests : GameTest
 		Assert.Equal(new[] { beacons[0].Dark, beacons[0].Bright }.ToHashSet(), seen);
 		Assert.True(angles.Count > 50 && angles.All(a => Mathf.Abs(a) <= 54));
 	}
+
+	[Fact]
+	public void BrickSpawnerSpacesBricksAlongItsBezierPathWhichRideItAndWrapToTheStart()
+	{
+		Play();
+		var brick = EngineHost.CreatePrefab("brick").AddComponent<cBrick>();
+		brick.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+		Child<Transform>(brick.gameObject, "wheel");
+		var go = Inactive("BrickSpawner");
+		// The path's points wake before its curve maker: a straight line -200..200 sampled at -200, 0 and 200.
+		var points = new[] { -200, 200 }.Select(x =>
+		{
+			var pt = Child<cBezier_Point>(go, "p" + x);
+			pt.transform.position = new Vector3(x, 0, 0);
+			Child<Transform>(pt.gameObject, x < 0 ? "C1" : "C2").position = new Vector3(x / 2, 0, 0);
+			return pt.gameObject;
+		}).ToArray();
+		Child<cBezier_Curve_Maker>(go, "curve").Point = points;
+		var spawner = go.AddComponent<cBrickSpawner>();
+		spawner.Brick_Prefab = brick.transform; spawner.BrickAmt = 2; spawner.Speed = 100;
+		go.SetActive(true);
+		spawner.FixObjInit();
+
+		var bricks = gm.Mis_Pool.GetComponentsInChildren<cBrick>();
+		Assert.Equal(new[] { 0f, 200 }, bricks.Select(b => b.transform.position.x));
+		EngineHost.Step(50);
+		Assert.Equal(100, bricks[0].transform.position.x, 0);
+		Assert.Equal(-104, bricks[1].transform.position.x, 0);
+		Assert.All(bricks, b => Assert.True(Vector3.Angle(Vector3.right, b.transform.Find("wheel").up) < 1));
+		go.SetActive(false);
+		EngineHost.Step(1);
+		Assert.Empty(gm.Mis_Pool.GetComponentsInChildren<cBrick>());
+	}
 }
 
 class V2 : System.Collections.Generic.IEqualityComparer<Vector2>
