@@ -99,11 +99,12 @@ public static class PlayScene
 	}
 
 	// A sector 400 wide (markers at ±200), with plain props (cBlock).
+	// The end sector is the ending (cEnding).
 	public static cSector Sector(cSector.Sector_Type type, int[] weights = null, int props = 0, float x = 0f)
 	{
 		var go = Inactive(type + "_Sector");
 		go.transform.position = new Vector3(x, 0f, 0f);
-		var sector = go.AddComponent<cSector>();
+		var sector = type == cSector.Sector_Type.end ? go.AddComponent<cEnding>() : go.AddComponent<cSector>();
 		sector.Sector_T = type;
 		sector.Difficulty_Weight = weights ?? new[] { 1, 1, 1, 1, 1, 1 };
 		Child<Transform>(sector, "sectorLeft", -200f);
@@ -151,7 +152,7 @@ public static class PlayScene
 		var go = Inactive("UI Root");
 		var ui = go.AddComponent<cPlayUI>();
 		ui.Dead_Wait_Time = deadWait;
-		ui.Ability_Button = new[] { Prefab<UIButton>("Nuke_Button") };
+		ui.Ability_Button = new[] { FreezeButton() };
 		ui.Adjust_UI = new Transform[0];
 		Child<Camera>(ui, "Camera").orthographicSize = 360f;
 		var control = Child<Transform>(ui, "control");
@@ -173,6 +174,32 @@ public static class PlayScene
 		ui.OK_Buton.SetActive(false);
 		go.SetActive(true);
 		return ui;
+	}
+
+	// The first ability slot's button: freeze, with its countdown label, sound and effect.
+	static GameObject FreezeButton()
+	{
+		var go = Prefab<UIButton>("Freeze_Button");
+		go.AddComponent<AudioSource>();
+		var button = go.AddComponent<cFreeze_Button>();
+		button.Freeze_Time = 1f;
+		button.Effect = Prefab<ParticleSystem>("freeze_effect").GetComponent<ParticleSystem>();
+		Child<UILabel>(button, "count");
+		return go;
+	}
+
+	// The fly spawner with one plain fly prefab.
+	public static cFlySpawner FlySpawner()
+	{
+		var fly = EngineHost.CreatePrefab("fly");
+		fly.AddComponent<Rigidbody2D>().isKinematic = true;
+		fly.AddComponent<cFly>().Hit_Renderer = new SpriteRenderer[0];
+		Child<ParticleSystem>(fly.transform, "engine");
+		var go = Inactive("Fly_Spawner");
+		var spawner = go.AddComponent<cFlySpawner>();
+		spawner.Fly_Prefab = new[] { fly.transform };
+		go.SetActive(true);
+		return spawner;
 	}
 
 	// The helicopter: body, rotor (blade tips left and right), tail, weapon point and effects; it owns

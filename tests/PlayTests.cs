@@ -102,12 +102,7 @@ public class PlayTests : GameTest
 		EngineHost.Step();
 		Assert.False(item.gameObject.activeSelf);
 
-		var fly = EngineHost.CreatePrefab("fly");
-		fly.AddComponent<cFly>().Hit_Renderer = new SpriteRenderer[0];
-		PlayScene.Child<ParticleSystem>(fly.transform, "engine");
-		var spawnerGo = PlayScene.Inactive("Fly_Spawner");
-		spawnerGo.AddComponent<cFlySpawner>().Fly_Prefab = new[] { fly.transform };
-		spawnerGo.SetActive(true);
+		PlayScene.FlySpawner();
 		var triggerGo = PlayScene.Inactive("trigger");
 		triggerGo.transform.position = new Vector3(722f, 0f, 0f);
 		PlayScene.Child<Transform>(triggerGo.transform, "T");
@@ -380,6 +375,9 @@ public class PlayTests : GameTest
 		Assert.False(panel.transform.Find("Button_Menu").gameObject.activeSelf || panel.transform.Find("Button_Retry").gameObject.activeSelf);
 		Assert.True(gm.PlayerUI.OK_Buton.activeSelf);
 		Assert.Equal(Localization.Get("You_Win"), Label("Title").text);
+		PlayScene.Sector(cSector.Sector_Type.end);
+		gm.PlayerUI.Push_OK();
+		Assert.Equal(Vector3.zero, panel.transform.localScale);
 	}
 
 	[Fact]
@@ -399,10 +397,11 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void FirstPlayTutorialStopsTheBorderAndRunsMoveThenFire()
+	public void FirstPlayTutorialRunsMoveFireAbilityThenReadyWithTheBorderStopped()
 	{
 		var gm = GameManager();
 		PlayScene.Round(firstTime: true);
+		PlayScene.FlySpawner();
 		var text = GameObject.Find("Tutorial_Text").GetComponent<UILabel>();
 		EngineHost.Step(103);
 		Assert.True(text.enabled && gm.Border.Stop);
@@ -415,6 +414,28 @@ public class PlayTests : GameTest
 		EngineHost.Step(155);
 		Assert.Equal(Localization.Get("Tutorial_2"), text.text);
 		Assert.True(GameObject.Find("right_finger"));
-		Assert.True(gm.PlayerData.FirstTimePlay);
+		Touch(GameObject.Find("Right_Button"), new Vector2(1140f, 110f), true);
+		EngineHost.Step(151);
+		Assert.Equal(Localization.Get("Tutorial_3"), text.text);
+		Assert.False(GameObject.Find("right_finger"));
+
+		var ability = GameObject.Find("Freeze_Button(Clone)").GetComponent<UIButton>();
+		Assert.False(ability.isEnabled);
+		EngineHost.Step(305);
+		Assert.Single(gm.Enemy_Pool.GetComponentsInChildren<cFly>());
+		Assert.Equal(Localization.Get("Tutorial_4"), text.text);
+		Assert.True(GameObject.Find("ab_finger") && ability.isEnabled);
+		EngineHost.Send(ability.gameObject, "Push");
+		EngineHost.Step();
+		Assert.Equal(Localization.Get("Tutorial_5"), text.text);
+		EngineHost.Step(152);
+		Assert.Equal(Localization.Get("Tutorial_6"), text.text);
+		Assert.False(GameObject.Find("ab_finger"));
+		Assert.True(gm.Border.Stop && gm.PlayerData.FirstTimePlay);
+		EngineHost.Step(152);
+		Assert.Equal(Localization.Get("Tutorial_7"), text.text);
+		Assert.False(gm.Border.Stop || gm.PlayerData.FirstTimePlay);
+		EngineHost.Step(152);
+		Assert.False(text.enabled);
 	}
 }
