@@ -30,7 +30,6 @@ namespace UnityEngine
         public static string persistentDataPath { get { return s_PersistentDataPath; } }
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; }
-        public static string loadedLevelName { get { return EngineHost.LoadedLevel; } }
         public static void OpenURL(string url) { OpenedURLs.Add(url); }
         public static void Quit() { EngineHost.Quit(); }
         public static void LoadLevel(string name) { EngineHost.RequestLevel(name); }

@@ -74,7 +74,6 @@ namespace UnityEngine
             Coroutine.Advance(co);
             return co;
         }
-        public void StopAllCoroutines() { Coroutine.StopAll(this); }
     }
 
     public class YieldInstruction { }
@@ -90,11 +89,6 @@ namespace UnityEngine
         static readonly List<Coroutine> s_EndOfFrame = new List<Coroutine>();
 
         internal static void Reset() { s_NextFrame.Clear(); s_EndOfFrame.Clear(); }
-        internal static void StopAll(MonoBehaviour owner)
-        {
-            s_NextFrame.RemoveAll(c => c.Owner == (object)owner);
-            s_EndOfFrame.RemoveAll(c => c.Owner == (object)owner);
-        }
 
         internal static void Advance(Coroutine co)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(s_Names, layerName); }
-        public static string LayerToName(int layer) { return s_Names[layer] ?? ""; }
         internal static void Reset()
         {
             Array.Clear(s_Names, 0, 32);
@@ -53,7 +52,6 @@ namespace UnityEngine
         }
         public void AddTorque(float torque) { if (!isKinematic) angularVelocity += torque / mass * Time.fixedDeltaTime; }
         public void Sleep() { IsSleeping = true; }
-        public void WakeUp() { IsSleeping = false; }
 
         internal void Step(float dt)
         {
@@ -185,7 +183,6 @@ namespace UnityEngine
 
         internal static void Reset() { Array.Clear(s_Ignore, 0, s_Ignore.Length); s_Contacts.Clear(); gravity = new Vector2(0f, -9.81f); }
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { s_Ignore[layer1, layer2] = s_Ignore[layer2, layer1] = ignore; }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_Ignore[layer1, layer2]; }
 
         static List<Collider2D> Colliders()
         {
