@@ -233,7 +233,7 @@ public class BossTests : GameTest
 	}
 
 	// A Bezier rail as the scene holds it: a cBezier_Curve_Maker over cBezier_Point children, each with its C1 / C2 handles.
-	static cBezier_Curve_Maker Rail(string name, Transform parent, params Vector2[] points)
+	static cBezier_Curve_Maker Rail(string name, Transform parent, string midComment, params Vector2[] points)
 	{
 		var go = At(name, parent, 0);
 		var pts = new GameObject[points.Length];
@@ -243,6 +243,7 @@ public class BossTests : GameTest
 			At("C1", pts[i].transform, -20); At("C2", pts[i].transform, 20);
 			pts[i].AddComponent<cBezier_Point>();
 		}
+		if (midComment != null) pts[points.Length / 2].GetComponent<cBezier_Point>().Comment = new[] { midComment };
 		go.SetActive(false);
 		var maker = go.AddComponent<cBezier_Curve_Maker>();
 		maker.Point = pts;
@@ -257,7 +258,7 @@ public class BossTests : GameTest
 		var ui = PlayUI();
 		var path = new GameObject("worm_path");
 		At("spawn_pos", path.transform, 500, 0);
-		Rail("trace", path.transform, new Vector2(300, 0), new Vector2(0, 100), new Vector2(-300, 0));
+		Rail("trace", path.transform, null, new Vector2(300, 0), new Vector2(0, 100), new Vector2(-300, 0));
 		var prefab = EngineHost.CreatePrefab("worm");
 		foreach (var t in new[] { typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource) }) prefab.AddComponent(t);
 		prefab.GetComponent<Rigidbody2D>().gravityScale = 0f;
@@ -289,5 +290,71 @@ public class BossTests : GameTest
 		Assert.False(head.Hit(3));
 		Assert.Equal(7, head.HP);
 		Assert.Equal(0.7f, ui.Boss_Health.value, 4);
+	}
+
+	static GameObject Prefab(string name, params System.Type[] types)
+	{
+		var go = EngineHost.CreatePrefab(name);
+		foreach (var t in types) go.AddComponent(t);
+		if (go.GetComponent<Rigidbody2D>()) go.GetComponent<Rigidbody2D>().gravityScale = 0f;
+		if (go.GetComponent<cHitable>()) go.GetComponent<cHitable>().Hit_Renderer = new SpriteRenderer[0];
+		return go;
+	}
+
+	[Fact]
+	public void TheSlingerRidesItsRailThrowsStonesReleasesFliesAndDiesAtItsDiePos()
+	{
+		var border = Round();
+		var ui = PlayUI();
+		Player();
+		var hud = Inactive("HUD"); hud.AddComponent<Animation>(); Child<UISprite>(hud, "ach_icon");
+		var achievement = Child<UILabel>(hud, "ach_title"); hud.AddComponent<cAchievement_HUD>(); hud.SetActive(true);
+		var num = Prefab("num", typeof(cBMP_Text));
+		num.GetComponent<cBMP_Text>().Text_Atlas_Doc = new TextAsset("<font><common lineHeight=\"8\" scaleW=\"8\" scaleH=\"8\"/><chars><char id=\"63\" width=\"8\" height=\"8\"/></chars></font>");
+		m_GM.Drifting_Num_Prefab = num.transform;
+		var rail = Rail("slinger_path", null, "die_pos", new Vector2(300, 0), new Vector2(0, 200), new Vector2(-300, 0), new Vector2(0, -200));
+		var fly = Prefab("fly", typeof(Rigidbody2D), typeof(cFly));
+		Child<ParticleSystem>(fly, "engine");
+		Spawner<cFlySpawner>(s => s.Fly_Prefab = new[] { fly.transform });
+		var stone = Prefab("stone", typeof(Rigidbody2D), typeof(cStone));
+		var prefab = Prefab("slinger", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(AudioSource), typeof(cSlinger));
+		At("sprite", prefab.transform, 0); At("fire_point", prefab.transform, 0);
+		var s = prefab.GetComponent<cSlinger>();
+		s.Is_Boss = true; s.Work_Within_Border = false; s.Max_HP = 10; s.Fly_Amt = 2; s.Speed_Normal = 1000f; s.Speed_Fast = 500f;
+		s.Stone_Prefab = new[] { stone.transform }; s.Stone_Speed = 300f;
+		s.Cycle_Amt_Min = 2; s.Cycle_Amt_Max = 3; s.Cycle_RPS = 10f; s.Cycle_Wait = 0.5f;
+		s.Die_Timer = 0.5f; s.Exp_RPS = 10f;
+		s.Exp_Prefab_S = Prefab("expS", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		s.Exp_Prefab_B = Prefab("expB", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		Spawner<cSlingerSpawner>(x => x.Slinger_Prefab = prefab.transform).SpawnEnemyRandom();
+		var slinger = Enemy_Pool.GetComponentInChildren<cSlinger>();
+		Assert.Equal("TRASH DUMPER", ui.Boss_Name.text);
+
+		EngineHost.Step(60);
+		Assert.True(ui.Boss_Health.gameObject.activeSelf);
+		Assert.True(Vector2.Distance(rail.Data_Array[0].Pos2D + m_GM.GetBorderPos(), slinger.transform.position) < 3f);
+		Assert.True(border.transform.position.x > 100f);
+		Assert.False(slinger.collider2D.enabled);
+		EngineHost.Step(150);
+		Assert.Equal(1f, ui.Boss_Health.value, 2);
+		Assert.True(slinger.collider2D.enabled);
+		EngineHost.Step(200);
+		var names = System.Array.ConvertAll(Enemy_Pool.GetComponentsInChildren<Transform>(), x => x.name);
+		Assert.InRange(System.Array.FindAll(names, n => n == "fly(Clone)").Length, 2, 4);
+		Assert.InRange(System.Array.FindAll(names, n => n == "stone(Clone)").Length, 2, 4);
+
+		border.Stop = true;
+		var stopped = m_GM.GetBorderPos();
+		Assert.True(slinger.Hit(10));
+		EngineHost.Step(150);
+		Assert.False(ui.Boss_Health.gameObject.activeSelf);
+		Assert.False(slinger.gameObject.activeSelf);
+		var exp = m_GM.Effect_Pool.GetComponentsInChildren<ParticleSystem>();
+		Assert.True(exp.Length > 2);
+		Assert.Equal("expB(Clone)", exp[^1].name);
+		Assert.True(Vector2.Distance(System.Array.Find(rail.Data_Array, d => d.Comment != null).Pos2D + stopped, exp[^1].transform.position) <= 20f);
+		Assert.Equal(1u, m_GM.RoundRecord.Kill);
+		Assert.Equal(Localization.Get("Ach_Title_25"), achievement.text);
+		Assert.False(border.Stop);
 	}
 }
