@@ -301,17 +301,24 @@ public class BossTests : GameTest
 		return go;
 	}
 
+	// What a boss kill reaches: the achievement popup (its title returned) and the drifting score text.
+	UILabel Rewards()
+	{
+		var hud = Inactive("HUD"); hud.AddComponent<Animation>(); Child<UISprite>(hud, "ach_icon");
+		var title = Child<UILabel>(hud, "ach_title"); hud.AddComponent<cAchievement_HUD>(); hud.SetActive(true);
+		var num = Prefab("num", typeof(cBMP_Text));
+		num.GetComponent<cBMP_Text>().Text_Atlas_Doc = new TextAsset("<font><common lineHeight=\"8\" scaleW=\"8\" scaleH=\"8\"/><chars><char id=\"63\" width=\"8\" height=\"8\"/></chars></font>");
+		m_GM.Drifting_Num_Prefab = num.transform;
+		return title;
+	}
+
 	[Fact]
 	public void TheSlingerRidesItsRailThrowsStonesReleasesFliesAndDiesAtItsDiePos()
 	{
 		var border = Round();
 		var ui = PlayUI();
 		Player();
-		var hud = Inactive("HUD"); hud.AddComponent<Animation>(); Child<UISprite>(hud, "ach_icon");
-		var achievement = Child<UILabel>(hud, "ach_title"); hud.AddComponent<cAchievement_HUD>(); hud.SetActive(true);
-		var num = Prefab("num", typeof(cBMP_Text));
-		num.GetComponent<cBMP_Text>().Text_Atlas_Doc = new TextAsset("<font><common lineHeight=\"8\" scaleW=\"8\" scaleH=\"8\"/><chars><char id=\"63\" width=\"8\" height=\"8\"/></chars></font>");
-		m_GM.Drifting_Num_Prefab = num.transform;
+		var achievement = Rewards();
 		var rail = Rail("slinger_path", null, "die_pos", new Vector2(300, 0), new Vector2(0, 200), new Vector2(-300, 0), new Vector2(0, -200));
 		var fly = Prefab("fly", typeof(Rigidbody2D), typeof(cFly));
 		Child<ParticleSystem>(fly, "engine");
@@ -356,5 +363,92 @@ public class BossTests : GameTest
 		Assert.Equal(1u, m_GM.RoundRecord.Kill);
 		Assert.Equal(Localization.Get("Ach_Title_25"), achievement.text);
 		Assert.False(border.Stop);
+	}
+
+	[Fact]
+	public void LibertyFightsWithItsHandThenItsHeadAndItsDeathStartsTheEnding()
+	{
+		Round();
+		var ui = PlayUI();
+		var player = Player();
+		var achievement = Rewards();
+		var end = Inactive("End");
+		At("sectorLeft", end.transform, -100); At("secotrRight", end.transform, 100);
+		end.AddComponent<cSector>().Sector_T = cSector.Sector_Type.end;
+		end.SetActive(true);
+		Spawner<cMeteorite_Spawner>(x => x.SP_Mine_Prefab = Prefab("mine", typeof(Rigidbody2D)).transform);
+		At("liberty_spawn_pos", null, 800); At("liberty_stage1_pos", null, 300);
+		At("liberty_stage2_pos", null, 200, 100).transform.localScale = new Vector3(2, 2, 1);
+		var guided = Prefab("guided", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(cGuided_Fly));
+		At("base", guided.transform, 0).AddComponent<cBasic>();
+		var prefab = Prefab("liberty", typeof(Rigidbody2D), typeof(AudioSource), typeof(Animation), typeof(cLiberty));
+		foreach (var clip in new[] { "liberty_open", "liberty_close", "liberty_attack2", "liberty_plie_on", "liberty_plie_off" })
+			prefab.GetComponent<Animation>().AddClip(new AnimationClip(clip), clip);
+		var hand = At("hand", prefab.transform, 0);
+		hand.AddComponent<CircleCollider2D>().enabled = false; hand.AddComponent<AudioSource>();
+		Child<SpriteRenderer>(hand, "sprite"); At("exp_pos", hand.transform, 0);
+		foreach (var n in new[] { "fire", "shoot", "ring" }) Child<ParticleSystem>(hand, n);
+		var head = At("head", prefab.transform, 0);
+		head.AddComponent<CircleCollider2D>().enabled = false; At("exp_pos", head.transform, 0);
+		foreach (var n in new[] { "fly_point", "fire_point", "pike", "pike" }) At(n, prefab.transform, 0, 50);
+		Child<ParticleSystem>(prefab, "laser_fire"); Child<ParticleSystem>(prefab, "odor");
+		var l = prefab.GetComponent<cLiberty>();
+		l.m_Crown_Glow = new SpriteRenderer[0];
+		l.Ready_Time1 = l.Ready_Time2 = l.Wait_Time = l.Hand_Die_Time = l.Head_Die_Time = 0.2f; l.Exp_RPS = 10f;
+		l.Hand_HP = l.Head_HP = 5;
+		l.Hand_Bullet_Prefab = Prefab("fireball", typeof(Rigidbody2D)).transform; l.Fly_Prefab = guided.transform;
+		l.Bullet_Prefab = Prefab("bullet", typeof(Rigidbody2D)).transform; l.Pike_Bullet_Prefab = Prefab("laser", typeof(Rigidbody2D)).transform;
+		l.Min_Fire_Ball_Amt = l.Max_Fire_Ball_Amt = l.Min_Fly_Amt = l.Max_Fly_Amt = 1;
+		l.Mouth_Attack1_Amt = l.Pike_Bullet_Amt = 2; l.Mouth_Attack2_Head_Amt = 3;
+		l.Mouth_Attack1_RPS = l.Mouth_Attack2_RPS = l.Pike_Bullet_RPS = 10f; l.Mouth_Attack2_Angle = 60f;
+		l.Exp_Prefab_S = l.Death_Exp = Prefab("exp", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		Spawner<cLiberty_Spawner>(x => x.Liberty_Prefab = prefab.transform).SpawnEnemyRandom();
+		var liberty = Enemy_Pool.GetComponentInChildren<cLiberty>();
+		var hand1 = liberty.transform.Find("hand"); var head1 = liberty.transform.Find("head");
+		System.Func<string, int> count = n => System.Array.FindAll(m_GM.Bullet_Pool.GetComponentsInChildren<Transform>(), x => x.name == n + "(Clone)").Length;
+		System.Action<int, string> stepTo = (max, clip) => { for (int i = 0; i < max && liberty.animation.Playing != clip; i++) EngineHost.Step(1); Assert.Equal(clip, liberty.animation.Playing); };
+
+		EngineHost.Step(170);
+		Assert.Equal("HAND OF LIBERTY", ui.Boss_Name.text);
+		Assert.Equal(new Vector3(300, 0, 0), liberty.transform.position);
+		Assert.True(hand1.collider2D.enabled);
+		EngineHost.Step(100);
+		Assert.Equal(2, count("fireball"));
+		Assert.NotNull(Enemy_Pool.GetComponentInChildren<cGuided_Fly>());
+		Assert.NotNull(GameObject.Find("mine(Clone)"));
+
+		Assert.True(liberty.Hit(5));
+		EngineHost.Step(180);
+		Assert.False(hand1.gameObject.activeSelf);
+		Assert.Equal("LADY LIBERTY", ui.Boss_Name.text);
+		Assert.Equal(new Vector3(200, 100, 0), liberty.transform.position);
+		Assert.Equal(new Vector3(2, 2, 1), liberty.transform.localScale);
+		Assert.True(head1.collider2D.enabled);
+		stepTo(20, "liberty_open");
+		EngineHost.Step(5);
+		Assert.Equal(0, count("bullet"));
+		EngineHost.Send(liberty.gameObject, "Mouth_Opened");
+		stepTo(10, "liberty_close");
+		Assert.Equal(2, count("bullet"));
+		EngineHost.Send(liberty.gameObject, "Mouth_Closed");
+		stepTo(20, "liberty_plie_on");
+		EngineHost.Send(liberty.gameObject, "Pike_On");
+		stepTo(10, "liberty_plie_off");
+		Assert.Equal(2, count("laser"));
+		EngineHost.Send(liberty.gameObject, "Pike_Off");
+		stepTo(20, "liberty_open");
+		EngineHost.Send(liberty.gameObject, "Mouth_Opened");
+		stepTo(2, "liberty_attack2");
+		EngineHost.Step(10);
+		Assert.Equal(2 + 3 * 2, count("bullet"));
+		EngineHost.Send(liberty.gameObject, "Attack2_End");
+		stepTo(1, "liberty_close");
+
+		Assert.True(liberty.Hit(5));
+		EngineHost.Step(20);
+		Assert.False(liberty.gameObject.activeSelf);
+		Assert.True(player.Invincible);
+		Assert.Equal(Localization.Get("Ach_Title_27"), achievement.text);
+		Assert.True(m_GM.Ending_Flag && end.activeSelf);
 	}
 }
