@@ -242,7 +242,7 @@ public class cBezier_Curve_Maker : MonoBehaviour {
 					break;
 				}
 				else{
-					index = data_Array.Length-1;
+					index = data_Array.Length;
 				}
 			}
 				
