@@ -485,6 +485,40 @@ public class EnemyTests : GameTest
 		EngineHost.Step(1);
 		Assert.Empty(gm.Mis_Pool.GetComponentsInChildren<cBrick>());
 	}
+
+	[Fact]
+	public void NavalMineStaysQuietOutOfRangeThenArmsWhenThePlayerComesAndExplodesHittingHim()
+	{
+		gm = GameManager();
+		var player = PlayScene.Round(stopped: true);
+		EngineHost.Step(100);
+		var mine = Prefab<cNaval_Mine>("naval_mine");
+		mine.gameObject.AddComponent<AudioSource>().clip = new AudioClip("countdown", 5);
+		Child<SpriteRenderer>(mine.gameObject, "glow");
+		mine.Max_HP = 1; mine.FlashSpeed = 2; mine.Detect_Range = 200 * 200; mine.CountDown = 0.2f;
+		mine.Exp_Radius = 200; mine.Target_Layer = 1 << PlayScene.Player; mine.Exp_Prefab = Effect("exp");
+		mine = Enemy_Pool.Spawn(mine.transform, Vector3.zero, Quaternion.identity).GetComponent<cNaval_Mine>();
+
+		// The player waits 300 away: the mine neither arms nor explodes.
+		EngineHost.Step(50);
+		Assert.False(mine.audio.isPlaying);
+		Assert.True(mine.gameObject.activeSelf);
+		Assert.Equal(3, player.HP);
+
+		// Flying right, he comes within 200: it arms, and 0.2 s later explodes with him inside its radius.
+		gm.Press_WSAD(Vector2.right);
+		for (int i = 0; i < 200 && !mine.audio.isPlaying; i++) EngineHost.Step();
+		Assert.True(mine.audio.isPlaying);
+		Assert.InRange(Vector2.Distance(player.transform.position, mine.transform.position), 190, 200);
+		EngineHost.Step(9);
+		Assert.True(mine.gameObject.activeSelf);
+		EngineHost.Step();
+		Assert.False(mine.gameObject.activeSelf);
+		Assert.Equal(2, player.HP);
+		Assert.Single(gm.Effect_Pool.GetComponentsInChildren<ParticleSystem>());
+		EngineHost.Step();
+		Assert.NotEqual(new Vector3(0, 0, -1000), Camera.main.transform.localPosition);
+	}
 }
 
 class V2 : System.Collections.Generic.IEqualityComparer<Vector2>
