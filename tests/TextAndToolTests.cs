@@ -179,6 +179,9 @@ public class TextAndToolTests : GameTest, IDisposable
 		Assert.Equal((0, Vector3.zero), (index, pos));
 		Assert.Equal(new object[] { "end", "mid" }, comments);
 		Assert.False(cBezier_Curve_Maker.Move_Reverse_Curve(data, 100, ref index, ref pos, ref fwd, ref up, 1f));
+		// Looping back heads from the first point straight to the last.
+		Assert.True(cBezier_Curve_Maker.Move_Reverse_Curve(data, 5, ref index, ref pos, ref fwd, ref up, 1f, true));
+		Assert.Equal((5, new Vector3(5, 0, 0)), (index, pos));
 
 		cBezier_Curve_Maker.Go_To(data, seg + 1, ref index, ref pos, ref fwd, ref up);
 		Assert.Equal(2, index);
