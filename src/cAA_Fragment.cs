@@ -30,10 +30,10 @@ public class cAA_Fragment : cBullet {
 				m_fDestroyTimer = 0;
 				cWB_GM.WB_GM_Instance.Spakle_S.transform.position = transform.position;
 				cWB_GM.WB_GM_Instance.Spakle_S.Emit(5);
-
-				// A collider that has no cHitable does not stop the fragment.
 				Base_Despawn();
 			}
+			// A collider that has no cHitable does not stop the fragment.
+			else transform.Translate(transform.up * v, Space.World);
 		}else {
 			transform.Translate(transform.up * v, Space.World);
 		}

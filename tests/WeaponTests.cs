@@ -219,6 +219,15 @@ public class WeaponTests : GameTest
 		Assert.Equal(5, gm.Spakle_S.Emitted);
 	}
 
+	[Fact]
+	public void AFlakFragmentFliesOnPastAColliderWithNoHitable()
+	{
+		Target(200, hitable: false);
+		var frag = gm.Bullet_Pool.Spawn(Shot<cAA_Fragment>(1, 500, 0).transform, new Vector3(170, 0, 0), Quaternion.LookRotation(Vector3.forward, Vector3.right));
+		EngineHost.Step(10);
+		Assert.True(frag.position.x > 220);
+	}
+
 	static float Heading(Component c) { var v = c.GetComponent<Rigidbody2D>().velocity; return (float)Math.Round(Math.Atan2(v.y, v.x) * 180 / Math.PI); }
 
 	[Fact]
