@@ -10,11 +10,7 @@ public static class NGUITools {
 	public static GameObject AddChild(GameObject parent, GameObject prefab){
 		GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
 		if(go != null && parent != null){
-			Transform t = go.transform, p = prefab.transform;
-			t.parent = parent.transform;
-			t.localPosition = p.localPosition;
-			t.localRotation = p.localRotation;
-			t.localScale = p.localScale;
+			go.transform.SetParent(parent.transform, false);
 			go.layer = parent.layer;
 		}
 		return go;

@@ -34,7 +34,7 @@ namespace UnityEngine
         public static void Quit() { EngineHost.Quit(); }
         public static void LoadLevel(string name) { EngineHost.RequestLevel(name); }
         public static AsyncOperation LoadLevelAsync(string name) { EngineHost.RequestLevel(name); return new AsyncOperation(); }
-        internal static void Reset() { OpenedURLs.Clear(); targetFrameRate = 0; Screen.Reset(); }
+        internal static void Reset() { OpenedURLs.Clear(); targetFrameRate = 0; }
     }
 
     public sealed class Screen

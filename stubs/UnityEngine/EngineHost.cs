@@ -34,6 +34,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.Reset();
+            Screen.Reset();
             Physics2D.Reset();
             LayerMask.Reset();
             Camera.main = null;

@@ -97,8 +97,7 @@ namespace UnityEngine
         }
         static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
         {
-            if (!includeInactive && !go.activeInHierarchy && !go.InPrefab) return;
-            if (!includeInactive && !go.m_ActiveSelf) return;
+            if (!includeInactive && !(go.InPrefab ? go.m_ActiveSelf : go.activeInHierarchy)) return;
             foreach (var c in go.m_Components) if (c is T t && c) found.Add(t);
             foreach (var child in go.m_Transform.m_Children) Collect(child.gameObject, includeInactive, found);
         }
@@ -109,11 +108,7 @@ namespace UnityEngine
         {
             foreach (var c in m_Components.ToArray())
                 if (c is MonoBehaviour mb && mb)
-                {
-                    if (value == null) World.Send(mb, methodName);
-                    if (value != null || World.FindMethod(mb.GetType(), methodName, 0) == null)
-                        World.Send(mb, methodName, value);
-                }
+                    if (value != null || !World.Send(mb, methodName)) World.Send(mb, methodName, value);
         }
 
         public static GameObject Find(string name)

@@ -46,28 +46,21 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        // Copies the whole GameObject; a Component gives back the matching component of the copy.
         public static Object Instantiate(Object original)
         {
-            if (original is GameObject go) return World.Copy(go, null);
-            if (original is Component c)
-            {
-                var copy = World.Copy(c.gameObject, null);
-                return copy.m_Components[c.gameObject.m_Components.IndexOf(c)];
-            }
-            throw new ArgumentException("Instantiate: only GameObjects and Components are copied here");
+            var t = original is GameObject go ? go.transform : ((Component)original).transform;
+            return Instantiate(original, t.position, t.rotation);
         }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            var pose = new Pose { position = position, rotation = rotation };
-            if (original is GameObject go) return World.Copy(go, pose);
-            var c = (Component)original;
-            var copy = World.Copy(c.gameObject, pose);
-            return copy.m_Components[c.gameObject.m_Components.IndexOf(c)];
+            var c = original as Component;
+            var go = c is null ? (GameObject)original : c.gameObject;
+            var copy = World.Copy(go, position, rotation);
+            return c is null ? copy : copy.m_Components[go.m_Components.IndexOf(c)];
         }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
     }
-
-    internal class Pose { public Vector3 position; public Quaternion rotation; }
 
     // The world: every live GameObject, every behaviour, the destroy queue and message dispatch.
     internal static class World
@@ -166,16 +159,15 @@ namespace UnityEngine
 
         // Copies a hierarchy: constructors first, then the serialized fields with references
         // inside the copied hierarchy pointed at the copies; then Awake / OnEnable if active.
-        internal static GameObject Copy(GameObject original, Pose pose)
+        internal static GameObject Copy(GameObject original, Vector3 position, Quaternion rotation)
         {
             var map = new Dictionary<Object, Object>();
             var root = CopyShell(original, null, map);
-            if (pose != null) { root.transform.localPosition = pose.position; root.transform.localRotation = pose.rotation; }
-            else { root.transform.localPosition = original.transform.position; root.transform.localRotation = original.transform.rotation; }
+            root.transform.localPosition = position;
+            root.transform.localRotation = rotation;
             root.transform.localScale = original.transform.localScale;
             foreach (var pair in map)
                 if (pair.Key is Component src && !(src is Transform)) CopyFields(src, (Component)pair.Value, map);
-            root.m_Building = false;
             foreach (var t in root.transform.Hierarchy()) t.gameObject.m_Building = false;
             if (root.activeInHierarchy) root.PropagateActive(true);
             return root;
