@@ -219,15 +219,22 @@ public class MenuTests : GameTest
 		Assert.Equal(1, Part<AudioSource>(gm, "Door_Open_Sound").PlayCount);
 	}
 
-	[Fact]
-	public void StartButtonWithAdsOffCleansTheRoundAndLoadsPlay()
+	// The game manager and the cover one frame in, "play" registered and the ad timer at its maximum.
+	static cCover CoverAtAdTime(out cWB_GM gm)
 	{
-		var gm = GameManager();
+		gm = GameManager();
 		EngineHost.RegisterScene("play", () => { });
 		gm.AD_Time_Max = 30f;
 		var cover = Cover();
 		EngineHost.Step();
 		gm.AD_Timer = 30f;
+		return cover;
+	}
+
+	[Fact]
+	public void StartButtonWithAdsOffCleansTheRoundAndLoadsPlay()
+	{
+		var cover = CoverAtAdTime(out var gm);
 		gm.Turn_AD_Off = true;
 		cWB_GM.Freeze = true;
 		cover.StartButton();
@@ -241,13 +248,8 @@ public class MenuTests : GameTest
 	[Fact]
 	public void RetryShowsTheReadyInterstitialAndLoadsPlayWhenItCloses()
 	{
-		var gm = GameManager();
-		EngineHost.RegisterScene("play", () => { });
-		gm.AD_Time_Max = 30f;
-		var cover = Cover();
-		EngineHost.Step();
+		var cover = CoverAtAdTime(out var gm);
 		Assert.True(gm.IsInterstisialsAdReady);
-		gm.AD_Timer = 30f;
 		cWB_GM.Freeze = true;
 		cover.Retry();
 		Assert.False(cWB_GM.Freeze);
@@ -260,12 +262,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void StartButtonLoadsPlayAfterFiveSecondsWhenTheAdNeverCloses()
 	{
-		var gm = GameManager();
-		EngineHost.RegisterScene("play", () => { });
-		gm.AD_Time_Max = 30f;
-		var cover = Cover();
-		EngineHost.Step();
-		gm.AD_Timer = 30f;
+		var cover = CoverAtAdTime(out var gm);
 		cover.gameObject.SetActive(true);	// the closing cover
 		// An ad whose close never comes back.
 		AndroidAdMobController.instance.removeEventListener("on_interstitial_ad_closed",
