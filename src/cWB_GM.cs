@@ -867,6 +867,7 @@ public class cWB_GM : cBasicGameSetting
     {
         int sign;
         float angle = DalnetraTool.V2_Angle(Vector2.up, m_Move_Dir, out sign);
+        if (sign == 0) sign = 1;
 
         int mult = (int)(angle / 22.5f);
         if (mult % 2 == 0)

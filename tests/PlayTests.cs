@@ -230,6 +230,8 @@ public class PlayTests : GameTest
 		Touch(move, new Vector2(440f, 110f));
 		Near(new Vector2(300f, 0f), gm.Move_Dir);
 		Near(new Vector3(60f, 0f, 0f), stick.localPosition);
+		Touch(move, new Vector2(140f, 70f));	// straight down stays down
+		Near(new Vector2(0f, -40f), gm.Move_Dir);
 		Touch(move, new Vector2(440f, 110f), false);
 		Near(Vector2.zero, gm.Move_Dir);
 		Near(Vector3.zero, stick.localPosition);
