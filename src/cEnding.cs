@@ -114,6 +114,7 @@ public class cEnding : cSector {
             if (m_bUpdateHeadDone)
                 return;
             
+            cWB_GM.WB_GM_Instance.Border.Stop = false;
             cWB_GM.WB_GM_Instance.SetBorderSpeed(new Vector2(m_Ending_Script.Border_Speed,0));
             cWB_GM.WB_GM_Instance.Play_Ending_Animation();
             cBGM.Instance.Fade_Out_To(3,5);

@@ -218,8 +218,14 @@ public class BossTests : GameTest
 		Assert.Equal(Localization.Get("You_Win"), DalnetraTool.GetChildComponent<UILabel>(ui.gameObject, "Title").text);
 		Assert.False(m_GM.Ore_Pool.transform.GetChild(0).gameObject.activeSelf);
 
+		player.transform.position += new Vector3(-200, 100, 0);	// away from the ready position
+		float from = border.transform.position.x;
 		ui.Push_OK();
+		EngineHost.Step(100);
+		Assert.InRange(border.transform.position.x - from, 99 * 3f, 100 * 3f);	// Border_Speed 150 a second, 0.02 s a step
 		EngineHost.Step(300);
+		Assert.True(border.Stop);
+		Assert.InRange(border.transform.position.x, end.transform.position.x, end.transform.position.x + 3f);
 		Assert.Equal("ending", border.animation.Playing);
 		Assert.Equal("bgm3", bgm.audio.clip.name);
 		Assert.True(Vector2.Distance(player.transform.position, m_GM.GetReadyPos()) <= 10f);
