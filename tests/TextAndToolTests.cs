@@ -212,19 +212,23 @@ public class TextAndToolTests : GameTest, IDisposable
 		EngineHost.Step(51);
 		Assert.StartsWith("FPS : 50.0\nScore 5\n", text.Text);
 		Assert.Contains("UnityEngine.GameObject : 1\n", text.Text);
+		Assert.Contains("UnityEngine.Mesh : 1\n", text.Text);
+		BmpText("AB");
+		EngineHost.Step(2);	// the overlay shows its counts a frame late
+		Assert.Contains("UnityEngine.Mesh : 2\n", text.Text);
 
 		EngineHost.PressKey(KeyCode.F11);
 		EngineHost.Step(2);
 		EngineHost.PressKey(KeyCode.F11);
 		EngineHost.Step(2);
-		Assert.Contains("UnityEngine.GameObject : 3\n", text.Text);
+		Assert.Contains("UnityEngine.GameObject : 4\n", text.Text);
 		Assert.Equal(Vector3.zero, GameObject.Find("Leak(Clone)").transform.position);
 		var pooled = GameObject.Find("Pooled(Clone)");
 		Assert.Equal((go.transform, new Vector3(1, 2, 3)), (pooled.transform.parent, pooled.transform.position));
 
 		EngineHost.PressKey(KeyCode.F12);
 		EngineHost.Step(3);
-		Assert.Contains("UnityEngine.GameObject : 1\n", text.Text);
+		Assert.Contains("UnityEngine.GameObject : 2\n", text.Text);
 		Assert.Null(GameObject.Find("Leak(Clone)"));
 		Assert.False(pooled.activeSelf);
 	}

@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         internal bool m_Destroyed;
         string m_Name = "";
+        public Object() { if (!(this is GameObject) && !(this is Component)) World.Assets.Add(this); }
         public virtual string name { get { return m_Name; } set { m_Name = value ?? ""; } }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
@@ -43,6 +44,7 @@ namespace UnityEngine
                 foreach (var c in go.m_Components)
                     if (type.IsInstanceOfType(c) && c) found.Add(c);
             }
+            found.AddRange(World.Assets.Where(o => type.IsInstanceOfType(o) && o));
             return found.ToArray();
         }
 
@@ -67,13 +69,14 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
+        internal static readonly List<Object> Assets = new List<Object>();	// every Object that is neither a GameObject nor a Component
         static readonly List<Object> s_DestroyQueue = new List<Object>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static readonly List<string> Errors = new List<string>();
 
         internal static void Reset()
         {
-            Objects.Clear(); Behaviours.Clear(); s_DestroyQueue.Clear(); Errors.Clear();
+            Objects.Clear(); Behaviours.Clear(); Assets.Clear(); s_DestroyQueue.Clear(); Errors.Clear();
         }
 
         internal static void QueueDestroy(Object obj) { if (!s_DestroyQueue.Contains(obj)) s_DestroyQueue.Add(obj); }
