@@ -299,11 +299,14 @@ public class AbilityTests : GameTest
 		Assert.False(hanging.collider2D.enabled || hanging.renderer.enabled);
 		Assert.Equal(10u, gm.RoundRecord.Score);
 		Assert.Equal(1, gm.Effect_Pool.transform.childCount);
+		gm.SpawnMan(player.transform.position, 1, 0);	// the pooled man again, the step after the first was rescued
+		EngineHost.Step();
+		Assert.Equal(mass + 1, player.rigidbody2D.mass);
 
 		gm.SpawnMan(player.transform.position + new Vector3(0, 35, 0), 1, 0);
 		EngineHost.Step();
 		Assert.Empty(gm.Man_Pool.GetComponentsInChildren<cMan>());
-		Assert.Equal(mass, player.rigidbody2D.mass);
+		Assert.Equal(mass + 1, player.rigidbody2D.mass);
 		Assert.Equal(2u, gm.RoundRecord.Kill);
 		Assert.True(gm.RoundRecord.Score > 10u);
 	}

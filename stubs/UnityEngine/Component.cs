@@ -45,6 +45,7 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
+                if (!value && this is Collider2D col) Physics2D.Forget(col);
                 if (this is MonoBehaviour mb && gameObject != null && gameObject.activeInHierarchy && mb.m_Awoken)
                 {
                     if (value) mb.Activate(); else mb.Deactivate();

@@ -52,6 +52,7 @@ namespace UnityEngine
             if (m_Building) return;
             foreach (var c in m_Components.ToArray())
             {
+                if (!active && c is Collider2D col) Physics2D.Forget(col);
                 if (!(c is MonoBehaviour mb) || !mb) continue;
                 if (active) { if (activeInHierarchy) mb.Activate(); }
                 else mb.Deactivate();

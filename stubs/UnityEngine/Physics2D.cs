@@ -182,6 +182,8 @@ namespace UnityEngine
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
         internal static void Reset() { Array.Clear(s_Ignore, 0, s_Ignore.Length); s_Contacts.Clear(); gravity = new Vector2(0f, -9.81f); }
+        // A collider that is switched off, deactivated or despawned loses its contacts, so coming back gives Enter.
+        internal static void Forget(Collider2D c) { s_Contacts.RemoveWhere(p => p.Item1 == c || p.Item2 == c); }
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { s_Ignore[layer1, layer2] = s_Ignore[layer2, layer1] = ignore; }
 
         static List<Collider2D> Colliders()
@@ -214,7 +216,7 @@ namespace UnityEngine
             }
             foreach (var pair in s_Contacts.Where(p => !now.Contains(p)).ToArray()) Notify(pair.Item1, pair.Item2, "OnTriggerExit2D");
             s_Contacts.Clear();
-            foreach (var pair in now) s_Contacts.Add(pair);
+            foreach (var pair in now) if (pair.Item1.Live && pair.Item2.Live) s_Contacts.Add(pair);
         }
 
         // Each side hears of the other on its own object, and on its body's object when that is another.
