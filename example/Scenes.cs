@@ -162,6 +162,7 @@ static class Scenes
 			});
 			rotor.Normal_Rotor_Speed = 1000f; rotor.Min_Rotor_Speed = 500f; rotor.Max_Rotor_Speed = 1500f; rotor.Max_Rotate_Accelerate = 5f;
 			var player = go.AddComponent<cPlayer>();
+			player.Work_Within_Border = false;
 			player.Power = 1f; player.Untouch_Time = 2f; player.Min_Move_Sence = 0.1f;
 			player.WeaponPrefab = new[] { MachineGun() };
 			player.Tractor_Device_Prefab = new[] { Tractor() };

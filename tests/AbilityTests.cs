@@ -82,6 +82,7 @@ public class AbilityTests : GameTest
 		p.layer = PlayerL;
 		p.AddComponent<Rigidbody2D>(); p.AddComponent<CircleCollider2D>().radius = 20;
 		player = p.AddComponent<cPlayer>();
+		player.Work_Within_Border = false;
 		foreach (var n in new[] { "tail_rotor", "tail_rotor_base", "weapon_point", "dir", "TB_point" }) Add<Transform>(n, p.transform);
 		Add<AudioSource>("body", p.transform);
 		Add<ParticleSystem>("down_flame", p.transform); Add<ParticleSystem>("engine_effect", p.transform); Add<SpriteRenderer>("dir_sprite", p.transform);
@@ -219,7 +220,9 @@ public class AbilityTests : GameTest
 		EngineHost.Step();
 		Press();
 		Assert.True(player.Shift && gm.Shift_Camera.activeSelf && !player.collider2D.enabled && !Enabled);
-		EngineHost.Step(51);
+		EngineHost.Step(5);
+		Assert.False(player.collider2D.enabled);
+		EngineHost.Step(46);
 		Assert.False(player.Shift || gm.Shift_Camera.activeSelf);
 		Assert.True(player.collider2D.enabled);
 		Assert.False(Enabled);

@@ -214,6 +214,7 @@ public static class PlayScene
 		go.AddComponent<CircleCollider2D>().radius = 20f;
 		go.AddComponent<AudioSource>();
 		var player = go.AddComponent<cPlayer>();
+		player.Work_Within_Border = false;
 		player.Power = 1f;
 		player.Untouch_Time = 2f;
 		player.Min_Move_Sence = 0.1f;

@@ -164,6 +164,7 @@ public class PlayTests : GameTest
 		Enemy(player.transform.position);
 		EngineHost.Step(98);
 		Assert.Equal(2, player.HP);
+		player.transform.position += new Vector3(200f, 0f, 0f);	// clear of both enemies before its collider comes back on
 		EngineHost.Step(3);
 		Assert.False(player.Untouch);
 		var bullet = PlayScene.Inactive("bullet").AddComponent<cBullet>();
