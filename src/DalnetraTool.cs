@@ -9,7 +9,7 @@ using System.Linq;
 /// </summary>
 public class DalnetraTool {
 	public static Texture2D LoadTextureDirectly(string fileName){
-		Texture2D loadTexture = new Texture2D(4, 4);
+		Texture2D loadTexture = null;
 		using (System.IO.FileStream fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Open))
 		{
 			byte[] buffer = new byte[fileStream.Length];

@@ -205,14 +205,14 @@ public class cBasicGameSetting : MonoBehaviour {
 	protected bool m_bHave_Check_Buy;
 	
 	/// <summary>
-	/// Resuming always sets timeScale to 1, not GameSpeed.
+	/// Resuming sets timeScale back to GameSpeed.
 	/// </summary>
 	public void Pause(bool pause){
 		if(pause){
 			Time.timeScale = 0;
 		}			
 		else{
-			Time.timeScale = 1;
+			Time.timeScale = GameSpeed;
 		}
 		cBasic.All_Pause(pause);
 	}

@@ -78,6 +78,8 @@ public class cBezier_Curve_Maker : MonoBehaviour {
 	#region static
 	public static float Count_Length( sCurve_Point_Data[] data_Array){
 		float temp = 0;
+		// Fewer than two points give no waypoints, and so no length.
+		if(data_Array == null)return temp;
 		for(int i = 0; i < data_Array.Length-1;++i){
 			temp += (data_Array[i+1].Pos - data_Array[i].Pos).magnitude;
 		}

@@ -374,7 +374,8 @@ public class cLiberty : cHitable {
             // There is one explosion every 1/Exp_RPS seconds. For example, an Exp_RPS of 4 gives
             // one every 0.25 s until Hand_Die_Time runs out.
             m_fExp_Timer = 1 / m_Liberty_Script.Exp_RPS;
-            m_Liberty_Script.m_Odor.Play();
+            // A fly attack cut short by the hand's death leaves its odor on, so it is stopped here.
+            m_Liberty_Script.m_Odor.Stop();
             base.UpdateHead();
         }
 

@@ -118,7 +118,7 @@ public class cMoai : cHitable {
             // Converts the beam's current angle into a starting phase so the sweep resumes from
             // where the light points instead of jumping.
             m_fAngle = DalnetraTool.V2_Angle(dir_to_head, dir_to_light, out sign);
-            m_fRadian = m_fAngle * sign * (int)m_Moai_Script.m_LR / m_Moai_Script.MaxAngle;
+            m_fRadian = Mathf.Asin(Mathf.Clamp(m_fAngle * sign * (int)m_Moai_Script.m_LR / m_Moai_Script.MaxAngle, -1f, 1f));
 
 
 

@@ -55,7 +55,7 @@ public class cRear_Gun : cBasic
         // Sets the shot interval: FPS 10 gives 0.1 s between shots.
         m_fTimer = 1 / FPS;
 
-        Vector2 vec2_FacingDir = new Vector2(1, 0);
+        Vector2 vec2_FacingDir = new Vector2(0, 1);
 
         if (cWB_GM.WB_GM_Instance.Crosshair_Pos != transform.position)
         {

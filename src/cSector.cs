@@ -146,13 +146,13 @@ public class cSector : cBasic
 
                     if (m_iEnd_Index >= m_FixObj_Array.Length)
                     {
-                        // A sector with no props never reaches this line, so it is not turned off
-                        // here.
                         gameObject.SetActive(false);
                         break;
                     }
                 }
             }
+            // A sector with no props has nothing to end and turns off at once.
+            else gameObject.SetActive(false);
         }
     }
 }

@@ -589,7 +589,7 @@ public class cWB_GM : cBasicGameSetting
         }
         else
         {
-            Time.timeScale = 1f;
+            Time.timeScale = GameSpeed;
         }
     }
 
