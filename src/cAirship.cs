@@ -154,7 +154,8 @@ public class cAirship : cHitable {
                 Set_LR(Left_Right.left);
 
             // Ships spawned above or below the border first move vertically to a random height,
-            // scaled by 0.66, before moving forward.
+            // scaled by 0.66, before moving forward; the others go forward at once.
+            m_bGo = true;
             if (transform.position.y < cWB_GM.WB_GM_Instance.GetBorderRect().yMin)
                 {
                 m_fTarget_Height = Random.Range(cWB_GM.WB_GM_Instance.GetBorderRect().yMin,cWB_GM.WB_GM_Instance.GetBorderRect().yMax) *0.66f;

@@ -194,6 +194,7 @@ public class cBMP_Text : MonoBehaviour {
 		// Update, so inspector changes show at once.
 		if( !Application.isPlaying
 		   && cBMP_Text.EditorTarget == this ) {
+			Char_Dic = null;
 			Load_Font_Data();
 
 			m_bNeed_Create_Mesh = true;
@@ -211,7 +212,7 @@ public class cBMP_Text : MonoBehaviour {
 	private void Load_Font_Data()
 	{
 		// The font is loaded only once; after Char_Dic exists, changing Text_Atlas_Doc has no
-		// effect.
+		// effect until Char_Dic is cleared, as the editor target's Update does.
 		if( Text_Atlas_Doc == null ||
 		    Char_Dic != null ){
 
@@ -331,7 +332,7 @@ public class cBMP_Text : MonoBehaviour {
 
 					temp += item;
 				}
-				else{
+				else if( Char_Dic.ContainsKey( 63 ) ){
 					// 找不到匹配的字 , 以 問號取代
 					temp_width += ( Char_Dic[ 63 ].Width + Char_Dic[ 63 ].XOffset ) ;
 					temp += "?";
@@ -384,6 +385,8 @@ public class cBMP_Text : MonoBehaviour {
 
 					charData.FontChar = Char_Dic[ 63 ];
 				}
+				// A glyph the font lacks, with no '?' to stand in, is left out.
+				else continue;
 
 				line_Char_List.Add( charData );
 			}

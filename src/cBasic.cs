@@ -70,10 +70,10 @@ public class cBasic : MonoBehaviour ,iSpawnInterface
 		// every reuse from the pool.
 		m_fDestroyTimer = DestroyTimer;
 		
-		// Records each clip's starting speed, keyed by clip name, before any freeze changes it.
+		// Records each state's starting speed, keyed by state name, before any freeze changes it.
 		if(EffectAnimation && animation){
 			foreach (AnimationState state in animation){
-                m_OrigionAnimationSpeed_Dic.Add(state.clip.name,state.speed);
+                m_OrigionAnimationSpeed_Dic.Add(state.name,state.speed);
 			}
         }
 		
@@ -115,6 +115,8 @@ public class cBasic : MonoBehaviour ,iSpawnInterface
 	
 	public virtual void When_Despawn(){		
 		m_bCan_Despawn = false;		
+		// Delayed calls belong to this life of the object, not to its next use from the pool.
+		if(m_Uncertain_List != null)m_Uncertain_List.Clear();
 		
 		if(m_bIsFrozen){
 			// int.MaxValue has every positive bit set, so this clears all freeze reasons at once.
@@ -307,7 +309,7 @@ public class cBasic : MonoBehaviour ,iSpawnInterface
 		
 		if(EffectPhysics) On_Off_Physics(!m_bIsFrozen);
 		if(EffectAnimation) On_Off_All_Animation(!temp);
-		if(EffectAudio) On_Off_Audio(!temp);
+		if(EffectAudio) On_Off_Audio(!temp && !m_bIsPaused);
 	}
 	
 	protected void On_Off_All_Animation(bool onOff){
@@ -325,7 +327,7 @@ public class cBasic : MonoBehaviour ,iSpawnInterface
 		
 		if(onOff){
 			foreach (AnimationState state in animation){
-				state.speed = m_OrigionAnimationSpeed_Dic[state.clip.name];
+				state.speed = m_OrigionAnimationSpeed_Dic[state.name];
 			}
             m_bAnimation_On_Off = true;
 		}
@@ -334,8 +336,6 @@ public class cBasic : MonoBehaviour ,iSpawnInterface
             if(m_bAnimation_On_Off){
                 m_OrigionAnimationSpeed_Dic.Clear();
 			    foreach (AnimationState state in animation){
-					// Keys here use state.name, while Awake and the restore path use
-					// state.clip.name. Restoring depends on the two being equal.
 					if(!m_OrigionAnimationSpeed_Dic.ContainsKey(state.name)){
 						m_OrigionAnimationSpeed_Dic.Add(state.name,state.speed);
 					}
@@ -376,7 +376,7 @@ public class cBasic : MonoBehaviour ,iSpawnInterface
 		{
 			if(rigidbody){
 				// A body that is already kinematic is left untouched. The flag that gets set also
-				// makes the unfreeze branch skip restoring it.
+				// makes the unfreeze branch skip restoring it; every freeze records it anew.
 				if(rigidbody.isKinematic){
 					m_bKinematic_Before_Freeze = rigidbody.isKinematic;					
 					return;
@@ -391,8 +391,8 @@ public class cBasic : MonoBehaviour ,iSpawnInterface
 				// falling during the freeze.
 				rigidbody.Sleep();
 				
+				m_bKinematic_Before_Freeze = rigidbody.isKinematic;
 				if(True_Rigid_Lock){
-					m_bKinematic_Before_Freeze = rigidbody.isKinematic;
 					rigidbody.isKinematic = true;
 				}
 			}
@@ -409,16 +409,15 @@ public class cBasic : MonoBehaviour ,iSpawnInterface
 				rigidbody2D.gravityScale = 0;
 				rigidbody2D.Sleep();
 				
+				m_bKinematic_Before_Freeze = rigidbody2D.isKinematic;
 				if(True_Rigid_Lock){
-					m_bKinematic_Before_Freeze = rigidbody2D.isKinematic;
 					rigidbody2D.isKinematic = true;
 				}
 			}
 		}
 		else
 		{
-			// If the body was kinematic before the freeze, nothing is restored. Note that with
-			// True_Rigid_Lock off, the stored flag keeps its old value.
+			// If the body was kinematic before the freeze, nothing is restored.
 			if(m_bKinematic_Before_Freeze)return;
 			
 			if(rigidbody){
@@ -439,11 +438,11 @@ public class cBasic : MonoBehaviour ,iSpawnInterface
 	
 	/// <summary>
 	/// Pause stops Update and FixedUpdate but leaves animation and physics alone. Only the audio is
-	/// paused.
+	/// paused, and it stays paused on resume while a freeze still holds it.
 	/// </summary>
 	protected virtual void Pause(bool pause){	
 		m_bIsPaused = pause;
-		if(EffectAudio)On_Off_Audio(!pause);
+		if(EffectAudio)On_Off_Audio(!pause && !m_bIsFrozen);
 	}
 	
 	public void SetAnimationSpeed(float speed, string animationName = null){

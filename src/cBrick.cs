@@ -26,8 +26,8 @@ public class cBrick : cBasic
         base.FixedUpdate();
 
         // Bricks come from a pool and are not children of the sector, so they go back once their
-        // spawner is switched off.
-        if (!m_Spawner.gameObject.activeInHierarchy)
+        // spawner is switched off. A brick with no spawner yet waits for SetPath.
+        if (m_Spawner != null && !m_Spawner.gameObject.activeInHierarchy)
         {
             Base_Despawn();
         }

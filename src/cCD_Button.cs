@@ -49,7 +49,7 @@ public class cCD_Button : cBasic
 
     public virtual void Push()
     {
-        if( cWB_GM.WB_GM_Instance.Player.HP <= 0 )
+        if( cWB_GM.WB_GM_Instance.Player == null || cWB_GM.WB_GM_Instance.Player.HP <= 0 )
         {
             return;
         }

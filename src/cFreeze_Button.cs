@@ -53,7 +53,7 @@ public class cFreeze_Button : cCD_Button
     /// </summary>
     public override void Push()
     {
-        if( cWB_GM.WB_GM_Instance.Player.HP <= 0 )
+        if( cWB_GM.WB_GM_Instance.Player == null || cWB_GM.WB_GM_Instance.Player.HP <= 0 )
         {
             return;
         }

@@ -100,6 +100,7 @@ public class cHangerLockButton : cLockItem
         if( m_Hightlight == null )
         {
             Debug.Log(gameObject.name);
+            return;
         }
         m_Hightlight.enabled = onoff;
     }

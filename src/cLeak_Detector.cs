@@ -229,8 +229,8 @@ public class EasyString : MonoBehaviour
 
     static public cSingleString GetStringByName(string stringName)
     {
-        // Returns null until some EasyString has run Awake.
-        if (m_SingleStringDic == null) return null;
+        // The lines are kept from the first request, even before any EasyString has run Awake.
+        if (m_SingleStringDic == null) m_SingleStringDic = new Dictionary<string, cSingleString>();
 
 
         // The line is created on first request, so callers can set ShowString without registering

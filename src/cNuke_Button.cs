@@ -9,7 +9,7 @@ public class cNuke_Button : cCD_Button {
 		// The base push runs before the check, so the button reacts even when the player is dead
 		// or the game is ending; only the nuke itself is skipped.
 		base.Push ();
-		if( cWB_GM.WB_GM_Instance.Player.HP <= 0 || cWB_GM.WB_GM_Instance.Ending_Flag ){
+		if( cWB_GM.WB_GM_Instance.Player == null || cWB_GM.WB_GM_Instance.Player.HP <= 0 || cWB_GM.WB_GM_Instance.Ending_Flag ){
 
 			return;
 		}

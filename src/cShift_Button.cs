@@ -44,7 +44,7 @@ public class cShift_Button : cCD_Button {
 
 		// Unlike the nuke button, base.Push is never called, so a push while dead or ending does
 		// nothing at all.
-		if( cWB_GM.WB_GM_Instance.Player.HP <= 0 || cWB_GM.WB_GM_Instance.Ending_Flag ){
+		if( cWB_GM.WB_GM_Instance.Player == null || cWB_GM.WB_GM_Instance.Player.HP <= 0 || cWB_GM.WB_GM_Instance.Ending_Flag ){
 			
 			return;
 		}

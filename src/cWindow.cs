@@ -48,6 +48,9 @@ public class cWindow : cFixObj
 
         m_SpriteRender.color = col_Rendom;
 
+        // Each setup rolls anew, so a window reused from an earlier setup keeps no jumper.
+        m_cJump_Detect.enabled = false;
+
         // Only windows turned past 150 degrees from upright, or on floating buildings, may get a
         // jumper.
         if (Vector2.Angle(Vector2.up, transform.up) > 150 || m_bFloating)

@@ -131,6 +131,9 @@ public class AbilityTests : GameTest
 		Assert.True(Enabled);
 		Assert.Equal(0f, cd.fillAmount);
 		Assert.Single(button.GetComponent<AudioSource>().OneShots);
+		gm.SetPlayer(null);	// no craft: a push is ignored
+		Press();
+		Assert.True(Enabled);
 	}
 
 	[Fact]
@@ -162,6 +165,9 @@ public class AbilityTests : GameTest
 		Assert.False(Enabled);
 		EngineHost.Step(50);
 		Assert.True(Enabled);
+		gm.SetPlayer(null);
+		Press();
+		Assert.True(Enabled && !cWB_GM.Freeze);
 	}
 
 	static cHitable Enemy(float x, float y, int hp)
@@ -228,6 +234,9 @@ public class AbilityTests : GameTest
 		Assert.False(Enabled);
 		EngineHost.Step(50);
 		Assert.True(Enabled);
+		gm.SetPlayer(null);
+		Press();
+		Assert.True(Enabled);
 	}
 
 	static Transform Item<T>(int amt = 0) where T : cDragable_Item
@@ -287,6 +296,11 @@ public class AbilityTests : GameTest
 		w.transform.position = player.transform.position + new Vector3(400, 0, 0);
 		for (int i = 0; i < 300 && !detect.enabled; i++) window.FixObjInit();	// a sector re-inits its props each time
 		Assert.True(detect.enabled);
+		window.Floating = false;
+		window.FixObjInit();	// set up again upright and not floating: no jumper
+		Assert.False(detect.enabled);
+		window.Floating = true;
+		for (int i = 0; i < 300 && !detect.enabled; i++) window.FixObjInit();
 		EngineHost.Step();
 		Assert.True(detect.enabled);
 		float mass = player.rigidbody2D.mass;

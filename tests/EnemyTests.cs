@@ -15,7 +15,9 @@ public class EnemyTests : GameTest
 		gm = GameManager();
 		gm.PlayerData.FirstTimePlay = false;
 		gm.PlayerData.AbilityIndex = -1;
-		gm.Drifting_Num_Prefab = EngineHost.CreatePrefab("num").AddComponent<cBMP_Text>().transform;
+		var num = EngineHost.CreatePrefab("num").AddComponent<cBMP_Text>();
+		num.Text_Atlas_Doc = new TextAsset("<font><common scaleW=\"64\" scaleH=\"64\"/><chars><char id=\"63\" width=\"8\" height=\"8\"/></chars></font>");
+		gm.Drifting_Num_Prefab = num.transform;
 		gm.Ore_Prefab = new[] { "ore_s", "ore_m", "ore_l", "heart" }.Select(n => EngineHost.CreatePrefab(n).AddComponent<Rigidbody2D>().transform).ToArray();
 		var pool = Inactive("Pool");
 		foreach (var n in new[] { "Bullet_Pool", "Enemy_Pool", "Man_Pool", "Ore_Pool", "Effect_Pool", "Mis_Pool", "Sound_Pool" }) Child<SpawnPool>(pool, n);
@@ -290,6 +292,14 @@ public class EnemyTests : GameTest
 		Assert.False(turret.gameObject.activeSelf);
 		Assert.Equal(300u, gm.RoundRecord.Score);
 		Assert.Equal(1u, gm.PlayerData.Kill[(int)cWB_GM.EnemyType.airship]);
+
+		// Gone while climbing, then reused at a side edge within the border: it goes forward.
+		var again = Enemy_Pool.Spawn(ship.transform, new Vector3(-700, -430, 0), Quaternion.identity);
+		EngineHost.Step(5);
+		again.GetComponent<cAirship>().Base_Despawn();
+		Assert.Same(again, Enemy_Pool.Spawn(ship.transform, new Vector3(-700, 100, 0), Quaternion.identity));
+		EngineHost.Step(10);
+		Assert.Equal(new Vector3(-680, 100, 0), again.position);
 	}
 
 	[Fact]
@@ -460,6 +470,10 @@ public class EnemyTests : GameTest
 		var brick = EngineHost.CreatePrefab("brick").AddComponent<cBrick>();
 		brick.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
 		Child<Transform>(brick.gameObject, "wheel");
+		var lone = gm.Mis_Pool.Spawn(brick.transform);	// a pooled brick gets a step before SetPath
+		EngineHost.Step();
+		Assert.Empty(EngineHost.Errors);
+		lone.GetComponent<cBrick>().Base_Despawn();
 		var go = Inactive("BrickSpawner");
 		// The path's points wake before its curve maker: a straight line -200..200 sampled at -200, 0 and 200.
 		var points = new[] { -200, 200 }.Select(x =>

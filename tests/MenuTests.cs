@@ -97,7 +97,7 @@ public class MenuTests : GameTest
 		button.Type = type; button.Buton_Index = item; button.Function_Index = slot; button.MaxLevel = 2;
 		button.Title = name + "_title_"; button.Desc = name + "_desc_"; button.Icon_Name = new[] { "icon0", "icon1", "icon2" };
 		go.AddComponent<UIEventListener>();
-		Child<UISprite>(go, "hightlight");
+		if (name != "Shift_Button") Child<UISprite>(go, "hightlight");	// a button may have no highlight
 		Child<UISprite>(go, "lock");
 		Node(go, "finger_click").AddComponent<Animation>();
 		go.SetActive(true);

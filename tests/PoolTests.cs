@@ -167,6 +167,17 @@ public class PoolTests : GameTest
 		Assert.True(go);
 		EngineHost.Step(2);
 		Assert.False(go);
+
+		// A pooled object's calls end with its despawn; they do not fire on its next use.
+		var pool = Pool("Mis_Pool");
+		var prefab = EngineHost.CreatePrefab("Spark");
+		prefab.AddComponent<Delayed>();
+		var t = pool.Spawn(prefab.transform, Vector3.zero, Quaternion.identity);
+		t.GetComponent<Delayed>().After(0.1f, "old");
+		t.GetComponent<Delayed>().Base_Despawn();
+		Assert.Same(t, pool.Spawn(prefab.transform, Vector3.zero, Quaternion.identity));
+		EngineHost.Step(10);
+		Assert.Empty(t.GetComponent<Delayed>().Calls);
 	}
 
 	[Fact]
@@ -178,8 +189,8 @@ public class PoolTests : GameTest
 		rb.velocity = new Vector2(5, 0);
 		rb.gravityScale = 2f;
 		var anim = go.AddComponent<Animation>();
-		anim.AddClip(new AnimationClip("fly"), "fly");
-		anim["fly"].speed = 1.5f;
+		anim.AddClip(new AnimationClip("fly"), "hover");	// a state named apart from its clip
+		anim["hover"].speed = 1.5f;
 		var sparks = go.AddComponent<ParticleSystem>();
 		sparks.playbackSpeed = 2f;
 		var audio = Playing(go);
@@ -194,7 +205,7 @@ public class PoolTests : GameTest
 		Assert.True(basic.IsFrozen);
 		Assert.True(rb.isKinematic);
 		Assert.Equal(0f, rb.gravityScale);
-		Assert.Equal(0f, anim["fly"].speed);
+		Assert.Equal(0f, anim["hover"].speed);
 		Assert.Equal(0f, sparks.playbackSpeed);
 		Assert.False(audio.isPlaying);
 		var p = go.transform.position;
@@ -209,11 +220,22 @@ public class PoolTests : GameTest
 		Assert.False(rb.isKinematic);
 		Assert.Equal(2f, rb.gravityScale);
 		Assert.Equal(new Vector2(5, 0), rb.velocity);
-		Assert.Equal(1.5f, anim["fly"].speed);
+		Assert.Equal(1.5f, anim["hover"].speed);
 		Assert.Equal(2f, sparks.playbackSpeed);
 		Assert.True(audio.isPlaying);
 		EngineHost.Step();
 		Assert.True(go.transform.position.x > p.x);
+
+		// Without the rigid lock: frozen once while kinematic, then made dynamic, the next freeze still restores it.
+		basic.True_Rigid_Lock = false;
+		rb.isKinematic = true;
+		cBasic.FreezeSomething(1, true);
+		cBasic.FreezeSomething(1, false);
+		rb.isKinematic = false;
+		cBasic.FreezeSomething(1, true);
+		Assert.Equal(0f, rb.gravityScale);
+		cBasic.FreezeSomething(1, false);
+		Assert.Equal(2f, rb.gravityScale);
 	}
 
 	[Fact]
@@ -254,6 +276,13 @@ public class PoolTests : GameTest
 		basic.EffectAudio = true;
 		basic.DestroyTimer = 0.1f;
 		go.SetActive(true);
+
+		cBasic.FreezeSomething(1, true);    // a pause ended while frozen leaves the audio paused
+		settings.Pause(true);
+		settings.Pause(false);
+		Assert.False(audio.isPlaying);
+		cBasic.FreezeSomething(1, false);
+		Assert.True(audio.isPlaying);
 		Time.timeScale = 0.5f;
 
 		settings.Pause(true);

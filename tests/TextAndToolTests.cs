@@ -81,6 +81,14 @@ public class TextAndToolTests : GameTest, IDisposable
 		EngineHost.Step();
 		// Left: the second line starts where the first did.
 		Assert.Equal(new Vector3(-43, -19, 0), MeshOf(t).vertices[8]);
+
+		// A font with no '?' leaves out a glyph it lacks, wrapped or not.
+		var noQuestion = new TextAsset(Font.Replace("id=\"63\"", "id=\"67\""));
+		var wrapped = BmpText("AZB", x => { x.Text_Atlas_Doc = noQuestion; x.Max_Length = 100; });
+		var plain = BmpText("AZ", x => x.Text_Atlas_Doc = noQuestion);
+		EngineHost.Step();
+		Assert.Equal(8, MeshOf(wrapped).vertices.Length);
+		Assert.Equal(4, MeshOf(plain).vertices.Length);
 	}
 
 	cBMP_Text MLText(string languages)
@@ -199,6 +207,14 @@ public class TextAndToolTests : GameTest, IDisposable
 	[Fact]
 	public void DebugOverlayWritesFpsLinesAndCountsAndF11F12MakeAndRemoveInstances()
 	{
+		// At the game's start no EasyString has woken yet, and the counts already write their lines.
+		typeof(EasyString).GetField("m_SingleStringDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		var early = Inactive("Leaks");
+		early.AddComponent<DetectLeaks>().All = true;
+		early.SetActive(true);
+		EngineHost.Step();
+		Assert.Empty(EngineHost.Errors);
+		UnityEngine.Object.Destroy(early);
 		var go = Inactive("Debug_Text");
 		go.AddComponent<EasyString>();
 		go.AddComponent<SpawnPool>();
