@@ -28,7 +28,7 @@ public class AbilityTests : GameTest
 		gm = GameManager(needLoad: false, needSave: false);
 		var data = gm.PlayerData;
 		data.FirstTimePlay = false; data.AbilityIndex = ability; data.ItemLevel[7] = -1; data.ItemLevel[8] = tractor ? 0 : -1;
-		var drift = EngineHost.CreatePrefab("drift"); drift.AddComponent<cBMP_Text>().Text_Atlas_Doc = new TextAsset("<font><common scaleW=\"64\" scaleH=\"64\"/><chars><char id=\"63\" width=\"8\" height=\"8\" xadvance=\"8\"/></chars></font>");
+		var drift = EngineHost.CreatePrefab("drift"); drift.AddComponent<cBMP_Text>().Text_Atlas_Doc = new TextAsset(QuestionMarkFont);
 		gm.Drifting_Num_Prefab = drift.transform;
 		EngineHost.Step();
 

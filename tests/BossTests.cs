@@ -313,7 +313,7 @@ public class BossTests : GameTest
 		var hud = Inactive("HUD"); hud.AddComponent<Animation>(); Child<UISprite>(hud, "ach_icon");
 		var title = Child<UILabel>(hud, "ach_title"); hud.AddComponent<cAchievement_HUD>(); hud.SetActive(true);
 		var num = Prefab("num", typeof(cBMP_Text));
-		num.GetComponent<cBMP_Text>().Text_Atlas_Doc = new TextAsset("<font><common lineHeight=\"8\" scaleW=\"8\" scaleH=\"8\"/><chars><char id=\"63\" width=\"8\" height=\"8\"/></chars></font>");
+		num.GetComponent<cBMP_Text>().Text_Atlas_Doc = new TextAsset(QuestionMarkFont);
 		m_GM.Drifting_Num_Prefab = num.transform;
 		return title;
 	}

@@ -16,7 +16,7 @@ public class EnemyTests : GameTest
 		gm.PlayerData.FirstTimePlay = false;
 		gm.PlayerData.AbilityIndex = -1;
 		var num = EngineHost.CreatePrefab("num").AddComponent<cBMP_Text>();
-		num.Text_Atlas_Doc = new TextAsset("<font><common scaleW=\"64\" scaleH=\"64\"/><chars><char id=\"63\" width=\"8\" height=\"8\"/></chars></font>");
+		num.Text_Atlas_Doc = new TextAsset(QuestionMarkFont);
 		gm.Drifting_Num_Prefab = num.transform;
 		gm.Ore_Prefab = new[] { "ore_s", "ore_m", "ore_l", "heart" }.Select(n => EngineHost.CreatePrefab(n).AddComponent<Rigidbody2D>().transform).ToArray();
 		var pool = Inactive("Pool");

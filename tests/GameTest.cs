@@ -7,6 +7,9 @@ public abstract class GameTest : IDisposable
 {
 	protected readonly string SaveFolder;
 
+	// A bitmap font with the '?' glyph alone, for texts whose glyphs a test does not read.
+	protected const string QuestionMarkFont = "<font><common scaleW=\"64\" scaleH=\"64\"/><chars><char id=\"63\" width=\"8\" height=\"8\" xadvance=\"8\"/></chars></font>";
+
 	protected GameTest()
 	{
 		EngineHost.Reset();
