@@ -24,7 +24,7 @@ public class DalnetraTool {
 	/// before any child.
 	/// </summary>
 	public static Transform GetChildTransform(GameObject gameObject, string child_Obj_Name) {
-		Transform[] _child_transform_ary=(Transform[])gameObject.GetComponentsInChildren<Transform>();
+		Transform[] _child_transform_ary=gameObject.GetComponentsInChildren<Transform>();
 		for(int i=0;i<_child_transform_ary.Length;i++){
 			if(_child_transform_ary[i].gameObject.name.Equals(child_Obj_Name)){
 				return _child_transform_ary[i];
@@ -50,14 +50,13 @@ public class DalnetraTool {
 	}
 
 	public static T GetChildComponent<T>(GameObject gameObject, string child_Obj_Name) where T : Component{
-		T _child_component=null;
 		T[] components=gameObject.GetComponentsInChildren<T>();
 		for(int i=0;i<components.Length;i++){
 			if(components[i].gameObject.name.Equals(child_Obj_Name)){
 				return components[i];
 			}
 		}
-		return _child_component;
+		return null;
 	}
 
 	/// <summary>
@@ -287,12 +286,12 @@ public class DalnetraTool {
 	}
 
 	/// <summary>
-	/// Sqrrange is a squared distance, and distance is returned squared too, so no square root is
+	/// Sqrrange is a squared distance, and the distance is returned squared too, so no square root is
 	/// taken.
 	/// </summary>
-	public static bool Have_Arrived(Vector3 pos,Vector3 target,float Sqrrange,out float distance){
-		distance=Vector3.SqrMagnitude(pos-target);
-		if(distance<=Sqrrange){
+	public static bool Have_Arrived(Vector3 pos,Vector3 target,float Sqrrange,out float sqrDistance){
+		sqrDistance=Vector3.SqrMagnitude(pos-target);
+		if(sqrDistance<=Sqrrange){
 			return true;
 		}
 		return false;
@@ -329,16 +328,15 @@ public class DalnetraTool {
 		float h= toPos.y-fromPos.y;
 		Vector2 hor=new Vector2(toPos.x-fromPos.x,toPos.z-fromPos.z);
 		float leng=(hor).magnitude;
-		float G=-leng*leng*(1f/cos*(1f/cos))*(1f/(h-leng*tan))*0.5f*10f;
-		G=Mathf.Sqrt(G);
+		float speed=-leng*leng*(1f/cos*(1f/cos))*(1f/(h-leng*tan))*0.5f*10f;
+		speed=Mathf.Sqrt(speed);
 		
-		dir*=(G);
+		dir*=(speed);
 		return dir;
 	}
 
 	public static Vector3 Get_Random_Pos(Vector3 pos,float dis){
-		Vector3 random_pos=pos+new Vector3(UnityEngine.Random.Range(-dis,dis),UnityEngine.Random.Range(-dis,dis),UnityEngine.Random.Range(-dis,dis));
-		return random_pos;
+		return pos+new Vector3(UnityEngine.Random.Range(-dis,dis),UnityEngine.Random.Range(-dis,dis),UnityEngine.Random.Range(-dis,dis));
 	}
 
 	/// <summary>
@@ -364,20 +362,17 @@ public class DalnetraTool {
 	/// point on a cone around dir.
 	/// </summary>
 	public static Vector3 Get_Spread_Dir(Vector3 dir,Vector3 up,float degrees){
-		Vector3 result=Quaternion.AngleAxis(UnityEngine.Random.Range(-360f,360f),dir)
+		return Quaternion.AngleAxis(UnityEngine.Random.Range(-360f,360f),dir)
 			            *Quaternion.AngleAxis(degrees, Vector3.Cross(up,dir))*dir;
-		return result;
 	}
 
 	public static Vector2 Get_Spread_Dir(Vector2 dir,float degrees){
-		Vector3 result=Quaternion.AngleAxis(UnityEngine.Random.Range(-degrees,degrees), Vector3.forward)*(Vector3)dir;
-		return result;
+		return Quaternion.AngleAxis(UnityEngine.Random.Range(-degrees,degrees), Vector3.forward)*(Vector3)dir;
 	}
 
 	public static Quaternion Get_Spread_Rotation(Quaternion rotation,float degrees){
-		Quaternion result=rotation*Quaternion.AngleAxis(UnityEngine.Random.Range(-180f,180f), Vector3.forward)
+		return rotation*Quaternion.AngleAxis(UnityEngine.Random.Range(-180f,180f), Vector3.forward)
 								  *Quaternion.AngleAxis(UnityEngine.Random.Range(-degrees,degrees), Vector3.right);
-		return result;
 	}
 
 	/// <summary>

@@ -227,8 +227,8 @@ public class cMoai : cHitable {
                 {
                     // Burst interval is 1/Fire_Rate with 20 percent jitter, for example 0.8 to 1.2
                     // seconds at a rate of 1; a Fire_Rate of 0 gives an infinite interval.
-                    float max = 1 / m_Moai_Script.Fire_Rate;
-                    m_fFireTimer = Random.Range(max * 0.8f, max * 1.2f);
+                    float interval = 1 / m_Moai_Script.Fire_Rate;
+                    m_fFireTimer = Random.Range(interval * 0.8f, interval * 1.2f);
                     // Each burst is three shots, which Fire spends one at a time.
                     m_Moai_Script.m_iFire_Amt = 3;
                 }
@@ -419,8 +419,7 @@ public class cMoai : cHitable {
     }
 
     /// <summary>
-    /// Open and Close are not called in this file; from the name and signature they look like
-    /// animation event hooks.
+    /// Open and Close are animation events.
     /// </summary>
     void Open()
     {

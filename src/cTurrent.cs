@@ -113,7 +113,7 @@ public class cTurrent : cHitable
     /// </summary>
     public class cTurrent_Search : cTurrent_AI
     {
-        private Quaternion m_fTarget_Quaternion;
+        private Quaternion m_Target_Quaternion;
 
         public cTurrent_Search(cTurrent t_script)
             : base(t_script)
@@ -131,7 +131,7 @@ public class cTurrent : cHitable
             // Offset is relative to the turret base, not the tower, so sweeps stay within plus or
             // minus Turn_Range of the base heading; with Turn_Range 60 the target lies between -60
             // and +60 degrees.
-            m_fTarget_Quaternion = m_Turrent_Script.transform.rotation * Quaternion.AngleAxis(
+            m_Target_Quaternion = m_Turrent_Script.transform.rotation * Quaternion.AngleAxis(
                 Random.Range(-m_Turrent_Script.Turn_Range, m_Turrent_Script.Turn_Range)
                 , Vector3.forward);
 
@@ -161,13 +161,13 @@ public class cTurrent : cHitable
         {
             UpdateHead();
 
-            m_Turrent_Script.m_Tower_Trans.rotation = Quaternion.RotateTowards(m_Turrent_Script.m_Tower_Trans.rotation, m_fTarget_Quaternion,
+            m_Turrent_Script.m_Tower_Trans.rotation = Quaternion.RotateTowards(m_Turrent_Script.m_Tower_Trans.rotation, m_Target_Quaternion,
                                                                                 m_Turrent_Script.Search_Turn_Speed * fixedDeltaTime);
 
-            float l_DistanceSquare;
+            float l_PlayerAngle;
             if (cWB_GM.WB_GM_Instance.Detect_Player(m_Turrent_Script.Track_Dis_Squ, 
                                                     m_Turrent_Script.Track_Angle, 
-                                                    m_Turrent_Script.m_Tower_Trans, out l_DistanceSquare))
+                                                    m_Turrent_Script.m_Tower_Trans, out l_PlayerAngle))
             {
                 // Player detection is checked before arrival, so a sighting always wins over
                 // finishing the sweep.
@@ -176,7 +176,7 @@ public class cTurrent : cHitable
                 // Resetting here lets the next entry into search pick a fresh heading.
                 Init();
             }
-            else if (Quaternion.Angle(m_Turrent_Script.m_Tower_Trans.rotation,m_fTarget_Quaternion) <= 0.5f)
+            else if (Quaternion.Angle(m_Turrent_Script.m_Tower_Trans.rotation,m_Target_Quaternion) <= 0.5f)
             {
                 Next_Phase_Key = (int)cTurrent_AI.PhaseEnum.wait;
                 m_bGoToNextPhase = true;
@@ -228,10 +228,10 @@ public class cTurrent : cHitable
         {
             UpdateHead();
 
-            float l_DistanceSquare;
+            float l_PlayerAngle;
             if (! cWB_GM.WB_GM_Instance.Detect_Player(m_Turrent_Script.Track_Dis_Squ, 
                                                         m_Turrent_Script.Track_Angle, 
-                                                        m_Turrent_Script.m_Tower_Trans, out l_DistanceSquare))
+                                                        m_Turrent_Script.m_Tower_Trans, out l_PlayerAngle))
             {
                 Next_Phase_Key = (int)cTurrent_AI.PhaseEnum.wait;
                 m_bGoToNextPhase = true;
@@ -239,11 +239,11 @@ public class cTurrent : cHitable
                 return m_bGoToNextPhase;
             }
 
-            Vector3 l_fToPlayer_Vec = cWB_GM.WB_GM_Instance.Player.transform.position - m_Turrent_Script.transform.position;
+            Vector3 l_ToPlayer_Vec = cWB_GM.WB_GM_Instance.Player.transform.position - m_Turrent_Script.transform.position;
             // Inside the arc the tower turns freely toward the player.
             if (Vector3.Angle(m_Turrent_Script.transform.up, m_Turrent_Script.m_Tower_Trans.transform.up) < m_Turrent_Script.Turn_Range)
             {
-                Quaternion l_Want_Quaternion = Quaternion.LookRotation(Vector3.forward, l_fToPlayer_Vec);
+                Quaternion l_Want_Quaternion = Quaternion.LookRotation(Vector3.forward, l_ToPlayer_Vec);
                 m_Turrent_Script.m_Tower_Trans.transform.rotation = Quaternion.RotateTowards(m_Turrent_Script.m_Tower_Trans.transform.rotation,
                                                                             l_Want_Quaternion,
                                                                             m_Turrent_Script.Track_Turn_Speed * Time.fixedDeltaTime);
@@ -253,19 +253,19 @@ public class cTurrent : cHitable
                 // Once the tower is outside the arc it only turns if the player is back inside
                 // Turn_Range of the base direction, so it cannot swing around to face behind the
                 // base.
-                float l_fTargetAngle = Vector3.Angle(m_Turrent_Script.transform.up, l_fToPlayer_Vec);
+                float l_fTargetAngle = Vector3.Angle(m_Turrent_Script.transform.up, l_ToPlayer_Vec);
                 if (l_fTargetAngle < m_Turrent_Script.Turn_Range)
                 {
-                    Quaternion l_Want_Quaternion = Quaternion.LookRotation(Vector3.forward, l_fToPlayer_Vec);
+                    Quaternion l_Want_Quaternion = Quaternion.LookRotation(Vector3.forward, l_ToPlayer_Vec);
                     m_Turrent_Script.m_Tower_Trans.transform.rotation = Quaternion.RotateTowards(m_Turrent_Script.m_Tower_Trans.transform.rotation,
                                                                                 l_Want_Quaternion,
                                                                                 m_Turrent_Script.Track_Turn_Speed * Time.fixedDeltaTime);
                 }
             }
 
-            // Fires only within a squared distance of 5, about 2.24 units, even though tracking
-            // may reach further.
-            if (l_DistanceSquare <= 5f)
+            // Fires only while the player is within 5 degrees of the tower's facing, even though
+            // tracking follows him across the whole Track_Angle.
+            if (l_PlayerAngle <= 5f)
             {
                 m_fFireTimer -= fixedDeltaTime;
                 if (m_fFireTimer <= 0f)
@@ -331,10 +331,10 @@ public class cTurrent : cHitable
         {
             UpdateHead();
 
-            float l_DistanceSquare;
+            float l_PlayerAngle;
             if (cWB_GM.WB_GM_Instance.Detect_Player(m_Turrent_Script.Track_Dis_Squ,
                                         m_Turrent_Script.Track_Angle,
-                                        m_Turrent_Script.m_Tower_Trans, out l_DistanceSquare))
+                                        m_Turrent_Script.m_Tower_Trans, out l_PlayerAngle))
             {
                 Next_Phase_Key = (int)cTurrent_AI.PhaseEnum.track;
                 m_bGoToNextPhase = true;

@@ -67,9 +67,9 @@ public class cTurrent_Spawner : cFixObj
             m_Weight[i] = Data[i].Weight[cWB_GM.WB_GM_Instance.Difficulty];
         }
 
-        cSpawn_Data m_Data = DalnetraTool.PickOneWithWeight(Data, m_Weight);
+        cSpawn_Data picked_Data = DalnetraTool.PickOneWithWeight(Data, m_Weight);
 
-        Transform trans_Turrent = cWB_GM.WB_GM_Instance.Enemy_Pool.Spawn(m_Data.Prefab, transform.position, quat_Rot);
+        Transform trans_Turrent = cWB_GM.WB_GM_Instance.Enemy_Pool.Spawn(picked_Data.Prefab, transform.position, quat_Rot);
 
         // Fix parents the turret to the spawner so it moves with the sector.
         if (Fix) trans_Turrent.parent = transform;

@@ -1041,9 +1041,9 @@ public class cWB_GM : cBasicGameSetting
         m_PlayUI.Ore_Label.text = m_RoundRecord.Ore.ToString();
     }
 
-    public bool Detect_Player(float detect_Dis, float detect_Angle, Transform trans, out float res_Angle)
+    public bool Detect_Player(float detect_Dis_Squ, float detect_Angle, Transform trans, out float res_Angle)
     {
-        if (m_Player == null || detect_Dis <= 0f || detect_Angle <= 0f)
+        if (m_Player == null || detect_Dis_Squ <= 0f || detect_Angle <= 0f)
         {
             res_Angle = 0f;
             return false;
@@ -1051,7 +1051,7 @@ public class cWB_GM : cBasicGameSetting
 
         Vector3 toPlayer = m_Player.transform.position - trans.position;
         res_Angle = Vector3.Angle(toPlayer, trans.up);
-        if (toPlayer.sqrMagnitude <= detect_Dis && res_Angle <= detect_Angle)
+        if (toPlayer.sqrMagnitude <= detect_Dis_Squ && res_Angle <= detect_Angle)
         {
             return true;
         }
@@ -1059,9 +1059,9 @@ public class cWB_GM : cBasicGameSetting
         return false;
     }
 
-    public bool Detect_Player(float detect_Dis, float detect_Angle, Transform start, Transform end, out float res_Angle)
+    public bool Detect_Player(float detect_Dis_Squ, float detect_Angle, Transform start, Transform end, out float res_Angle)
     {
-        if (m_Player == null || detect_Dis <= 0f || detect_Angle <= 0f)
+        if (m_Player == null || detect_Dis_Squ <= 0f || detect_Angle <= 0f)
         {
             res_Angle = 0f;
             return false;
@@ -1069,7 +1069,7 @@ public class cWB_GM : cBasicGameSetting
 
         Vector3 toPlayer = m_Player.transform.position - start.position;
         res_Angle = Vector3.Angle(toPlayer, end.position - start.position);
-        if (toPlayer.sqrMagnitude <= detect_Dis && res_Angle <= detect_Angle)
+        if (toPlayer.sqrMagnitude <= detect_Dis_Squ && res_Angle <= detect_Angle)
         {
             return true;
         }
