@@ -88,18 +88,18 @@ public class cDragable_Item : cBasic
 		// Range is compared against the squared distance, so device.Range must hold a squared
 		// value.
 		Vector2 dir = cWB_GM.WB_GM_Instance.Tractor_Device.transform.position - transform.position;
-		float distance = dir.sqrMagnitude;
+		float sqr_distance = dir.sqrMagnitude;
 		
 		
 		// Grabs the item only when a slot is free, the player is alive and the item is in range;
 		// each grab takes one slot.
 		if(!m_bIsDraging && device != null && cWB_GM.WB_GM_Instance.Player.HP > 0) {
 			//在可拖动范围
-			if(distance <= device.Range && device.Current_Drag < device.Max_Drag) {
+			if(sqr_distance <= device.Range && device.Current_Drag < device.Max_Drag) {
 				m_bIsDraging = true;
 				device.Current_Drag ++ ;
 			}
-		} else if(distance > device.Range || cWB_GM.WB_GM_Instance.Player == null || cWB_GM.WB_GM_Instance.Player.HP <= 0) {
+		} else if(sqr_distance > device.Range || cWB_GM.WB_GM_Instance.Player == null || cWB_GM.WB_GM_Instance.Player.HP <= 0) {
 			if(m_bIsDraging) {
 				device.Current_Drag --;
 			}
@@ -107,7 +107,7 @@ public class cDragable_Item : cBasic
 			
 			m_fDrag_Time = 0;
 			
-		} else if(distance <= 30*30) {
+		} else if(sqr_distance <= 30*30) {
 			Absorb();
 			m_bIsDraging = false;			
 		}

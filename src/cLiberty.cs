@@ -74,7 +74,7 @@ public class cLiberty : cHitable {
     private Transform[] m_Head_Exp_Trans;
     private bool m_bOpen;
     private bool m_bAttack_Fire2;
-    private float m_fGlow_Num;
+    private float m_fGlow_Index;
     private float m_fGlow_Speed;
     private Transform[] m_Pike_Trans;
     private ParticleSystem m_Laser_Fire;
@@ -708,7 +708,7 @@ public class cLiberty : cHitable {
         m_iHP = Hand_HP;
         m_fGlow_Speed = Glow_Speed_Normal;
         cWB_GM.WB_GM_Instance.Set_Boss_Name("HAND OF LIBERTY");
-        Freeze_Flag = (byte)1 | (byte)2;
+        Freeze_Flag = (int)cFreeze_Flag_Type.Boss;
         m_Hand_Trans.gameObject.SetActive(true);
         this.transform.localScale = m_Stage1_Pos.localScale;
         // Sends the phase machine back to stage1_ready. Without this, a reused instance would
@@ -725,14 +725,14 @@ public class cLiberty : cHitable {
         if (m_bIsFrozen || m_bIsPaused) return;
         //光效
         for (int i = 0; i < m_Crown_Glow.Length; i++) {
-            if (i == (int)m_fGlow_Num)
+            if (i == (int)m_fGlow_Index)
                 m_Crown_Glow[i].enabled = true;
             else
                 m_Crown_Glow[i].enabled = false;
         }
-        m_fGlow_Num += m_fGlow_Speed * Time.deltaTime;
+        m_fGlow_Index += m_fGlow_Speed * Time.deltaTime;
         // Resets to 0 instead of subtracting 3, so any overshoot in a long frame is dropped.
-        if (m_fGlow_Num >= 3) m_fGlow_Num = 0;
+        if (m_fGlow_Index >= 3) m_fGlow_Index = 0;
         //Update AI
         m_Main_Phase.Update(Time.deltaTime);
     }
@@ -766,7 +766,7 @@ public class cLiberty : cHitable {
             else {
                 // On the head's final death, the meteorite spawner is stopped and a living player
                 // is made invincible, so the ending cannot be interrupted by a late hit.
-                Freeze_Flag = (byte)1;
+                Freeze_Flag = (int)cFreeze_Flag_Type.Normal;
                 // Calls Freeze with int.MaxValue when already frozen, before the phase is switched
                 // to head_die.
                 if (m_bIsFrozen) {

@@ -558,9 +558,9 @@ public class cSlinger : cHitable
 		{
 			if(para != null && para.Length > 0)
 			{
-				var str = (para as string[]);
+				var tags = (para as string[]);
 
-				if(str[0] == "die_pos")
+				if(tags[0] == "die_pos")
 				{
 					m_bStop = true;
 				}

@@ -133,7 +133,7 @@ public class cWorm : cHitable
 		// Health bar starts empty; the ready phase fills it over three seconds.
 		cWB_GM.WB_GM_Instance.Set_Boss_Health(0f);	
 
-		Freeze_Flag = 3;	
+		Freeze_Flag = (int)cFreeze_Flag_Type.Boss;	
 
 		// Randomised by plus or minus 20 percent, e.g. Lay_Lava_Time 5 gives between 4 and 6
 		// seconds.
@@ -180,7 +180,7 @@ public class cWorm : cHitable
 
 				if(m_fLay_Lava_Timer <= 0f)
 				{
-					Transform buffer = cWB_GM.WB_GM_Instance.Enemy_Pool.Spawn(Lava_Prefab, 
+					cWB_GM.WB_GM_Instance.Enemy_Pool.Spawn(Lava_Prefab, 
 					                                                          m_Body_Trans[m_Body_Trans.Length - 1].position,
 					                                                          Quaternion.identity);
 
@@ -294,7 +294,7 @@ public class cWorm : cHitable
 		else
 		{
 			// On death the freeze state is forced long so the death sequence is not interrupted.
-			Freeze_Flag = 1;
+			Freeze_Flag = (int)cFreeze_Flag_Type.Normal;
 			if(m_bIsFrozen)
 				Freeze(int.MaxValue, false);
 			m_Main_Phase.Set_CurrentSubPhase((int)cWorm_AI.PhaseEnum.die);
@@ -328,8 +328,8 @@ public class cWorm : cHitable
 			Quaternion rotate = Quaternion.LookRotation(Vector3.forward, dir);
 			rotate = rotate * Quaternion.AngleAxis(rotate_angle, Vector3.forward);
 			
-			Transform buffer = cWB_GM.WB_GM_Instance.Bullet_Pool.Spawn(Bullet_Prefab, transform.position,rotate);
-			buffer.rigidbody2D.velocity = buffer.up * Bullet_Speed;
+			Transform bullet = cWB_GM.WB_GM_Instance.Bullet_Pool.Spawn(Bullet_Prefab, transform.position,rotate);
+			bullet.rigidbody2D.velocity = bullet.up * Bullet_Speed;
 			
 			rotate_angle += spread_angle/(head_num-1);
 		}
@@ -343,9 +343,9 @@ public class cWorm : cHitable
 	/// </summary>
 	private void Try_Move_To_Point(Vector2 point, float fixedDeltaTime)
 	{
-		Vector2 dir_to_center = point - (Vector2)transform.position;
+		Vector2 dir_to_point = point - (Vector2)transform.position;
 		
-		Quaternion dir_quater = Quaternion.LookRotation(Vector3.forward, dir_to_center);
+		Quaternion dir_quater = Quaternion.LookRotation(Vector3.forward, dir_to_point);
 		
 		m_True_Rotation = Quaternion.RotateTowards(m_True_Rotation, dir_quater, Angle_Speed*fixedDeltaTime);
 		
@@ -499,11 +499,11 @@ public class cWorm : cHitable
 				Vector2 pos = m_Worm_Script.m_Body_Trans[which_body].position;
 				pos += DalnetraTool.RandomExp(0f, 100f);
 				
-				ParticleSystem buffer = cWB_GM.WB_GM_Instance.Effect_Pool.Spawn(m_Worm_Script.Exp_Prefab_S, 
+				ParticleSystem exp = cWB_GM.WB_GM_Instance.Effect_Pool.Spawn(m_Worm_Script.Exp_Prefab_S, 
 				                                                                pos,
 				                                                                Quaternion.identity);
 
-				DalnetraTool.Set_All_Sort(buffer.gameObject, "enemy_L", 10);
+				DalnetraTool.Set_All_Sort(exp.gameObject, "enemy_L", 10);
 				
 				cWB_GM.WB_GM_Instance.ShakeCamera_S();
 			}
@@ -522,11 +522,11 @@ public class cWorm : cHitable
 		{
 			cWB_GM.WB_GM_Instance.SpawnOre(m_Worm_Script.transform.position, m_Worm_Script.Ore, m_Worm_Script.HeartChance);
 			
-			ParticleSystem buffer = cWB_GM.WB_GM_Instance.Effect_Pool.Spawn(m_Worm_Script.Exp_Prefab_B, 
+			ParticleSystem exp = cWB_GM.WB_GM_Instance.Effect_Pool.Spawn(m_Worm_Script.Exp_Prefab_B, 
 			                                                                m_Worm_Script.transform.position,
 			                                                                Quaternion.identity);
 			
-			DalnetraTool.Set_All_Sort(buffer.gameObject, "enemy_L", 10);
+			DalnetraTool.Set_All_Sort(exp.gameObject, "enemy_L", 10);
 			
 			cWB_GM.WB_GM_Instance.Add_Score(m_Worm_Script.Score, m_Worm_Script.transform.position);
 			cWB_GM.WB_GM_Instance.Add_Amp(m_Worm_Script.Amp);
@@ -672,16 +672,16 @@ public class cWorm : cHitable
 
 			if(!m_bMove_Center)
 			{
-				float next = 0f;
+				float sqr_distance = 0f;
 				Vector2 dir = m_Worm_Script.m_Path[0].Data_Array[0].Pos2D - m_Worm_Script.rigidbody2D.position;
 				
 				Vector2 target =  m_Worm_Script.rigidbody2D.position + dir.normalized * m_Worm_Script.Move_Speed * fixedDeltaTime;
 				
-				// Arrival radius 49 is presumably a squared distance.
+				// The arrival radius 49 is a squared distance, 7 units.
 				m_bMove_Center = DalnetraTool.Have_Arrived(m_Worm_Script.rigidbody2D.position,
 				                                      m_Worm_Script.m_Path[0].Data_Array[0].Pos2D,
 				                                      49f,
-				                                      out next);
+				                                      out sqr_distance);
 
 				if(!m_bMove_Center)
 				{
