@@ -24,7 +24,7 @@ public class cBasic : MonoBehaviour ,iSpawnInterface
 	}
 
 	[SerializeField]protected bool m_bIsFrozen;	public bool IsFrozen{get{return m_bIsFrozen;}}
-	public int Freeze_Flag = 1;
+	public int Freeze_Flag = (int)cFreeze_Flag_Type.Normal;
 	protected int m_iFreeze_Record;
 	
 	[SerializeField]protected bool m_bIsPaused;	public bool IsPause{get{return m_bIsPaused;}}

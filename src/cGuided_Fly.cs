@@ -21,11 +21,11 @@ public class cGuided_Fly : cHitable
 	float m_fAct_Timer;
 	Transform m_Base_Trans;
 	/// <summary>
-	/// Facing targets for the base transform; Update eases toward l when moving left and r when
-	/// moving right.
+	/// Facing targets for the base transform; Update eases toward m_Left_Facing when moving left and
+	/// m_Right_Facing when moving right.
 	/// </summary>
-	Quaternion l = Quaternion.LookRotation(Vector3.forward);
-	Quaternion r = Quaternion.LookRotation(Vector3.back);
+	Quaternion m_Left_Facing = Quaternion.LookRotation(Vector3.forward);
+	Quaternion m_Right_Facing = Quaternion.LookRotation(Vector3.back);
 	Vector2 m_Move_Dir;
 	
 	#region Phase
@@ -369,13 +369,13 @@ public class cGuided_Fly : cHitable
 					
 					Vector2 NewPos=m_Des+cWB_GM.WB_GM_Instance.GetBorderPos();
 									
-					Vector2 Len=NewPos-
+					Vector2 To_Target=NewPos-
 									m_GF_Script.rigidbody2D.position;
 					
 					
 					// Counts as arrived within 15 units; comparing squared lengths avoids a square
 					// root.
-					if(Len.sqrMagnitude<=15*15)
+					if(To_Target.sqrMagnitude<=15*15)
 					{
 							Init();
 							m_bGoToNextPhase=true;
@@ -384,7 +384,7 @@ public class cGuided_Fly : cHitable
 					{
 							NewPos=m_GF_Script.rigidbody2D.position;
 							NewPos+=
-									(Len.normalized*
+									(To_Target.normalized*
 										m_GF_Script.Charge_Speed+
 										cWB_GM.WB_GM_Instance.GetBorderSpeed()
 									)*fixedDeltaTime;
@@ -517,7 +517,7 @@ public class cGuided_Fly : cHitable
 			{
 					m_Base_Trans.rotation=Quaternion.Lerp(
 							m_Base_Trans.rotation,
-							l,
+							m_Left_Facing,
 							Time.deltaTime*Turn_Speed
 					);	
 			}
@@ -525,7 +525,7 @@ public class cGuided_Fly : cHitable
 			{
 					m_Base_Trans.rotation=Quaternion.Lerp(
 						m_Base_Trans.rotation,
-						r,
+						m_Right_Facing,
 						Time.deltaTime*Turn_Speed
 					);	
 			}		

@@ -65,8 +65,7 @@ public class cMainRotor : cBasic
 		// Maps rotor speed to lift from -1 to 1; at Min speed the power is -1, at the midpoint 0
 		// and at Max +1. Min and Max must differ or this divides by zero.
 		m_fPower = Mathf.Lerp(-1f,1f,(m_fCurrent_Rotor_Speed - Min_Rotor_Speed)/(Max_Rotor_Speed - Min_Rotor_Speed));
-		float tPitch = Mathf.Lerp(0.8f,1.7f,(m_fCurrent_Rotor_Speed - Min_Rotor_Speed)/(Max_Rotor_Speed - Min_Rotor_Speed));
-		audio.pitch = tPitch;
+		audio.pitch = Mathf.Lerp(0.8f,1.7f,(m_fCurrent_Rotor_Speed - Min_Rotor_Speed)/(Max_Rotor_Speed - Min_Rotor_Speed));
 
 		m_Sprite_Trans.Rotate(Vector3.up, m_fCurrent_Rotor_Speed * Time.fixedDeltaTime);
 	}
@@ -78,8 +77,8 @@ public class cMainRotor : cBasic
 		}
 		// Linecast between the left and right blade tips; the fixed array caps the hits to 20 per
 		// step.
-		int tChecker = Physics2D.LinecastNonAlloc(m_Left.position,m_Right.position,m_RaycastHit2D_Array,Flesh_Layer);
-		for(int i = 0; i < tChecker; i++)
+		int tHit_Count = Physics2D.LinecastNonAlloc(m_Left.position,m_Right.position,m_RaycastHit2D_Array,Flesh_Layer);
+		for(int i = 0; i < tHit_Count; i++)
 		{
 			#region damage man
 			Transform tHit_Trans = m_RaycastHit2D_Array[i].transform;

@@ -278,17 +278,17 @@ public class cPlayUI : MonoBehaviour {
 
 	public void Drag_Right_Button( GameObject go, Vector2 delta ){
 
-		Vector3 origional_pos = m_Crosshair_Trans.localPosition;
+		Vector3 crosshair_pos = m_Crosshair_Trans.localPosition;
 		// Higher TouchSensitivity makes the drag faster. At sensitivity 0.2 a drag moves the
 		// crosshair twice as far.
 		Vector3 drag_delta = delta * ( 1 + cWB_GM.WB_GM_Instance.TouchSensitivity * 5 );
-		origional_pos += drag_delta;
+		crosshair_pos += drag_delta;
 
 		// The crosshair is kept within ±640 by ±360 local units.
-		origional_pos.x = Mathf.Clamp( origional_pos.x, -640, 640 );
-		origional_pos.y = Mathf.Clamp( origional_pos.y, -360, 360 );
+		crosshair_pos.x = Mathf.Clamp( crosshair_pos.x, -640, 640 );
+		crosshair_pos.y = Mathf.Clamp( crosshair_pos.y, -360, 360 );
 
-		m_Crosshair_Trans.localPosition = origional_pos;
+		m_Crosshair_Trans.localPosition = crosshair_pos;
 
 	}
 
@@ -457,7 +457,7 @@ public class cPlayUI : MonoBehaviour {
 		
 			// m_Main_Phase is created only when FirstTimePlay is true in Awake. The same flag is
 			// checked here before it is used.
-			m_Main_Phase.Set_CurrentSubPhase( 1 );
+			m_Main_Phase.Set_CurrentSubPhase( ( int )cPlayUI_AI.PhaseEnum.t_move );
 		}
 	}
 

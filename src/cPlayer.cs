@@ -92,26 +92,26 @@ public class cPlayer : cHitable
 		int tWeaponIndex = cWB_GM.WB_GM_Instance.PlayerData.WeaponIndex;
 		// ItemLevel is indexed by slot; the slot for weapon N is N + 1, and slots 7, 8 and 0 hold
 		// the rear gun, the tractor device and HP.
-		int tWeaponLevel = cWB_GM.WB_GM_Instance.PlayerData.ItemLevel[tWeaponIndex + 1];
+		int tItemLevel = cWB_GM.WB_GM_Instance.PlayerData.ItemLevel[tWeaponIndex + 1];
 		// Three prefabs per weapon type, one per level: weapon 1 level 2 picks entry 5.
-		GameObject tWeapon = (GameObject)GameObject.Instantiate(WeaponPrefab[tWeaponIndex * 3 + tWeaponLevel],m_Weapon_Point_Trans.position,m_Weapon_Point_Trans.rotation);
+		GameObject tItem = (GameObject)GameObject.Instantiate(WeaponPrefab[tWeaponIndex * 3 + tItemLevel],m_Weapon_Point_Trans.position,m_Weapon_Point_Trans.rotation);
 
-		m_Weapon_Trans = tWeapon.transform;
+		m_Weapon_Trans = tItem.transform;
 
-		tWeapon.transform.parent = m_Weapon_Point_Trans;
-		tWeaponLevel = cWB_GM.WB_GM_Instance.PlayerData.ItemLevel[7];
+		tItem.transform.parent = m_Weapon_Point_Trans;
+		tItemLevel = cWB_GM.WB_GM_Instance.PlayerData.ItemLevel[7];
 		// A negative level means the item is not owned and no prefab is created.
-		if(tWeaponLevel >= 0)
+		if(tItemLevel >= 0)
 		{
-			tWeapon = (GameObject)GameObject.Instantiate(Rear_Gun_Prefab[tWeaponLevel],m_Tail_Base_Trans.position,m_Tail_Base_Trans.rotation);
-			tWeapon.transform.parent = m_Tail_Base_Trans;
+			tItem = (GameObject)GameObject.Instantiate(Rear_Gun_Prefab[tItemLevel],m_Tail_Base_Trans.position,m_Tail_Base_Trans.rotation);
+			tItem.transform.parent = m_Tail_Base_Trans;
 		}
-		tWeaponLevel = cWB_GM.WB_GM_Instance.PlayerData.ItemLevel[8];
-		if(tWeaponLevel >= 0)
+		tItemLevel = cWB_GM.WB_GM_Instance.PlayerData.ItemLevel[8];
+		if(tItemLevel >= 0)
 		{
 			Transform tPT = DalnetraTool.GetChildTransform(gameObject,"TB_point");
-			tWeapon = (GameObject)GameObject.Instantiate(Tractor_Device_Prefab[tWeaponLevel],tPT.position,Quaternion.identity);
-			tWeapon.transform.parent = m_Body_Trans;
+			tItem = (GameObject)GameObject.Instantiate(Tractor_Device_Prefab[tItemLevel],tPT.position,Quaternion.identity);
+			tItem.transform.parent = m_Body_Trans;
 		}
 		m_MainRotor = GetComponentInChildren<cMainRotor>();
 
@@ -121,8 +121,8 @@ public class cPlayer : cHitable
 		{
 			cWB_GM.WB_GM_Instance.SetPlayer(this);
 		}
-		tWeaponLevel = cWB_GM.WB_GM_Instance.PlayerData.ItemLevel[0];
-		m_iMaxHP = cWB_GM.WB_GM_Instance.PlaySetting.HP_Level[tWeaponLevel];
+		tItemLevel = cWB_GM.WB_GM_Instance.PlayerData.ItemLevel[0];
+		m_iMaxHP = cWB_GM.WB_GM_Instance.PlaySetting.HP_Level[tItemLevel];
 		// Starting HP is taken from the HP table for the HP upgrade level.
 		m_iHP = m_iMaxHP;
 	}
@@ -398,8 +398,7 @@ public class cPlayer : cHitable
 		bool tArrived = DalnetraTool.Have_Arrived(transform.position,cWB_GM.WB_GM_Instance.GetReadyPos(),100,out tDistance);
 		if(!tArrived)
 		{
-			Vector2 tMove = rigidbody2D.position + tDir * Move_Ending_Speed * fixedDeltaTime;
-			rigidbody2D.MovePosition(tMove);
+			rigidbody2D.MovePosition(rigidbody2D.position + tDir * Move_Ending_Speed * fixedDeltaTime);
 		}
 		return tArrived;
 	}
@@ -418,9 +417,9 @@ public class cPlayer : cHitable
 		rigidbody2D.mass += 1;
 		return true;
 	}
-	public void Detach(cAttach a)
+	public void Detach(cAttach attach)
 	{
-		m_Inactive_Attach_List.Add(a);
+		m_Inactive_Attach_List.Add(attach);
 		rigidbody2D.mass -= 1;
 	}
 
@@ -481,8 +480,7 @@ public class cPlayer : cHitable
 		}
 		else if(other.gameObject.layer == LayerMask.NameToLayer("flesh"))
 		{
-			bool tSuccess = Add_Attach();
-			if(tSuccess)
+			if(Add_Attach())
 			{
 				other.GetComponent<cBasic>().Base_Despawn();
 			}
@@ -503,8 +501,7 @@ public class cPlayer : cHitable
 		}
 		else if(other.gameObject.layer == LayerMask.NameToLayer("flesh"))
 		{
-			bool tSuccess = Add_Attach();
-			if(tSuccess)
+			if(Add_Attach())
 			{
 				other.GetComponent<cBasic>().Base_Despawn();
 			}
