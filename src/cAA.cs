@@ -88,8 +88,7 @@ public class cAA : cWeapon {
 	}
 	
 	/// <summary>
-	/// Has no caller in these files and is reached by its name. It marks barrel 0 as the next one
-	/// to fire.
+	/// An animation event: it marks barrel 0 as the next one to fire.
 	/// </summary>
 	void Barrel_Ready0() {
 		m_iBarrel_Flag = -1;

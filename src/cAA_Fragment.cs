@@ -13,9 +13,9 @@ public class cAA_Fragment : cBullet {
 		}
 		// Casts ahead over exactly this step's travel, so a fast fragment cannot pass through a
 		// target between two steps.
-		float v = Speed * Time.fixedDeltaTime;
-		Vector2 vv = transform.up * v;
-		RaycastHit2D r2d = Physics2D.Linecast(transform.position, (Vector2)transform.position + vv, Target_Layer);
+		float step_Dist = Speed * Time.fixedDeltaTime;
+		Vector2 step_Vec = transform.up * step_Dist;
+		RaycastHit2D r2d = Physics2D.Linecast(transform.position, (Vector2)transform.position + step_Vec, Target_Layer);
 		if(r2d.collider != null) {
 			cHitable ch = null;
 			if(r2d.collider.attachedRigidbody != null) {
@@ -33,9 +33,9 @@ public class cAA_Fragment : cBullet {
 				Base_Despawn();
 			}
 			// A collider that has no cHitable does not stop the fragment.
-			else transform.Translate(transform.up * v, Space.World);
+			else transform.Translate(transform.up * step_Dist, Space.World);
 		}else {
-			transform.Translate(transform.up * v, Space.World);
+			transform.Translate(transform.up * step_Dist, Space.World);
 		}
 	}
 }

@@ -43,20 +43,20 @@ public class cAirship : cHitable {
             cTurrent[] _turrents = GetComponentsInChildren<cTurrent>();
 
         
-                foreach(var _fan in _turrents)
-                    _fan.Base_Despawn();
+                foreach(var _turrent in _turrents)
+                    _turrent.Base_Despawn();
         }
 
     public void Spawn_Turrent()
         {
             cTurrent_Spawner[] _spawners = GetComponentsInChildren<cTurrent_Spawner>();
 
-        foreach(var _fan in _spawners)
+        foreach(var _spawner in _spawners)
             {
-                GameObject _go = _fan.Spawn_Turrent();
+                GameObject _go = _spawner.Spawn_Turrent();
 
                 // Turrets are sorted one step behind the hull on the enemy_L layer.
-                DalnetraTool.Set_All_Sort(_go.gameObject,"enemy_L",-1);
+                DalnetraTool.Set_All_Sort(_go,"enemy_L",-1);
             }
         }
 

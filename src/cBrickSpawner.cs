@@ -90,8 +90,8 @@ public class cBrickSpawner : cFixObj
         for (int i = 0; i < BrickAmt; i++)
         {
             m_fGap_Point += float_Gap;
-            Transform trans_Prefab = cWB_GM.WB_GM_Instance.Mis_Pool.Spawn(Brick_Prefab);
-            cBrick cs_Brick = trans_Prefab.GetComponent<cBrick>();
+            Transform trans_Brick = cWB_GM.WB_GM_Instance.Mis_Pool.Spawn(Brick_Prefab);
+            cBrick cs_Brick = trans_Brick.GetComponent<cBrick>();
             cs_Brick.SetPath(this, m_Curve.Data_Array, m_fGap_Point);
         }
     }

@@ -35,9 +35,7 @@ public class cBuilding : cFixObj
         // scale and beacons.
         if (cWB_GM.WB_GM_Instance == null) return;
 
-        bool bool_Rand = DalnetraTool.Chance(0.5f);
-
-        if (bool_Rand)
+        if (DalnetraTool.Chance(0.5f))
         {
             transform.localScale = new Vector3(1, 1, 1);
         }
@@ -53,11 +51,11 @@ public class cBuilding : cFixObj
         Color col_Bright = cWB_GM.WB_GM_Instance.BeaconColorBright_Array[int_Rand];
         // Flash speed is 0.5 to 1.5 times the global BeaconSpeed.
         float float_Speed = Random.Range(cWB_GM.WB_GM_Instance.BeaconSpeed * 0.5f, cWB_GM.WB_GM_Instance.BeaconSpeed * 1.5f);
-        float float_Dp = Random.Range(-1f, 1f);
+        float float_DarkPart = Random.Range(-1f, 1f);
 
         for (int i = 0; i < m_Beacon_Array.Length; i++)
         {
-            m_Beacon_Array[i].SetBeacon(col_Dark, col_Bright, float_Speed, float_Dp);
+            m_Beacon_Array[i].SetBeacon(col_Dark, col_Bright, float_Speed, float_DarkPart);
         }
     }
 }

@@ -135,7 +135,7 @@ public class cDMP : cWeapon {
 		Vector2 l_start = m_Fire_Point.position;
 		Vector2 w_end = m_Gun_Fire_Particle.transform.position + m_Fire_Point.up * Range;
 		
-		Vector3 leng_v = m_Gun_Fire_Particle.transform.position;
+		Vector3 v_start = m_Gun_Fire_Particle.transform.position;
 		Vector3 line_v_end = w_end;
 		
 		int amt = Physics2D.LinecastNonAlloc(l_start, w_end, m_RaycastHit2D_Array, Target_Layer);
@@ -169,9 +169,9 @@ public class cDMP : cWeapon {
 		}
 		
 		// The beam is drawn at full Range no matter what it hits.
-		m_Laser_In.SetPosition(0, leng_v);
+		m_Laser_In.SetPosition(0, v_start);
 		m_Laser_In.SetPosition(1, line_v_end);
-		m_Laser_Out.SetPosition(0, leng_v);
+		m_Laser_Out.SetPosition(0, v_start);
 		m_Laser_Out.SetPosition(1, line_v_end);
 		
 		return b;

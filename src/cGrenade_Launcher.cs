@@ -67,7 +67,7 @@ public class cGrenade_Launcher : cWeapon {
 	}
 	
 	/// <summary>
-	/// Has no caller in these files and is reached by its name. It ejects one shell case.
+	/// An animation event: it ejects one shell case.
 	/// </summary>
 	void Pump_Shell() {
 		Transform t = cWB_GM.WB_GM_Instance.Bullet_Pool.Spawn(Shell_Case_Prefab, m_Shell_Point_Trans.position, m_Shell_Point_Trans.rotation);
@@ -83,7 +83,7 @@ public class cGrenade_Launcher : cWeapon {
 	}
 	
 	/// <summary>
-	/// Has no caller in these files and is reached by its name. It allows the next shot.
+	/// An animation event: it allows the next shot.
 	/// </summary>
 	void Ready() {
 		m_bReady_To_Fire = true;

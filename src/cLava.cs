@@ -107,17 +107,17 @@ public class cLava : cHitable
 
         m_iFire_Amt -= 1;
 
-        Vector2 l_fToPlayer = cWB_GM.WB_GM_Instance.Player.transform.position - transform.position;
+        Vector2 l_ToPlayer = cWB_GM.WB_GM_Instance.Player.transform.position - transform.position;
 
         // Bullets spread evenly from -Spread_Angle/2 to +Spread_Angle/2 around the player
         // direction; Spread_Angle 60 with Head_Num 4 gives -30, -10, 10, 30.
         float l_fDetriAngle = -Spread_Angle / 2f;
         for (int i = 0; i < Head_Num; ++i)
         {
-            Quaternion l_iBase_q = Quaternion.LookRotation(Vector3.forward, l_fToPlayer);
-            l_iBase_q = l_iBase_q * Quaternion.AngleAxis(l_fDetriAngle, Vector3.forward);
+            Quaternion l_Base_q = Quaternion.LookRotation(Vector3.forward, l_ToPlayer);
+            l_Base_q = l_Base_q * Quaternion.AngleAxis(l_fDetriAngle, Vector3.forward);
 
-            Transform l_Bullet = cWB_GM.WB_GM_Instance.Bullet_Pool.Spawn(Bullet_Prefab, transform.position, l_iBase_q);
+            Transform l_Bullet = cWB_GM.WB_GM_Instance.Bullet_Pool.Spawn(Bullet_Prefab, transform.position, l_Base_q);
             l_Bullet.rigidbody2D.velocity = l_Bullet.up * Bullet_Speed;
 
             // With Head_Num 1 this divides by zero, but only after the single bullet has already

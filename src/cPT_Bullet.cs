@@ -63,9 +63,7 @@ public class cPT_Bullet : cBullet
 		// with the screen.
 		Vector2 tMove = ((Vector2)(transform.up * Speed) + cWB_GM.WB_GM_Instance.GetBorderSpeed()) * Time.fixedDeltaTime;
 		
-		Vector2 newPosition = rigidbody2D.position + tMove;
-		
-		rigidbody2D.MovePosition(newPosition);
+		rigidbody2D.MovePosition(rigidbody2D.position + tMove);
 		m_Sprite_Trans.Rotate(Vector3.forward, Spin_Speed*Time.fixedDeltaTime);
 		// Damage shrinks with remaining life; for Damage 10, half the lifetime left gives about 6,
 		// and it bottoms out at 1.
@@ -85,20 +83,20 @@ public class cPT_Bullet : cBullet
 	}
 	void Hurt(Collider2D other)
 	{
-		cHitable tA = null;
+		cHitable hitable = null;
 		// Looks up cHitable on the rigidbody owner first, so compound colliders report to their
 		// parent body.
 		if(other.attachedRigidbody != null)
 		{
-			tA = other.attachedRigidbody.GetComponent<cHitable>();
+			hitable = other.attachedRigidbody.GetComponent<cHitable>();
 		}
 		else
 		{
-			tA = other.GetComponent<cHitable>();
+			hitable = other.GetComponent<cHitable>();
 		}
-		if(tA)
+		if(hitable)
 		{
-			tA.Hit(m_iFinal_Damage);
+			hitable.Hit(m_iFinal_Damage);
 			m_bHit = true;
 		}
 	}

@@ -17,8 +17,7 @@ public class cPush_Beam : cHitable {
 	    base.When_Spawned (pool);
         // The wave child's bar and audio are reset on each spawn, since the pool reuses the same
         // wave.
-        cPush_Beam_Wave pbw = m_Wave_Trans.GetComponent<cPush_Beam_Wave>();
-        pbw.Wave_Init();
+        m_Wave_Trans.GetComponent<cPush_Beam_Wave>().Wave_Init();
     }
     public override void GetHit()
     {

@@ -84,18 +84,18 @@ public class cSG : cWeapon
 
         trans_Shell.GetComponent<cBasic>().DestroyTime(Random.Range(0.8f, 1.2f));
 
-        Vector2 vec2_Vec = Vector2.zero;
+        Vector2 vec2_Velocity = Vector2.zero;
 
         if (cWB_GM.WB_GM_Instance.Player != null)
         {
             // The shell takes on the player's velocity so it flies relative to the moving player.
-            vec2_Vec = cWB_GM.WB_GM_Instance.Player.rigidbody2D.velocity;
+            vec2_Velocity = cWB_GM.WB_GM_Instance.Player.rigidbody2D.velocity;
         }
 
         // Pushes the shell backwards along x by a further 100 to 300.
-        vec2_Vec.x += Random.Range(-100f, -300f);
+        vec2_Velocity.x += Random.Range(-100f, -300f);
 
-        trans_Shell.rigidbody2D.velocity = vec2_Vec;
+        trans_Shell.rigidbody2D.velocity = vec2_Velocity;
 
         trans_Shell.rigidbody2D.angularVelocity = Random.Range(-450, 450);
     }

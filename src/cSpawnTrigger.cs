@@ -72,8 +72,7 @@ public class cSpawnTrigger : cFixObj
             }
 
             cSpawn_Data lData = DalnetraTool.PickOneWithWeight(Data, m_Weight);
-            cSpawner.SpawnerEnum lSpawner = lData.Spawner;
-            cWB_GM.WB_GM_Instance.Spawner_Dic[lSpawner].TriggerSpawn(lData.Para);
+            cWB_GM.WB_GM_Instance.Spawner_Dic[lData.Spawner].TriggerSpawn(lData.Para);
 
             m_bHaveSpawn = true;
 

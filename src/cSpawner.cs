@@ -34,9 +34,7 @@ public abstract class cSpawner : cBasic {
 
     public virtual Transform SpawnEnemy(Vector3 pos, Transform prefab)
         {
-            Transform _tran = cWB_GM.WB_GM_Instance.Enemy_Pool.Spawn(prefab,pos,Quaternion.identity);
-
-            return _tran;
+            return cWB_GM.WB_GM_Instance.Enemy_Pool.Spawn(prefab,pos,Quaternion.identity);
         }
 
     public virtual void SpawnEnemyRandom()

@@ -19,14 +19,14 @@ public class cWorm_Spawner : cSpawner
 		
 		// Registration fails if a second worm spawner is added, since the dictionary key is
 		// already present.
-		cWB_GM.WB_GM_Instance.Spawner_Dic.Add(SpawnerEnum.worm,(cSpawner)this);
+		cWB_GM.WB_GM_Instance.Spawner_Dic.Add(SpawnerEnum.worm,this);
 	}
 	
 	public override void SpawnEnemyRandom ()
 	{
 		base.SpawnEnemyRandom ();
 		
-		Transform spawn_worm = cWB_GM.WB_GM_Instance.Enemy_Pool.Spawn(Worm_Prefab, m_Spawn_Pos.position, Quaternion.identity);
+		cWB_GM.WB_GM_Instance.Enemy_Pool.Spawn(Worm_Prefab, m_Spawn_Pos.position, Quaternion.identity);
 
 	}	
 }
