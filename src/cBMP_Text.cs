@@ -359,7 +359,7 @@ public class cBMP_Text : MonoBehaviour {
 	
 		//-------
 	
-		int linCount = 0;
+		int lineIndex = 0;
 	
 		m_Text_Char_List.Clear();
 		//----
@@ -421,8 +421,8 @@ public class cBMP_Text : MonoBehaviour {
 				pivot.y += strArray.Length * m_FontFile.Common.LineHeight ; }
 
 			// Each later line sits one LineHeight lower. For example, with LineHeight 32, line 2
-			// (linCount 2) starts 64 units below line 0.
-			pivot.y -= ( m_FontFile.Common.LineHeight * linCount );
+			// (lineIndex 2) starts 64 units below line 0.
+			pivot.y -= ( m_FontFile.Common.LineHeight * lineIndex );
 	
 			// Right and center anchoring is applied to every line under None, but only to the
 			// first line otherwise; with Left, the later lines copy the first line's x.
@@ -486,7 +486,7 @@ public class cBMP_Text : MonoBehaviour {
 
 			//----
 	
-			linCount++;
+			lineIndex++;
 		}
 	
 		//----------------------

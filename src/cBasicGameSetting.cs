@@ -106,8 +106,8 @@ public class cBasicGameSetting : MonoBehaviour {
 	#endregion
     
     #region screen size
-    private Vector2 m_iOrigional_Screen_Size;
-    public Vector2 Origional_Screen_Size {get{return m_iOrigional_Screen_Size;}}
+    private Vector2 m_Origional_Screen_Size;
+    public Vector2 Origional_Screen_Size {get{return m_Origional_Screen_Size;}}
     #endregion
 
 	#region system freeze flag
@@ -144,8 +144,8 @@ public class cBasicGameSetting : MonoBehaviour {
 		Application.targetFrameRate = Target_FPS;
 		Time.timeScale = GameSpeed;
         
-        m_iOrigional_Screen_Size.x = Screen.width;
-        m_iOrigional_Screen_Size.y = Screen.height;
+        m_Origional_Screen_Size.x = Screen.width;
+        m_Origional_Screen_Size.y = Screen.height;
         if (FullScreen)
         {
             Screen.SetResolution(ResolutionWidth, ResolutionHeight, true);

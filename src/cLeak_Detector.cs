@@ -11,9 +11,9 @@ public class DetectLeaks : MonoBehaviour {
 	
 	 public  bool All;
 	 public  GameObject Prefab;
-	private GameObject m_Prefab;
+	private GameObject m_Prefab_Instance;
 	 public  Transform  Spwan_Prefab;
-	 Transform  m_Spwan_Prefab;
+	 Transform  m_Spawned_Instance;
 
 	 public bool Use_Pos;
 	 public Vector3 Pos;
@@ -33,40 +33,40 @@ public class DetectLeaks : MonoBehaviour {
 
 				 // The null check allows only one instance. A destroyed Unity object compares
 				 // equal to null, so F11 works again after Destroy without clearing the field.
-				 if (Input.GetKeyDown(KeyCode.F11) && Prefab != null && m_Prefab == null)
+				 if (Input.GetKeyDown(KeyCode.F11) && Prefab != null && m_Prefab_Instance == null)
 				 {  
 								 if (Use_Pos == true)
 								 {
-												 m_Prefab = Instantiate(Prefab, Pos, Quaternion.identity) as GameObject;
+												 m_Prefab_Instance = Instantiate(Prefab, Pos, Quaternion.identity) as GameObject;
 								 }
 								 else
 								 {
-												 m_Prefab = Instantiate(Prefab, transform.position, transform.rotation) as GameObject;
+												 m_Prefab_Instance = Instantiate(Prefab, transform.position, transform.rotation) as GameObject;
 								 }		
 				 }
 				 else
 				 {
-								 if (Input.GetKeyDown(KeyCode.F12)&&m_Prefab != null)
+								 if (Input.GetKeyDown(KeyCode.F12)&&m_Prefab_Instance != null)
 								 {
-												 Destroy(m_Prefab);
+												 Destroy(m_Prefab_Instance);
 								 }
 				 }
 	
 
 	// The pooled instance always goes to Pos, whatever Use_Pos says.
-	if (Input.GetKeyDown(KeyCode.F11) && Spwan_Prefab != null && m_Spwan_Prefab == null)
+	if (Input.GetKeyDown(KeyCode.F11) && Spwan_Prefab != null && m_Spawned_Instance == null)
 		 {
 
-								 m_Spwan_Prefab = m_Pool.Spawn(Spwan_Prefab, Pos, Quaternion.identity);
+								 m_Spawned_Instance = m_Pool.Spawn(Spwan_Prefab, Pos, Quaternion.identity);
 
 		 }
 				 else
 				 {
-								 if (Input.GetKeyDown(KeyCode.F12) && m_Spwan_Prefab != null)
+								 if (Input.GetKeyDown(KeyCode.F12) && m_Spawned_Instance != null)
 								 {
-												 m_Pool.Despawn(m_Spwan_Prefab);
+												 m_Pool.Despawn(m_Spawned_Instance);
 												 // Cleared by hand so the next F11 can spawn again.
-												 m_Spwan_Prefab = null;
+												 m_Spawned_Instance = null;
 								 }
 				 }
 
@@ -104,23 +104,23 @@ public class DetectLeaks : MonoBehaviour {
 								 // EasyString lines keyed by that name. A line stays in the
 								 // overlay with its last count after its type is gone.
 								 var all = FindObjectsOfType(typeof(UnityEngine.Object));
-								 var shaders = new Dictionary<string, int>();
+								 var typeCounts = new Dictionary<string, int>();
 				 foreach (UnityEngine.Object o in all)
 				 {
 			
 					 string name = o.GetType().ToString();
 					 
-					 if (shaders.ContainsKey(name))
+					 if (typeCounts.ContainsKey(name))
 					 {
-							 shaders[name]++;
+							 typeCounts[name]++;
 					 }
 					 else
 					 {
-							 shaders[name] = 1;
+							 typeCounts[name] = 1;
 					 }
 				 }
 		
-				 var allpairs = new List<KeyValuePair<string,int>>(shaders);
+				 var allpairs = new List<KeyValuePair<string,int>>(typeCounts);
 					allpairs.Sort((KeyValuePair<string, int> firstPair, KeyValuePair<string, int> nextPair) =>
 				 {
 					 // Next is compared with first, so the largest counts come first.
@@ -158,7 +158,7 @@ public class EasyString : MonoBehaviour
 
     public bool Show = true;
 
-    private float m_fDPS_Timer;
+    private float m_fFPS_Timer;
     private int m_iUpdate_Count_For_FPS;
     private float m_fFinal_FPS;
 
@@ -181,7 +181,7 @@ public class EasyString : MonoBehaviour
 
     void Start()
     {
-        m_fDPS_Timer = 0;
+        m_fFPS_Timer = 0;
         m_iUpdate_Count_For_FPS = 0;
         m_fFinal_FPS = 0;
     }
@@ -195,15 +195,15 @@ public class EasyString : MonoBehaviour
 
     void CountFPS()
     {
-        m_fDPS_Timer += Time.deltaTime;
+        m_fFPS_Timer += Time.deltaTime;
         m_iUpdate_Count_For_FPS++;
 
-        if (m_fDPS_Timer >= 1f)
+        if (m_fFPS_Timer >= 1f)
         {
             // Frames divided by elapsed time, refreshed about once a second; 58 frames over 1.02 s
             // shows 56.9.
-            m_fFinal_FPS = (float)m_iUpdate_Count_For_FPS / m_fDPS_Timer;
-            m_fDPS_Timer = 0f;
+            m_fFinal_FPS = (float)m_iUpdate_Count_For_FPS / m_fFPS_Timer;
+            m_fFPS_Timer = 0f;
             m_iUpdate_Count_For_FPS = 0;
         }
     }

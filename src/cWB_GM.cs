@@ -199,7 +199,7 @@ public class cWB_GM : cBasicGameSetting
             m_PlayerData.Achievements[27].Time = System.DateTime.Now;
             m_Achievement_HUD.Unlock(27);
         }
-        else if (!m_PlayerData.Achievements[28].Unlocked && m_PlayerData.Kill[0] >= 9999)
+        else if (!m_PlayerData.Achievements[28].Unlocked && m_PlayerData.Kill[(int)EnemyType.man] >= 9999)
         {
             m_PlayerData.Achievements[28].Unlocked = true;
             m_PlayerData.Achievements[28].New = true;

@@ -19,7 +19,7 @@ public class AbilityTests : GameTest
 		return go.AddComponent<T>();
 	}
 
-	// The play scene's part these jobs read: layers, pools, border, HUD, health, play UI, player, ability button.
+	// The play scene's part these tests read: layers, pools, border, HUD, health, play UI, player, ability button.
 	void Play(int ability = -1, GameObject abilityPrefab = null, GameObject tractor = null, bool copyMachine = false)
 	{
 		EngineHost.SetLayer(PlayerL, "player"); EngineHost.SetLayer(EnemyL, "enemy");

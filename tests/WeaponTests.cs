@@ -24,7 +24,7 @@ public class WeaponTests : GameTest
 		stoneExp.AddComponent<ParticleSystem>();
 	}
 
-	// The player with its flight switched off (another issue's part); its Awake still builds the guns.
+	// The player with its flight switched off (the play tests' part); its Awake still builds the guns.
 	cPlayer Player(GameObject gun, int weapon = 0, int level = 0, GameObject rear = null)
 	{
 		var data = gm.PlayerData;
